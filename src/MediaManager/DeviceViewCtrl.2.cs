@@ -5,18 +5,11 @@ using System.Windows.Forms;
 using System.IO;
 
 using MediaManager;
-using MediaManager.Media;
-using MediaManager.FileMisc;
-using MediaManager.Library;
 using MediaManager.Playback;
 using MediaManager.Transcode;
 
 using Sony.MediaSoftware.Kernel;
-using MediaManager.Configuration;
-using MediaManager.Sync;
-using MediaManager.Messages;
 using MediaManager.GUI;
-using Interfaces;
 
 using log4net;
 

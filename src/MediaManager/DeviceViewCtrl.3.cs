@@ -7,15 +7,8 @@ using System.Collections;
 using System.Security.Permissions;
 using System.Security.Cryptography;
 using MediaManager.GUI;
-using MediaManager.Library;
 using MediaManager.Playback;
-using MediaManager.Player;
-using MediaManager.Recorder;
-using MediaManager.Library.EMP;
 using MediaManager.Dialogs;
-using MediaManager.Configuration;
-using MediaManager.Network;
-using MediaManager.Media; //for TreeDataInfo
 using Sony.MediaSoftware.Kernel;
 using log4net;
 

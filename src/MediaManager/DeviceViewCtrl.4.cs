@@ -6,11 +6,6 @@ using System.Windows.Forms;
 using log4net;
 using Sony.MediaSoftware.Audio;
 using MediaManager.Dialogs;
-using MediaManager.Library;
-using MediaManager.Enums;
-using MediaManager.Devices;
-using MediaManager.Thumbnails;
-using MediaManager.Transfers;
 using MediaManager.Utils;
 using MediaManager.GUI;
 

@@ -9,13 +9,11 @@ using System.Windows.Forms;
 using MediaManager.GUI;
 using MediaManager.Dialogs;
 using MediaManager.Utils;
-using MediaManager.Configuration;
 
 namespace MediaManager
 {
 	public partial class DeviceViewCtrl : ViewCtrl
 	{
-		private static readonly log4net.ILog m_log = log4net.LogManager.GetLogger(typeof(DeviceViewCtrl));
 
 		#region Public Methods
 
@@ -1017,7 +1015,7 @@ namespace MediaManager
 		/// <summary>
 		/// Custom Class which constructs the AddMediaItems thread in a way appropriate for connected devices
 		/// </summary>
-		public class AddMediaItemWorkerDevice : AddMediaItemWorker
+		public partial class AddMediaItemWorkerDevice : AddMediaItemWorker
 		{
 			/// <summary>
 			/// Initializes a new instance of the <see cref="AddMediaItemWorkerDevice"/> class.

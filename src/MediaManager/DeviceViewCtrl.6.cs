@@ -3,8 +3,6 @@ using System.IO;
 using System.Collections;
 using System.Threading;
 using System.Windows.Forms;
-using MediaManager.Library;
-using MediaManager.Utilities;
 using MediaManager.Playback;
 using log4net;
 using log4net.Core;
@@ -17,7 +15,7 @@ namespace MediaManager
         protected delegate string[] StartTransferOfFilesCallback(string[] srcFilePaths, string sourceRoot, string destRoot, bool updateTargetGUI);
 
         #region Add Items
-        public class AddMediaItemWorkerDevice : AddMediaItemWorker
+        public partial class AddMediaItemWorkerDevice : AddMediaItemWorker
         {
             private static readonly ILog m_log = LogManager.GetLogger(typeof(DeviceViewCtrl.AddMediaItemWorkerDevice));
 
@@ -389,7 +387,7 @@ namespace MediaManager
 						{
 							// Entries with no sync action are dropped from the queue without
 							// touching the device.
-							if (file.SyncStatus == ESyncStatus.None)
+							if (file.SyncStatus == ESyncStatus.NoSync)
 							{
 								mediaFilesToRemove.Add(file);
 							}

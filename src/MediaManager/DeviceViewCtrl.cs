@@ -10,7 +10,6 @@ using log4net;
 
 using MediaManager.GUI;
 using MediaManager.WpdApi;
-using MediaManager.Library;
 
 namespace MediaManager
 {

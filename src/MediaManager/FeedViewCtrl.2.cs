@@ -5,8 +5,6 @@ using System.Drawing.Imaging;
 using System.Web;
 using System.Windows.Forms;
 using MediaManager.GUI;
-using MediaManager.Player;
-using MediaManager.Utilities;
 using MediaManager.Zoomer;
 using RSS;
 

@@ -10,20 +10,12 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using MediaManager.Utils;
 using MediaManager.GUI;
-using MediaManager.QuickTime;
-using MediaManager.MPFileTransfer;
 using MediaManager.Feeds;
 using MediaManager.Zoomer;
-using MediaManager.Util;
-using MediaManager.DataAccess.Library;
 using MediaManager.Dialogs;
-using MediaManager.DeviceProfiles;
 
 using log4net;
-using networkHelper;
 using RSS;
-using Transcode;
-using Download;
 
 namespace MediaManager
 {
@@ -701,7 +693,7 @@ namespace MediaManager
 
                         // Only items marked as fresh in the feed are flagged as latest content,
                         // which makes them eligible for the automatic device sync below.
-                        mi.SyncStatus = syncStatus ? ESyncStatus.ESyncStatus_LatestContent : ESyncStatus.ESyncStatus_None;
+                        mi.SyncStatus = syncStatus ? ESyncStatus.Fresh : ESyncStatus.NoSync;
 
                         // Write all the cached data back to file if required
                         try

@@ -737,7 +737,7 @@ namespace MediaManager
 
 					// A queued sync status overrides the DRM icon, and the opaque icon applies
 					// only when the item is not queued.
-					if (mi.SyncStatus != ESyncStatus.ESyncStatus_None)
+					if (mi.SyncStatus != ESyncStatus.NoSync)
 					{
                         statusIcon = Properties.Resources.Status_InSyncQueue;
 					}

@@ -10,7 +10,6 @@ using System.Reflection;
 using MediaManager.GUI;
 using MediaManager.RSS;
 using MediaManager.Utils;
-using MediaManager.PixToPix;
 using MediaManager.Dialogs;
 using MediaManager.Zoomer;
 using Sony.MediaSoftware.Kernel;
@@ -139,7 +138,7 @@ namespace MediaManager
                         }
                         // Being queued for sync overrides the DRM glyph, but only when the default
                         // file exists locally.
-                        if (mediaItem.SyncStatus != ESyncStatus.ESyncStatus_None && File.Exists(mediaItem.MediaFiles.Default.SrcFilePath))
+                        if (mediaItem.SyncStatus != ESyncStatus.NoSync && File.Exists(mediaItem.MediaFiles.Default.SrcFilePath))
                         {
                             glyphImage = global::MediaManager.Properties.Resources.Status_InSyncQueue;
                         }
@@ -605,7 +604,7 @@ namespace MediaManager
                     MediaFile mf = mi.MediaFiles.Default;
                     // The file's sync status follows the current outline's auto-sync setting. This
                     // relies on `m_currentOutline` being set.
-                    mf.SyncStatus = m_currentOutline.AutomaticallySyncFreshContent ? ESyncStatus.ESyncStatus_Recurring : ESyncStatus.ESyncStatus_None;
+                    mf.SyncStatus = m_currentOutline.AutomaticallySyncFreshContent ? ESyncStatus.Fresh : ESyncStatus.NoSync;
 
                     mi.Modify();
                     int newJobIndex = this.m_downloadMgr.Add(mf.URL, mf.URL, mf.SrcFilePath);
@@ -902,7 +901,7 @@ namespace MediaManager
                 {
                     if (!string.IsNullOrEmpty(mf.URL) && !mf.Complete)
                     {
-                        mf.SyncStatus = m_currentOutline.AutomaticallySyncFreshContent ? ESyncStatus.ESyncStatus_Recurring : ESyncStatus.ESyncStatus_None;
+                        mf.SyncStatus = m_currentOutline.AutomaticallySyncFreshContent ? ESyncStatus.Fresh : ESyncStatus.NoSync;
                         this.m_downloadMgr.Add(mf.URL, mf.URL, mf.SrcFilePath);
                     }
                 }

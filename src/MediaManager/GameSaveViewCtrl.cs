@@ -6,11 +6,8 @@ using System.Drawing;
 using System.IO;
 using MediaManager.GUI;
 using MediaManager.Dialogs;
-using MediaManager.Engine;
-using MediaManager.Library;
 using Sony.MediaSoftware.Audio;
 using Sony.MediaSoftware.Tools;
-using Sony.MediaSoftware.MediaServer;
 
 namespace MediaManager
 {

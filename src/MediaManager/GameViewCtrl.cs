@@ -12,11 +12,9 @@ using Sony.MediaSoftware.Audio;
 using Sony.MediaSoftware.Tools;
 using log4net;
 
-using MediaManager.Library;
 using MediaManager.Dialogs;
 using MediaManager.GUI;
 using MediaManager.Properties;
-using MediaManager.Utility;
 
 namespace MediaManager
 {

@@ -6,15 +6,11 @@ using System.Data;
 using System.Windows.Forms;
 using System.IO;
 using MediaManager.GUI;
-using MediaManager.IO;
 using MediaManager.Utils;
-using MediaManager.Userdata;
 using MediaManager;
-using MediaManager.Utils.InformationCommands;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Sony.MediaSoftware.Kernel;
-using MediaManager.Playlist;
 using MediaManager.Dialogs;
 
 namespace MediaManager

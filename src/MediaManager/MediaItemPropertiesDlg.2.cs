@@ -13,7 +13,6 @@ using MediaManager.Utils;
 using MediaManager.Properties;
 
 using Sony.MediaSoftware.Tools;
-using MediaDevice;
 
 namespace MediaManager
 {

@@ -3,7 +3,6 @@ namespace MediaManager {
         /// <summary>
         /// Variables the designer automatically creates and manages for me.
         /// </summary>
-        System.ComponentModel.IContainer components = null;
 
         /// <summary>
         /// This is where the interface design is. These functions are tiresome.

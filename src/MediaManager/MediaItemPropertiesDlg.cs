@@ -2,12 +2,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using MediaManager.GUI;
-using MediaManager.Library;
-using MediaManager.Music;
-using MediaManager.TV;
 
-using MediaManager.Library.QX;
-using MediaManager.Library.QX.Common;
 
 namespace MediaManager {
 	public partial class MediaItemPropertiesDlg : SNForm {

@@ -12,9 +12,7 @@ using log4net;
 
 using MediaManager.GUI;
 using MediaManager.Dialogs;
-using Sony.MediaSoftware.Base;
 using Sony.MediaSoftware.Tools;
-using Sony.MediaSoftware.ContentMgt;
 
 namespace MediaManager
 {

@@ -13,21 +13,16 @@ using System.ComponentModel;
 using System.Reflection;
 using System.Threading;
 using System.Text.RegularExpressions;
-using ShellLib;
-using SonicMediaBurnAPI;
 using Sony.MediaSoftware;
 using Sony.MediaSoftware.Kernel;
 using Sony.MediaSoftware.Tools;
 using Sony.MediaSoftware.Audio;
-using Sony.MediaSoftware.Wizards;
 using MediaManager;
 using MediaManager.GUI;
 using MediaManager.Dialogs;
-using MediaManager.Forms;
 using MediaManager.Utils;
-using MediaManager.Burn;
 using MediaManager.Properties;
-using PmmkKernel;
+using static MediaManager.PmmkKernel;
 using log4net;
 using System.Net;
 using System.Net.Cache;
@@ -919,6 +914,21 @@ namespace MediaManager
 			// Do nothing
 		}
 
+
+		/// <summary>
+		/// Creates the CDDB control and its link managers, hooks the control's completion event
+		/// and applies the options, which also requests the language list.
+		/// </summary>
+		private void InitCDDB()
+		{
+			m_cddbControl = new CDDBSMSControl();
+			m_cddbControl.CommandCompleted += RipViewCtrl_CDDBCommandCompleted;
+
+			m_cddbLinkMgr = new CddbSMSLinkMgr();
+			m_cddbLinkMgrAlbumArt = m_cddbLinkMgr as ICddbLinkMgr2_5;
+
+			SetupCDDBOptions();
+		}
 
 		private void SetupCDDBOptions()
 		{

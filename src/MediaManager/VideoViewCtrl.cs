@@ -12,13 +12,10 @@ namespace MediaManager
 	using System.Windows.Forms;
 	using Sony.MediaSoftware.Audio;
 	using Sony.MediaSoftware.Kernel;
-	using Sony.MediaSoftware.UsbMtpDevices;
-	using IMedia = Sony.MediaSoftware.UsbMtpDevices.IMedia;
 	using Sony.MediaSoftware.Tools;
 	using MediaManager.Dialogs;
 	using MediaManager.GUI;
 	using MediaManager.Zoomer;
-	using MediaManager.Forms;
 	#endregion
 
 	/// <summary>

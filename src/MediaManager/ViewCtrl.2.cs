@@ -2,18 +2,7 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
-using MediaManager.Library;
-using MediaManager.Miscellaneous;
-using MediaManager.Options;
-using MediaManager.Platform;
-using MediaManager.Scanner;
-using MediaManager.Library.AlbumArt;
-using MediaManager.GUI.AlbumArt;
-using MediaManager.UserMessages;
-using MediaManager.Preview;
-using MMMenuItem=MediaManager.UserMessages.MMMenuItem;
 using System.Collections.Concurrent;
-using Sony.US.ServiceUtils;
 using MediaManager.Zoomer;
 
 namespace MediaManager

@@ -13,7 +13,6 @@ using MediaManager.GUI;
 using MediaManager.Zoomer;
 using MediaManager.Utils;
 using Sony.MediaSoftware.Tools;
-using Sony.MediaSoftware.Common;
 
 namespace MediaManager
 {

@@ -185,7 +185,7 @@ namespace MediaManager
             }
             // The sync queue icon takes priority over the opaque icon, and both override the DRM
             // icon above.
-            if (mi.SyncStatus != MediaItem.ESyncStatus.FileNotQueued)
+            if (mi.SyncStatus != ESyncStatus.NoSync)
             {
                 imgStatus = Resources.Status_InSyncQueue;
             }

@@ -8,12 +8,7 @@ using System.Security.Cryptography;
 using System.Collections;
 
 using MediaManager.GUI;
-using MediaManager.TagLib;
-using MediaManager.ImageColumn;
-using Interfaces;
-using MediaManager.OpenDatabase;
 using MediaManager.Zoomer;
-using MediaManager.ApplicationDatabase;
 
 #endregion
 

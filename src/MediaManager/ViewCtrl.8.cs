@@ -12,13 +12,8 @@ using System.Threading;
 using System.Windows.Forms;
 
 using log4net;
-using Lucene.Net.Index;
-using Lucene.Net.Search;
 using MediaManager.Dialogs;
 using MediaManager.GUI;
-using MediaManager.Interop;
-using MediaManager.ImageMan;
-using MediaManager.Player;
 using MediaManager.Utils;
 using MediaManager.Zoomer;
 using Sony.MediaSoftware.Tools;

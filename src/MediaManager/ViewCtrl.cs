@@ -10,12 +10,6 @@ using System.Windows.Forms;
 using log4net;
 using MediaManager.Zoomer;
 using MediaManager.GUI;
-using MediaManager.Library;
-using MediaManager.Player;
-using MediaManager.Utility;
-using Sony.MediaSoftware.PortableDevice.FileSystem;
-using Sony.MediaSoftware.PortableDevice.MusicAndVideo;
-using Enumeration = Sony.MediaSoftware.PortableDevice.FileSystem.Enumeration;
 
 namespace MediaManager
 {

@@ -7,12 +7,9 @@ using MediaManager.GUI;
 
 using log4net;
 using System.ComponentModel;
-using MediaManager.PluginBase;
-using MediaManager.Managers;
 
 using Sony.MediaSoftware.Tools;
 using Timer=System.Windows.Forms.Timer;
-using MediaManager.Framework;
 
 
 namespace MediaManager.Dialogs
