@@ -787,7 +787,7 @@ namespace MediaManager
                 {
                     // The device gets the file only when free space exceeds the estimated encoded
                     // size, so a transfer is never started that cannot fit.
-                    Int64 spaceOnDest = (Int64)FeedViewCtrl.GetSpaceOnDest(MainForm.DeviceShadowCtrl.SourcePath);
+                    Int64 spaceOnDest = (Int64)GetSpaceOnDest(MainForm.DeviceShadowCtrl.SourcePath);
                     if (spaceOnDest > mi.EstimateEncodedSize(0))
                     {
                         string[] downloads = { mi.SrcFilePath };

@@ -2344,6 +2344,12 @@ namespace MediaManager {
             ((System.Windows.Forms.ButtonBase)(this.thumbnailButton)).Image = global::MediaManager.Properties.Resources.ThumbnailPlaceholder;
             this.thumbnailButton.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.thumbnailButton.Name = "thumbnailButton";
+            this.thumbnailButton.AllowDrop = true;
+            this.thumbnailButton.Click += new System.EventHandler(this.thumbnailButton_Click);
+            this.thumbnailButton.DragDrop += new System.Windows.Forms.DragEventHandler(this.thumbnailButton_DragDrop);
+            this.thumbnailButton.DragEnter += new System.Windows.Forms.DragEventHandler(this.thumbnailButton_DragEnter);
+            this.thumbnailButton.DragLeave += new System.EventHandler(this.thumbnailButton_DragLeave);
+            this.thumbnailButton.DragOver += new System.Windows.Forms.DragEventHandler(this.thumbnailButton_DragOver);
             this.thumbnailButton.PadTop = 15;
             this.thumbnailButton.TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("thumbnailButton.TextColors")))};

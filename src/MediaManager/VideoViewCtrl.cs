@@ -1190,7 +1190,7 @@ namespace MediaManager
             long totalTransferSize;
 
             // get free space available in bytes
-            long maxTransferSize = GetSpaceOnDest(DestPath);
+            long maxTransferSize = (long)GetSpaceOnDest(DestPath);
 
 			// get list of files to transfer (selected items only), with a limit to keep us from
             // sending more than will fit on the device
