@@ -561,13 +561,13 @@ namespace MediaManager
 								tnCatNext.Checked = branchNode.Checked;
 								if (isDirectory)
 								{
-									tnCatNext.ImageIndex = (int)AppConsts.AppImageIndex.Folder;
-									tnCatNext.SelectedImageIndex = (int)AppConsts.AppImageIndex.Folder;
+									tnCatNext.ImageIndex = (int)EGlyphIndex.Folder;
+									tnCatNext.SelectedImageIndex = (int)EGlyphIndex.Folder;
 								}
 								else
 								{
-									tnCatNext.ImageIndex = (int)AppConsts.AppImageIndex.FolderPlaylist;
-									tnCatNext.SelectedImageIndex = (int)AppConsts.AppImageIndex.FolderPlaylist;
+									tnCatNext.ImageIndex = (int)EGlyphIndex.Playlist;
+									tnCatNext.SelectedImageIndex = (int)EGlyphIndex.Playlist;
 								}
 
 								TreeViewAddNode(tv, branchNode, tnCatNext);
