@@ -910,31 +910,31 @@ namespace MediaManager
                             new SNColumn{
 								Name = "Name", Text = ResourceMgr.Main.Localized("Title"), Width = 200, CheckBoxes = false,
                                 ImageIndex = -1, TextAlignment = ContentAlignment.MiddleLeft,
-                                ActivatedEmbeddedType = EActivatedEmbeddedTypes.ActivatedEmbeddedTypeNone,
+                                ActivatedEmbeddedType = EActivatedEmbeddedTypes.None,
                                 Comparer = new MediaItemNameCompare(), NumericSort = false
                             },
                             new SNColumn{
                                 Name = "Artist", Text = ResourceMgr.Main.Localized("Artist"), Width = 100, CheckBoxes = false, 
                                 ImageIndex = -1, TextAlignment = ContentAlignment.MiddleCenter, 
-                                ActivatedEmbeddedType = EActivatedEmbeddedTypes.ActivatedEmbeddedTypeNone,
+                                ActivatedEmbeddedType = EActivatedEmbeddedTypes.None,
                                 Comparer = new MediaItemArtistCompare(), NumericSort = false
                             },
                             new SNColumn{
                                 Name = "Album", Text = ResourceMgr.Main.Localized("Album"), Width = 100, CheckBoxes = false,
                                 ImageIndex = -1, TextAlignment = ContentAlignment.MiddleCenter,
-                                ActivatedEmbeddedType = EActivatedEmbeddedTypes.ActivatedEmbeddedTypeNone,
+                                ActivatedEmbeddedType = EActivatedEmbeddedTypes.None,
                                 Comparer = new MediaItemAlbumCompare(), NumericSort = false
                             },
                             new SNColumn{
 								Name = "RuntimeString", Text = ResourceMgr.Main.Localized("Length"), Width = 80, CheckBoxes = false, 
                                 ImageIndex = -1, TextAlignment = ContentAlignment.MiddleCenter,
-                                ActivatedEmbeddedType = EActivatedEmbeddedTypes.ActivatedEmbeddedTypeNone,
+                                ActivatedEmbeddedType = EActivatedEmbeddedTypes.None,
                                 Comparer = new MediaItemRuntimeCompare(), NumericSort = false
                             },
                             new SNColumn{
                                 Name = "SrcFileSize", Text = ResourceMgr.Main.Localized("Size"), Width = 80, CheckBoxes = false,
                                 ImageIndex = -1, TextAlignment = ContentAlignment.MiddleCenter,
-                                ActivatedEmbeddedType = EActivatedEmbeddedTypes.ActivatedEmbeddedTypeNone,
+                                ActivatedEmbeddedType = EActivatedEmbeddedTypes.None,
                                 Comparer = new MediaItemEncodedSizeCompare(), NumericSort = false
                             }
                     }

@@ -998,7 +998,7 @@ namespace MediaManager
 
 				SNColumn name = new SNColumn();
 
-				name.ActivatedEmbeddedType = EActivatedEmbeddedTypes.Normal;
+				name.ActivatedEmbeddedType = EActivatedEmbeddedTypes.None;
 				name.CheckBoxes = false;
 				name.ImageIndex = -1;
 				name.Name = "Name";
@@ -1024,7 +1024,7 @@ namespace MediaManager
 				SNColumn stars = new SNColumn();
 				SNColumn writer = new SNColumn();
 
-				name.ActivatedEmbeddedType = EActivatedEmbeddedTypes.Normal;
+				name.ActivatedEmbeddedType = EActivatedEmbeddedTypes.None;
 				name.CheckBoxes = false;
 				name.ImageIndex = -1;
 				name.Name = "Name";
@@ -1034,7 +1034,7 @@ namespace MediaManager
 				name.Width = 200;
                 name.Comparer = new MediaItemNameCompare();
 
-				costPerMinute.ActivatedEmbeddedType = EActivatedEmbeddedTypes.Normal;
+				costPerMinute.ActivatedEmbeddedType = EActivatedEmbeddedTypes.None;
 				costPerMinute.CheckBoxes = false;
 				costPerMinute.ImageIndex = -1;
 				costPerMinute.Name = "RuntimeString";
@@ -1044,7 +1044,7 @@ namespace MediaManager
 				costPerMinute.Width = 80;
                 costPerMinute.Comparer = new MediaItemRuntimeCompare();
 
-				stars.ActivatedEmbeddedType = EActivatedEmbeddedTypes.Normal;
+				stars.ActivatedEmbeddedType = EActivatedEmbeddedTypes.None;
 				stars.CheckBoxes = false;
 				stars.ImageIndex = -1;
 				stars.Name = "LastModifyDateString";
@@ -1054,7 +1054,7 @@ namespace MediaManager
 				stars.Width = 90;
                 stars.Comparer = new MediaItemDateCompare();
 
-				writer.ActivatedEmbeddedType = EActivatedEmbeddedTypes.Normal;
+				writer.ActivatedEmbeddedType = EActivatedEmbeddedTypes.None;
 				writer.CheckBoxes = false;
 				writer.ImageIndex = -1;
 				writer.Name = "SrcFileSize";
