@@ -100,11 +100,11 @@ namespace MediaManager
             this.downloadLabel.Text = ResourceMgr.Main.Localized("MaxItemsToDownload");
             this.downloadLabel.SetBounds(12, 96, 150, 20);
             this.downloadUpDown.SetBounds(170, 96, 60, 20);
-            this.downloadUpDown.Maximum = 999;
+            this.downloadUpDown.Maximum = int.MaxValue;
             this.keepLabel.Text = ResourceMgr.Main.Localized("MaxItemsToKeep");
             this.keepLabel.SetBounds(12, 124, 150, 20);
             this.keepUpDown.SetBounds(170, 124, 60, 20);
-            this.keepUpDown.Maximum = 999;
+            this.keepUpDown.Maximum = int.MaxValue;
             this.syncCheckBox.Text = ResourceMgr.Main.Localized("AutomaticallySyncFreshContent");
             this.syncCheckBox.SetBounds(12, 152, 458, 20);
             this.mailToLabel.SetBounds(12, 180, 458, 20);
