@@ -87,8 +87,8 @@ namespace NPOIReport
             System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(List<ReportSchema>));
             List<ReportSchema> schemas = null;
             ICellStyle ics_Bottom = _workbook.CreateCellStyle();
-            ics_Bottom.BorderBottom = CellBorderType.THIN;
-            ics_Bottom.Alignment = HorizontalAlignment.CENTER;
+            ics_Bottom.BorderBottom = BorderStyle.Thin;
+            ics_Bottom.Alignment = HorizontalAlignment.Center;
 
             // The layout description is always the template path with ".xml" appended. It holds a
             // list of ReportSchema entries, one per sheet to fill.
@@ -132,7 +132,7 @@ namespace NPOIReport
                     {
                         FillStyle fs = (FillStyle)FillStyles[var.Value];
                         cellTemp.CellStyle.FillForegroundColor = (short)fs.ForeColor;
-                        cellTemp.CellStyle.FillPattern = (NPOI.SS.UserModel.FillPatternType)((short)fs.FillPattern);
+                        cellTemp.CellStyle.FillPattern = (NPOI.SS.UserModel.FillPattern)((short)fs.FillPattern);
                         cellTemp.CellStyle.FillBackgroundColor = (short)fs.BgColor;
                     }
 
@@ -156,13 +156,13 @@ namespace NPOIReport
                     // start row.
                     foreach (DataRow dr in data.Tables[schema.SheetName].Rows)
                     {
-                        for (int colIndex = ptDataArea.X; colIndex < columsName.Length; colIndex++)
+                        for (int colIndex = ptDataArea.X; colIndex < ptDataArea.X + columsName.Length; colIndex++)
                         {
                             IRow rowTemp = sheet.GetRow(ptDataArea.Y + rowSkip);
                             if (rowTemp == null) { rowTemp = sheet.CreateRow(ptDataArea.Y + rowSkip); }
                             ICell cellTemp = rowTemp.GetCell(colIndex);
                             if (cellTemp == null) { cellTemp = rowTemp.CreateCell(colIndex); }
-                            cellTemp.SetCellValue(dr[columsName[colIndex]].ToString());
+                            cellTemp.SetCellValue(dr[columsName[colIndex - ptDataArea.X]].ToString());
                             // Every data cell receives the same thin-bottom-border, centred style,
                             // which is created once per call.
                             cellTemp.CellStyle = ics_Bottom;
@@ -188,8 +188,8 @@ namespace NPOIReport
             System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(List<ReportSchema>));
             List<ReportSchema> schemas = null;
             ICellStyle ics_Bottom = _workbook.CreateCellStyle();
-            ics_Bottom.BorderBottom = CellBorderType.THIN;
-            ics_Bottom.Alignment = HorizontalAlignment.CENTER;
+            ics_Bottom.BorderBottom = BorderStyle.Thin;
+            ics_Bottom.Alignment = HorizontalAlignment.Center;
 
             using (FileStream fs = File.Open(this._templateFileName + ".xml", FileMode.Open, FileAccess.Read))
             {
@@ -235,13 +235,13 @@ namespace NPOIReport
                     int rowSkip = 0;
                     foreach (DataRow dr in data.Tables[schema.SheetName].Rows)
                     {
-                        for (int colIndex = ptDataArea.X; colIndex < columsName.Length; colIndex++)
+                        for (int colIndex = ptDataArea.X; colIndex < ptDataArea.X + columsName.Length; colIndex++)
                         {
                             IRow rowTemp = sheet.GetRow(ptDataArea.Y + rowSkip);
                             if (rowTemp == null) { rowTemp = sheet.CreateRow(ptDataArea.Y + rowSkip); }
                             ICell cellTemp = rowTemp.GetCell(colIndex);
                             if (cellTemp == null) { cellTemp = rowTemp.CreateCell(colIndex); }
-                            cellTemp.SetCellValue(dr[columsName[colIndex]].ToString());
+                            cellTemp.SetCellValue(dr[columsName[colIndex - ptDataArea.X]].ToString());
                             cellTemp.CellStyle = ics_Bottom;
                         }
                         rowSkip++;
