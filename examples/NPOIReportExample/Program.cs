@@ -7,7 +7,8 @@ using NPOIReport;
 namespace NPOIReportExample
 {
     // Fills StockReport.xls through its layout StockReport.xls.xml, saves the report, then opens the
-    // report with MyWorkBook (Excel stand-in), reads cells back, marks one and prints it.
+    // report with MyWorkBook (Excel stand-in), reads cells back, marks one, saves a copy and prints
+    // the copy with MyExcel.
     class Program
     {
         static void Main(string[] args)
@@ -39,9 +40,9 @@ namespace NPOIReportExample
             sheet.Cells[8, 2].BackColorIndex = 6;
             string copy = Path.ChangeExtension(report, ".checked.xls");
             book.SaveAs(copy);
-            book.Print();
             book.Quit();
             Console.WriteLine("Marked copy saved: " + copy);
+            MyExcel.Print(copy);
             foreach (string job in Excel._Workbook.PrintLog)
             {
                 Console.WriteLine("Print request: " + job);
