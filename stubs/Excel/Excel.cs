@@ -151,7 +151,6 @@ namespace Excel
 
         public string Name
         {
-            get { return Sheet.SheetName; }
             set { Book.SetSheetName(Book.GetSheetIndex(Sheet), value); }
         }
 
@@ -218,7 +217,6 @@ namespace Excel
 
         public object Value2
         {
-            get { return new DataFormatter().FormatCellValue(Cell); }
             set
             {
                 if (value is double) Cell.SetCellValue((double)value);
