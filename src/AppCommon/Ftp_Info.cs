@@ -1,4 +1,3 @@
-using H2.Attributes;
 using H2.DataBase.Dba;
 using System.Data;
 

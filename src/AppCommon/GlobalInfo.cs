@@ -25,6 +25,10 @@ namespace AppCommon
         public static int m_ButtonNumber;
         public static int m_ButtonLevel;
         public static int m_SesID;
+        /// <summary>
+        /// The logged-in user's id; ErrorTool writes it into each error row.
+        /// </summary>
+        public static string employee_id = string.Empty;
 
         /// <summary>
         /// Reads start_info.txt on every call. The comparison ignores case, so "YES" also counts. A

@@ -8,8 +8,23 @@ using H2.DataBase.Dba;
 
 namespace AppCommon.DataBase
 {
+    public enum SQLBuildType
+    {
+        Oracle
+    }
+
     public class SQLBuilder
     {
+        private SQLBuildType m_build_type = SQLBuildType.Oracle;
+
+        /// <summary>
+        /// Records the dialect the caller wants. Date literals still follow the main database type.
+        /// </summary>
+        public void SetSQLBuildType(SQLBuildType build_type)
+        {
+            m_build_type = build_type;
+        }
+
         /// <summary>
         /// The insert includes primary key and null columns. Nulls are written as the literal null.
         /// The result is empty when the table has no columns.

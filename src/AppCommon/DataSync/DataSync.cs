@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using AppCommon.DataBase;
 using System.Reflection;
-using Data.Models;
 using System.Data;
 using H2.DataBase.Dba;
 using H2.Global;
