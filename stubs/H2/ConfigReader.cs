@@ -13,10 +13,10 @@ namespace H2.Files
         private string m_file_name;
         public StringList datas = new StringList();
 
-        // A relative file name is taken from the working directory.
+        // A relative file name is taken from the program's folder.
         public ConfigReader(string fileName)
         {
-            m_file_name = fileName;
+            m_file_name = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fileName);
         }
 
         // false when the file is missing or can't be read.

@@ -1,10 +1,11 @@
 // Stands in for H2.DataBase.Dba (DbaShort, DataResult, DatabaseType) of the maker's data-access library H2,
 // which ran SQL on the program's main Oracle database. Here the main database is an SQLite file named by the
-// appSettings key "H2.MainDatabase"; the Oracle words the callers use (sysdate, to_date) are adapted to SQLite.
+// appSettings key "H2.MainDatabase" (a relative name is taken from the program's folder); the Oracle words the callers use (sysdate, to_date) are adapted to SQLite.
 using System;
 using System.Configuration;
 using System.Data;
 using System.Globalization;
+using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
@@ -89,7 +90,7 @@ namespace H2.DataBase.Dba
             {
                 throw new ConfigurationErrorsException("The setting H2.MainDatabase (the main database file) is not set.");
             }
-            SqliteConnection conn = new SqliteConnection("Data Source=" + file);
+            SqliteConnection conn = new SqliteConnection("Data Source=" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file));
             conn.Open();
             return conn;
         }

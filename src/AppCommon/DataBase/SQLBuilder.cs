@@ -150,7 +150,7 @@ namespace AppCommon.DataBase
                 if (DbaShort.GetMainDatabaseType() == DatabaseType.OraOleDb)
                 {
                     value = "to_date('{0}','YYYY-MM-DD HH24:MI:SS')";
-                    value = string.Format(value, v.ToString());
+                    value = string.Format(value, ((DateTime)v).ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                 }
                 if (DbaShort.GetMainDatabaseType() == DatabaseType.MsSql)
                 {

@@ -77,7 +77,7 @@ namespace AppCommon.Tools
 
             foreach (DataRow dr_ty in dt_dict_type.Rows)
             {
-                node.Rows.Clear();
+                node = node.Clone();
                 DataRow[] drr = dt.Select("dict_type_id='" + dr_ty[0].ToString() + "'");
                 if (drr != null)
                 {
