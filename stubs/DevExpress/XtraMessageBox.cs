@@ -63,7 +63,7 @@ namespace DevExpress.XtraEditors
                 if (i == args.DefaultButtonIndex)
                 {
                     AcceptButton = button;
-                    ActiveControl = button;
+                    Shown += delegate { button.Select(); };
                 }
             }
             layout.Controls.Add(buttons, 1, 1);
