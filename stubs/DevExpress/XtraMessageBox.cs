@@ -53,6 +53,7 @@ namespace DevExpress.XtraEditors
 
             FlowLayoutPanel buttons = new FlowLayoutPanel();
             buttons.AutoSize = true;
+            buttons.WrapContents = false;
             buttons.Anchor = AnchorStyles.Right;
             for (int i = 0; i < args.Buttons.Length; i++)
             {
