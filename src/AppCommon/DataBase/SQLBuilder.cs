@@ -8,8 +8,23 @@ using H2.DataBase.Dba;
 
 namespace AppCommon.DataBase
 {
+    public enum SQLBuildType
+    {
+        Oracle
+    }
+
     public class SQLBuilder
     {
+        private SQLBuildType m_build_type = SQLBuildType.Oracle;
+
+        /// <summary>
+        /// Records the dialect the caller wants. Date literals still follow the main database type.
+        /// </summary>
+        public void SetSQLBuildType(SQLBuildType build_type)
+        {
+            m_build_type = build_type;
+        }
+
         /// <summary>
         /// The insert includes primary key and null columns. Nulls are written as the literal null.
         /// The result is empty when the table has no columns.
@@ -135,7 +150,7 @@ namespace AppCommon.DataBase
                 if (DbaShort.GetMainDatabaseType() == DatabaseType.OraOleDb)
                 {
                     value = "to_date('{0}','YYYY-MM-DD HH24:MI:SS')";
-                    value = string.Format(value, v.ToString());
+                    value = string.Format(value, ((DateTime)v).ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                 }
                 if (DbaShort.GetMainDatabaseType() == DatabaseType.MsSql)
                 {
