@@ -827,7 +827,7 @@ namespace MediaManager
 						else if (j == m_typeGlyphColumn)
 						{
 							si.ImageIndex = y;
-							si.ImageAlignment = HorizontalAlignment.Center;
+							si.ImageAlignment = ContentAlignment.MiddleCenter;
 						}
 						else if (pis[j] != null)
 						{

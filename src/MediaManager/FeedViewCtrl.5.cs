@@ -189,13 +189,13 @@ namespace MediaManager
                                 // show a different size.
                                 long itemSize = mediaItem.EstimateEncodedSize(encodingRate);
                                 subItem.Text = MessageUtils.FileSizeString((float)itemSize);
-                                subItem.TextAlignment = (int)System.Drawing.ContentAlignment.MiddleRight;
+                                subItem.TextAlignment = System.Drawing.ContentAlignment.MiddleRight;
                             }
                         }
                         else if (j == m_typeGlyphColumn) // Type
                         {
                             subItem.ImageIndex = typeGlyphIndex;
-                            subItem.ImageAlignment = HorizontalAlignment.Center;
+                            subItem.ImageAlignment = System.Drawing.ContentAlignment.MiddleCenter;
                         }
                         else if (itemProps[j] != null)
                         {

@@ -2281,7 +2281,7 @@ namespace MediaManager
 								// bitrate.
 								long modelsize = mi.EstimateEncodedSize( encBitRate );
 								subitem.Text = MessageUtils.FileSizeString( modelsize );
-								subitem.TextAlignment = (int)ContentAlignment.MiddleRight;
+								subitem.TextAlignment = ContentAlignment.MiddleRight;
 							}
 						}
 						else if ( p[j] != null )
