@@ -1,5 +1,5 @@
 using System;
-using Sony.MediaSoftware.Audio.Wave;
+using static Sony.MediaSoftware.Audio.Wave;
 using System.Runtime.InteropServices;
 using MediaManager.Interfaces;
 

@@ -10,7 +10,7 @@ using MediaManager.Dialogs;
 using MediaManager.Library;
 using MediaManager.GUI;
 
-using Sony.MediaSoftware.Tools.ShellHelper;
+using static Sony.MediaSoftware.Tools.ShellHelper;
 
 namespace MediaManager
 {

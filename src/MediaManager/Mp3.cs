@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using Sony.MediaSoftware.Audio.Wave;
+using static Sony.MediaSoftware.Audio.Wave;
 using MediaManager.Interfaces;
 
 namespace MediaManager

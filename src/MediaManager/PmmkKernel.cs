@@ -5,7 +5,7 @@ namespace MediaManager
     using MediaManager.Interfaces;
     using MediaManager.Metadata;
     using MediaManager.Utilities;
-    using Sony.MediaSoftware.Audio.Wave;
+    using static Sony.MediaSoftware.Audio.Wave;
     using Sony.MediaSoftware.Tools;
     using System;
     using System.IO;

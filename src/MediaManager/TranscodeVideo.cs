@@ -4,7 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using Sony.MediaSoftware.Audio.Wave;
+using static Sony.MediaSoftware.Audio.Wave;
 using log4net;
 using MediaManager.GUI;
 

@@ -11,7 +11,7 @@ using System.Net.Cache;
 
 using MediaManager.GUI;
 using MediaManager.Utils;
-using Sony.MediaSoftware.Tools.ShellHelper;
+using static Sony.MediaSoftware.Tools.ShellHelper;
 
 namespace MediaManager.Feeds
 {
