@@ -775,7 +775,7 @@ namespace MediaManager
 
             // When the path has no drive root, as with non-drive device paths, the whole path is
             // used as the root.
-            string root = Path.GetPathRoot(path);
+            string root = FileSystemUtils.GetVolumePathName(path);
             if (string.IsNullOrEmpty(root))
             {
                 root = path;
@@ -1263,7 +1263,7 @@ namespace MediaManager
             for (int i = 0; i < m_drivePaths.Count; ++i)
             {
                 driveNameToolStripMenuItem = new ToolStripMenuItem();
-                string root = Path.GetPathRoot(m_drivePaths[i]);
+                string root = FileSystemUtils.GetVolumePathName(m_drivePaths[i]);
                 // Drive entries are matched by their root. MTP entries are matched by unique ID,
                 // because their paths have no drive root.
                 if (MobileDevice.IsCompatibleDevicePath(root, false))
@@ -1310,7 +1310,7 @@ namespace MediaManager
             }
 
             string path = m_drivePaths[item];
-            string root = Path.GetPathRoot(path);
+            string root = FileSystemUtils.GetVolumePathName(path);
             if (MobileDevice.IsCompatibleDevicePath(root, false))
             {
                 if (string.IsNullOrEmpty(Device.RootPath) || !Device.RootPath.Equals(path))

@@ -164,7 +164,7 @@ namespace MediaManager
                 return string.Empty;
             }
 
-            string rootPath = Path.GetPathRoot(deviceDrivePath);
+            string rootPath = FileSystemUtils.GetVolumePathName(deviceDrivePath);
             string friendlyName = string.Empty;
 
             if (Directory.Exists(rootPath))
@@ -187,7 +187,7 @@ namespace MediaManager
             {
                 if (PortableDevice.DeviceCount > 0)
                 {
-                    string[] sections = deviceDrivePath.Split(new char[] { '\\' });
+                    string[] sections = deviceDrivePath.Split(new char[] { '\\', '/' });
 
                     for (int index = 0; index < PortableDevice.DeviceCount; index++)
                     {
@@ -221,7 +221,7 @@ namespace MediaManager
                 return string.Empty;
             }
 
-            string rootPath = Path.GetPathRoot(deviceDrivePath);
+            string rootPath = FileSystemUtils.GetVolumePathName(deviceDrivePath);
 
             if (Directory.Exists(rootPath))
             {
@@ -242,7 +242,7 @@ namespace MediaManager
             else
             {
                 // convert to <device id hash>-<storage name>
-                string[] sections = deviceDrivePath.Split(new char[] { '\\' });
+                string[] sections = deviceDrivePath.Split(new char[] { '\\', '/' });
 
                 string uniqueID = sections[0] + "-" + sections[1];
                 return uniqueID;
@@ -257,7 +257,7 @@ namespace MediaManager
                 return 0;
             }
 
-            string rootPath = Path.GetPathRoot(deviceDrivePath);
+            string rootPath = FileSystemUtils.GetVolumePathName(deviceDrivePath);
             if (Directory.Exists(rootPath))
             {
                 if (Win32CD.GetDriveType(rootPath) == Win32CD.DriveTypes.DRIVE_REMOVABLE)
@@ -276,7 +276,7 @@ namespace MediaManager
             }
             else if (PortableDevice.DeviceCount > 0)
             {
-                string[] sections = deviceDrivePath.Split(new char[] { '\\' });
+                string[] sections = deviceDrivePath.Split(new char[] { '\\', '/' });
 
                 for (int deviceNum = 0; deviceNum < PortableDevice.DeviceCount; deviceNum++)
                 {
@@ -433,10 +433,10 @@ namespace MediaManager
             friendlyNames = new List<string>();
 
             // Enumerate the drives in our system, skipping the floppy drives A and B
-            string[] drives = Directory.GetLogicalDrives();
+            string[] drives = Win32CD.GetLogicalDrives();
             foreach (string drivePath in drives)
             {
-                if (drivePath[0] > 'B')
+                if (drivePath[0] > 'B' || drivePath[0] == '/')
                 {
                     if (IsCompatibleDevicePath(drivePath, onlyDrivesWithSignatureFolder))
                     {

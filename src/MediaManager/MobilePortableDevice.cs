@@ -74,7 +74,7 @@ namespace MediaManager
             // Refreshed first so DeviceCount, DeviceIDs and DeviceIDHashs describe the devices
             // plugged in now.
             PortableDevice.RefreshPortableDeviceList(string.Empty);
-            string[] drivePart = drivePath.Split(new char[] { '\\' });
+            string[] drivePart = drivePath.Split(new char[] { '\\', '/' });
 
             PortableDevice pd = new PortableDevice();
 
@@ -361,7 +361,7 @@ namespace MediaManager
 
                             if (index == -1)
                             {
-                                string[] drivePart = this.m_rootPath.Split(new char[] { '\\' });
+                                string[] drivePart = this.m_rootPath.Split(new char[] { '\\', '/' });
 
                                 for (int i = 0; i < PortableDevice.DeviceCount; ++i)
                                 {

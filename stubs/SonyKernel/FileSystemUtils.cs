@@ -87,6 +87,16 @@ namespace Sony.MediaSoftware.Kernel
         }
 
         /// <summary>
+        /// The root of the volume that holds the path: the drive folder named by the settings that holds
+        /// it, else the path's own root.
+        /// </summary>
+        public static string GetVolumePathName(string path)
+        {
+            string drive = HostDrives.DriveOf(path, HostDrives.RemovableDrives) ?? HostDrives.DriveOf(path, HostDrives.CDDrives);
+            return drive ?? Path.GetPathRoot(path);
+        }
+
+        /// <summary>
         /// The roots of the CD drives: the folders named by the CD drive setting that exist.
         /// </summary>
         public static string[] FindCDDrives()
