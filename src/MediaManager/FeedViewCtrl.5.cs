@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using MediaManager.GUI;
-using MediaManager.RSS;
+using RSS;
 using MediaManager.Utils;
 using MediaManager.PixToPix;
 using MediaManager.Dialogs;

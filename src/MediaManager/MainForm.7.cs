@@ -33,7 +33,7 @@ namespace MediaManager {
 	using MediaManager.PartnerGui;
 
 	using MediaManager.Discography;
-    using MediaManager.RSS;
+    using RSS;
     
     using Sony.Gcp;
 

@@ -153,7 +153,7 @@ namespace MediaManager.Feeds
                 {
                     // This is where the item belongs to the subscribed document body
 
-                    IEnumerator<RSS.OpmlOutline> eOpmlOutline = m_subscribedOpmlDoc.Body.Items.GetEnumerator();
+                    IEnumerator<RSS.OpmlOutline> eOpmlOutline = System.Linq.Enumerable.Cast<RSS.OpmlOutline>(m_subscribedOpmlDoc.Body.Items).GetEnumerator();
                     // Top-level outlines are matched by title. Only the first match is removed,
                     // and the loop breaks right after Remove so the enumerator is never advanced
                     // over the changed list.
