@@ -66,13 +66,14 @@ namespace RSS
 		}
 
 		/// <summary>
-		/// The title attribute, or Text when the outline has none.
+		/// What the outline is shown and sorted by: Text, which the program sets, or the title
+		/// attribute when Text is empty.
 		/// </summary>
 		[XmlAttribute("title")]
 		[Category("OpmlOutline"), Description("The title of the outline.")]
 		public string Title
 		{
-			get { return string.IsNullOrEmpty(m_title) ? m_text : m_title; }
+			get { return string.IsNullOrEmpty(m_text) ? m_title : m_text; }
 		}
 
 		[XmlAttribute("description")]

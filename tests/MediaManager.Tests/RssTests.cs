@@ -180,7 +180,7 @@ namespace MediaManager.Tests
                 "<?xml version=\"1.0\"?>\n<opml version=\"1.1\"><head><title>Subscribed</title>" +
                 "<dateCreated>Tue, 10 Jun 2003 04:00:00 GMT</dateCreated></head><body>\n" +
                 " <outline text=\"My Feeds\" description=\"Mine\">\n" +
-                "  <outline text=\"zeta\" title=\"Zeta Cast\" type=\"rss\" xmlUrl=\"http://z.invalid/rss\" maxItemsToKeep=\"5\"/>\n" +
+                "  <outline title=\"Zeta Cast\" type=\"rss\" xmlUrl=\"http://z.invalid/rss\" maxItemsToKeep=\"5\"/>\n" +
                 "  <outline text=\"Alpha\" type=\"rss\" xmlUrl=\"http://a.invalid/rss\"/>\n" +
                 "  <outline text=\"Folder\"><outline text=\"Deep\" type=\"link\" url=\"http://d.invalid/x.opml\"/></outline>\n" +
                 " </outline></body></opml>");
@@ -200,7 +200,7 @@ namespace MediaManager.Tests
             Assert.True(zeta.AutomaticallySyncFreshContent);
             Assert.Same(doc, myFeeds.Items[2].Items[0].Document);
 
-            // What the feed screen does: change a feed's settings, add one, sort by title.
+            // What the feed screen does: change a feed's settings, rename one, add one, sort by title.
             List<string> changed = new List<string>();
             doc.Body.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
             DateTime refreshed = new DateTime(2020, 1, 2, 3, 4, 5, DateTimeKind.Utc);
@@ -208,6 +208,7 @@ namespace MediaManager.Tests
             alpha.LastTimeRefreshed = refreshed;
             alpha.MaxItemsToDownload = 3;
             alpha.AutomaticallySyncFreshContent = false;
+            zeta.Text = "Omega";
             OpmlOutline added = new OpmlOutline();
             added.Text = "Beta";
             added.Type = "rss";
@@ -233,7 +234,7 @@ namespace MediaManager.Tests
             Assert.Equal("Tue, 10 Jun 2003 04:00:00 GMT", reloaded.Head.DateCreated);
             OpmlOutline feeds = reloaded.Body.Items[0];
             Assert.Equal("Mine", feeds.Description);
-            Assert.Equal(new[] { "Alpha", "Beta", "Folder", "Zeta Cast" },
+            Assert.Equal(new[] { "Alpha", "Beta", "Folder", "Omega" },
                 new[] { feeds.Items[0].Title, feeds.Items[1].Title, feeds.Items[2].Title, feeds.Items[3].Title });
             OpmlOutline alphaBack = feeds.Items[0];
             Assert.Equal("http://a.invalid/rss", alphaBack.XmlUrl);
