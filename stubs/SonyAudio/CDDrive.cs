@@ -1,5 +1,6 @@
 // Stands in for the maker's audio CD reader in Sony.MediaSoftware.Audio (CDDrive): the disc is a folder named
-// by the CD drive setting (MM_CD_DRIVES) holding TrackNN.cda files; each .cda file is the 44-byte RIFF "CDDA"
+// by the CD drive setting (MM_CD_DRIVES) holding TrackNN.cda files (the audio of a track, for ripping, is
+// TrackNN.wav beside it); each .cda file is the 44-byte RIFF "CDDA"
 // record of its track (track number, first sector, sector count), so the folder's .cda files are the TOC.
 namespace Sony.MediaSoftware.Audio
 {

@@ -3,7 +3,7 @@
  * mp3dec.dll (Mp3.cs), built as libpmmk.so and mapped to both names by <dllmap> in MediaManager's app.config.
  * The kernel, file IO manager and player start and stop; every licence ("Spike") call refuses, so the program
  * keeps its lite feature set; audio and video transcoding hand on to ffmpeg, the video compatibility check to
- * ffprobe; the WPD data-stream helper is a small COM object that asks the stream itself for its object id.
+ * ffprobe (a CD track TrackNN.cda is read from TrackNN.wav beside it); the WPD data-stream helper is a small COM object that asks the stream itself for its object id.
  * Calls with no host here (metadata, encoders, decoders, music analysis, firmware queries, WMDM, DRM,
  * music-ID submission, the market component) return the engine's failure code.
  */
@@ -139,13 +139,17 @@ static const char *last_error = "";
 static HRESULT ffmpeg_convert(const WCHAR *src, const WCHAR *dst, char *const codec[], int ncodec, Progress *progress)
 {
     char *in = utf8(src), *out = utf8(dst);
-    char *argv[32];
+    char *argv[32], *ext = strrchr(in, '.');
     int n = 0, i, rc;
     FILE *pipe_out;
     char line[256];
-    double total = media_seconds(in);
+    double total;
     int cancelled = 0;
     pid_t pid;
+
+    /* A CD track (TrackNN.cda in the CD drive's folder) has its audio in TrackNN.wav beside it. */
+    if (ext && !strcasecmp(ext, ".cda")) strcpy(ext, ".wav");
+    total = media_seconds(in);
 
     argv[n++] = "ffmpeg"; argv[n++] = "-nostdin"; argv[n++] = "-y"; argv[n++] = "-v"; argv[n++] = "error";
     argv[n++] = "-progress"; argv[n++] = "pipe:1"; argv[n++] = "-i"; argv[n++] = in;
