@@ -1,0 +1,186 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using MediaManager;
+using MediaManager.Dialogs;
+using MediaManager.GUI;
+using Xunit;
+
+namespace MediaManager.Tests
+{
+    /// <summary>
+    /// The library view's jobs, run through the text view of the started main form: a root folder
+    /// added and its files listed, sorting, creating and deleting a folder.
+    /// </summary>
+    public class ViewTests : IDisposable
+    {
+        private readonly ProductMainForm m_form;
+        private readonly TextViewCtrl m_view;
+        private readonly string m_root;
+
+        public ViewTests()
+        {
+            m_root = Path.Combine(Path.GetTempPath(), "ViewTests" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(m_root);
+            File.WriteAllText(Path.Combine(m_root, "b.txt"), "bb");
+            File.WriteAllText(Path.Combine(m_root, "a.txt"), "a");
+            File.WriteAllText(Path.Combine(m_root, "c.txt"), "ccc");
+
+            MainForm.LoadAppState(null);
+            m_form = new ProductMainForm(string.Empty);
+            m_form.Show();
+            Pump(() => true);
+            m_view = Find<TextViewCtrl>(m_form);
+            object tab = typeof(MainForm).GetField("textTabButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_form);
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tab, new object[] { EventArgs.Empty });
+            Pump(() => m_view.Visible);
+            m_view.RootFolderPaths = new string[] { m_root };
+            m_view.UpdateState(true);
+        }
+
+        public void Dispose()
+        {
+            m_form.Close();
+            m_form.Dispose();
+            if (Directory.Exists(m_root))
+                Directory.Delete(m_root, true);
+        }
+
+        [Fact]
+        public void RootFolderShowsInTreeAndListsItsFiles()
+        {
+            ListRoot();
+            Assert.Equal(new[] { "a", "b", "c" }, Sorted(ListedNames()));
+        }
+
+        [Fact]
+        public void ColumnClickSortsAndSecondClickReverses()
+        {
+            ListRoot();
+            ClickColumn(0);
+            string[] first = ListedNames();
+            ClickColumn(0);
+            string[] second = ListedNames();
+
+            Assert.True(first.SequenceEqual(Sorted(first)) || first.SequenceEqual(Reversed(Sorted(first))));
+            Assert.Equal(Reversed(first), second);
+        }
+
+        [Fact]
+        public void CreateFolderMakesTheNamedFolder()
+        {
+            ListRoot();
+            Answer<RequestStringDlg>(dlg => { dlg.TextInput = "New Folder"; dlg.DialogResult = DialogResult.OK; });
+            Invoke("createFolderButton_Click");
+
+            Assert.True(Directory.Exists(Path.Combine(m_root, "New Folder")));
+        }
+
+        [Fact]
+        public void DeleteFolderRemovesItAfterConfirming()
+        {
+            string sub = Path.Combine(m_root, "Old");
+            Directory.CreateDirectory(sub);
+            File.WriteAllText(Path.Combine(sub, "d.txt"), "d");
+            m_view.UpdateState(true);
+            Assert.True(m_view.SelectTreeNodeFromPath(sub));
+
+            Answer<SNMessageBoxForm>(box =>
+            {
+                typeof(SNMessageBoxForm).GetField("m_result", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(box, SNMessageBoxResult.Yes);
+                box.DialogResult = DialogResult.Yes;
+            });
+            Invoke("deleteFolderButton_Click");
+            Pump(() => !Directory.Exists(sub));
+
+            Assert.False(Directory.Exists(sub));
+        }
+
+        private void ListRoot()
+        {
+            Assert.True(m_view.SelectTreeNodeFromPath(m_root));
+            Pump(() => m_view.ListView.Items.Count == 3);
+        }
+
+        private string[] ListedNames()
+        {
+            string[] names = new string[m_view.ListView.Items.Count];
+            for (int i = 0; i < names.Length; i++)
+                names[i] = Path.GetFileNameWithoutExtension(((MediaItem)m_view.ListView.Items[i].Tag).SrcFilePath);
+            return names;
+        }
+
+        private void ClickColumn(int column)
+        {
+            typeof(ViewCtrl).GetMethod("listView_ColumnClickedEvent", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(m_view, new object[] { m_view.ListView, new ClickEventArgs(column, -1) });
+            Pump(() => true);
+        }
+
+        private void Invoke(string handler)
+        {
+            typeof(ViewCtrl).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(m_view, new object[] { m_view, EventArgs.Empty });
+            Pump(() => true);
+        }
+
+        /// <summary>Answers the next modal dialog of type T once it shows.</summary>
+        private static void Answer<T>(Action<T> answer) where T : Form
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms)
+                {
+                    if (f is T && f.Visible)
+                    {
+                        timer.Stop();
+                        answer((T)f);
+                        return;
+                    }
+                }
+            };
+            timer.Start();
+        }
+
+        private static void Pump(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(20);
+            do
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            while (!done() && DateTime.Now < end);
+            Application.DoEvents();
+        }
+
+        private static T Find<T>(Control parent) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                T found = c as T ?? Find<T>(c);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        private static string[] Sorted(string[] a)
+        {
+            string[] s = (string[])a.Clone();
+            Array.Sort(s, StringComparer.Ordinal);
+            return s;
+        }
+
+        private static string[] Reversed(string[] a)
+        {
+            string[] r = (string[])a.Clone();
+            Array.Reverse(r);
+            return r;
+        }
+    }
+}
