@@ -45,7 +45,7 @@ namespace MediaManager.GUI
             else if (name.StartsWith("Thumbnail")) size = name.EndsWith("mall") ? 32 : 64;
             else if (name.StartsWith("Action_Button_") || name.StartsWith("TitleBar") || name.StartsWith("Transport_")
                 || name.StartsWith("Transfer_Button_") || name.StartsWith("Feeds_") || name.StartsWith("CheckBox")
-                || name == "ComboButton_Arrow" || name == "Mute" || name == "PlayFullScreen" || name == "TrackThumb" || name == "xfer_anim")
+                || name == "Mute" || name == "PlayFullScreen" || name == "xfer_anim")
                 frames = 4;
             Bitmap bmp = new Bitmap(size * frames, size);
             using (Graphics g = Graphics.FromImage(bmp))
