@@ -216,7 +216,7 @@ namespace MediaManager.GUI
                 return;
             SNPanel frame = m_active || m_borderPanelInactive.BackdropImage == null ? m_borderPanel : m_borderPanelInactive;
             if (frame.BackdropImage != null)
-                SNDraw.Frame(e.Graphics, frame.BackdropImage, 0, ClientRectangle, frame.EdgeLeft, frame.EdgeTop, frame.EdgeRight, frame.EdgeBottom, true);
+                SNDraw.Frame(e.Graphics, frame.BackdropImage, 0, ClientRectangle, frame.EdgeLeft, frame.EdgeTop, frame.EdgeRight, frame.EdgeBottom, true, false);
             else
                 ControlPaint.DrawBorder(e.Graphics, ClientRectangle, ForeColor, ButtonBorderStyle.Solid);
         }

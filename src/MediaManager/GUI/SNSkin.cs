@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
+using System.Collections.Generic;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
+using System.Runtime.CompilerServices;
 using System.Globalization;
 using System.Resources;
 using System.Windows.Forms;
@@ -88,6 +90,12 @@ namespace MediaManager.GUI
         /// <summary>Draws one frame of a strip into dest, keeping the edges unscaled.</summary>
         public static void Frame(Graphics g, Image strip, int frame, Rectangle dest, uint l, uint t, uint r, uint b, bool stretch)
         {
+            Frame(g, strip, frame, dest, l, t, r, b, stretch, true);
+        }
+
+        /// <summary>As above; without fill only the edges are drawn (a window frame around its content).</summary>
+        public static void Frame(Graphics g, Image strip, int frame, Rectangle dest, uint l, uint t, uint r, uint b, bool stretch, bool fill)
+        {
             int count = FrameCount(strip);
             if (count == 0 || dest.Width <= 0 || dest.Height <= 0)
                 return;
@@ -103,21 +111,43 @@ namespace MediaManager.GUI
             int[] sy = { src.Y, src.Y + et, src.Bottom - eb, src.Bottom };
             int[] dx = { dest.X, dest.X + el, dest.Right - er, dest.Right };
             int[] dy = { dest.Y, dest.Y + et, dest.Bottom - eb, dest.Bottom };
-            using (ImageAttributes noBleed = new ImageAttributes())
-            {
-            noBleed.SetWrapMode(WrapMode.TileFlipXY);
             for (int i = 0; i < 3; i++)
                 for (int j = 0; j < 3; j++)
                 {
                     Rectangle d = Rectangle.FromLTRB(dx[i], dy[j], dx[i + 1], dy[j + 1]);
                     Rectangle s = Rectangle.FromLTRB(sx[i], sy[j], sx[i + 1], sy[j + 1]);
-                    if (d.Width <= 0 || d.Height <= 0 || s.Width <= 0 || s.Height <= 0)
-                        continue;
-                    if (d.Size == s.Size)
-                        g.DrawImage(strip, d, s, GraphicsUnit.Pixel);
-                    else
-                        g.DrawImage(strip, d, s.X, s.Y, s.Width, s.Height, GraphicsUnit.Pixel, noBleed);
+                    if (d.Width > 0 && d.Height > 0 && s.Width > 0 && s.Height > 0 && (fill || i != 1 || j != 1))
+                        Piece(g, strip, s, d);
                 }
+        }
+
+        private static readonly ConditionalWeakTable<Image, Dictionary<Rectangle, Bitmap>> s_pieces = new ConditionalWeakTable<Image, Dictionary<Rectangle, Bitmap>>();
+
+        /// <summary>
+        /// Draws part of an image stretched: the part is copied to a bitmap of its own first, so
+        /// the stretch samples that part only (mirrored at its edges), not its neighbours.
+        /// </summary>
+        private static void Piece(Graphics g, Image img, Rectangle src, Rectangle dest)
+        {
+            if (src.Size == dest.Size)
+            {
+                g.DrawImage(img, dest, src, GraphicsUnit.Pixel);
+                return;
+            }
+            Dictionary<Rectangle, Bitmap> cache = s_pieces.GetOrCreateValue(img);
+            Bitmap piece;
+            lock (cache)
+                if (!cache.TryGetValue(src, out piece))
+                {
+                    piece = new Bitmap(src.Width, src.Height);
+                    using (Graphics pg = Graphics.FromImage(piece))
+                        pg.DrawImage(img, new Rectangle(Point.Empty, src.Size), src, GraphicsUnit.Pixel);
+                    cache[src] = piece;
+                }
+            using (ImageAttributes mirror = new ImageAttributes())
+            {
+                mirror.SetWrapMode(WrapMode.TileFlipXY);
+                g.DrawImage(piece, dest, 0, 0, piece.Width, piece.Height, GraphicsUnit.Pixel, mirror);
             }
         }
 
