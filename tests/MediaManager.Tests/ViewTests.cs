@@ -15,6 +15,7 @@ namespace MediaManager.Tests
     /// The library view's jobs, run through the text view of the started main form: a root folder
     /// added and its files listed, sorting, creating and deleting a folder.
     /// </summary>
+    [Collection("GUI")]
     public class ViewTests : IDisposable
     {
         private readonly ProductMainForm m_form;
