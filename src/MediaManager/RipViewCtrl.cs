@@ -1098,8 +1098,8 @@ namespace MediaManager
 					mi.Title = String.Format( ResourceMgr.Main.Localized( "Track_0" ), i );
 					mi.Track = (short)i;
 					mi.Album = m_cddbAlbum;
-					// The track length is in milliseconds.
-					mi.Runtime = (int)m_sourceDrive.GetTrackLength( i ); // Miliseconds
+					// The track length is in milliseconds, the runtime in seconds.
+					mi.Runtime = (int)m_sourceDrive.GetTrackLength( i ) / 1000;
 					if ( m_log.IsInfoEnabled )
 					{
 						m_log.InfoFormat( "Audio Track:{0} start:{1} end:{2} len:{3} sec:{4}"
@@ -1600,7 +1600,7 @@ namespace MediaManager
 
 					lastMI.Track = (short)i;
 					lastMI.Album = m_cddbAlbum;
-					lastMI.Runtime = (int)m_sourceDrive.GetTrackLength( i );
+					lastMI.Runtime = (int)m_sourceDrive.GetTrackLength( i ) / 1000;
 					lastMI.ArePropertiesUpToDate = true;
 
 					if ( m_log.IsInfoEnabled )
