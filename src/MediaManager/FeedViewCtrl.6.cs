@@ -775,7 +775,7 @@ namespace MediaManager
 			{
 				if (treeviewButtonPanel.SelectedTab != directoryButton)
 				{
-					((SNButton)treeviewButtonPanel.SelectedTab).Checked = false;
+					((SNTabButton)treeviewButtonPanel.SelectedTab).Checked = false;
 				}
 			}
 		}

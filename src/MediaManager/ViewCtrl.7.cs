@@ -372,7 +372,7 @@ namespace MediaManager
 		{
 			if (treeviewButtonPanel.SelectedTab != null)
 			{
-				((SNButton)treeviewButtonPanel.SelectedTab).Checked = false;
+				((SNTabButton)treeviewButtonPanel.SelectedTab).Checked = false;
 			}
 		}
 
@@ -380,7 +380,7 @@ namespace MediaManager
 		{
 			if (listviewButtonPanel.SelectedTab != null)
 			{
-				((SNButton)listviewButtonPanel.SelectedTab).Checked = false;
+				((SNTabButton)listviewButtonPanel.SelectedTab).Checked = false;
 			}
 		}
 
