@@ -129,7 +129,7 @@ namespace MediaManager.Tests
         }
 
         /// <summary>Answers the next modal dialog of type T once it shows.</summary>
-        private static void Answer<T>(Action<T> answer) where T : Form
+        internal static void Answer<T>(Action<T> answer) where T : Form
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
             timer.Tick += (s, e) =>
@@ -147,7 +147,7 @@ namespace MediaManager.Tests
             timer.Start();
         }
 
-        private static void Pump(Func<bool> done)
+        internal static void Pump(Func<bool> done)
         {
             DateTime end = DateTime.Now.AddSeconds(20);
             do
@@ -159,7 +159,7 @@ namespace MediaManager.Tests
             Application.DoEvents();
         }
 
-        private static T Find<T>(Control parent) where T : Control
+        internal static T Find<T>(Control parent) where T : Control
         {
             foreach (Control c in parent.Controls)
             {
