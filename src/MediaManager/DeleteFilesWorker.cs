@@ -4,10 +4,7 @@ using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 
-using MediaManager.Configuration;
-using MediaManager.Cache;
 using MediaManager.Dialogs;
-using MediaManager.Library;
 using MediaManager.GUI;
 
 using Sony.MediaSoftware.Tools.ShellHelper;

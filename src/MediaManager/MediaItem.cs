@@ -1453,27 +1453,27 @@ namespace MediaManager
             Document doc = new Document();
             if (!string.IsNullOrEmpty(this.Title))
             {
-                doc.Add(new Field("title", this.Title, Field.Store.NO, Field.Index.TOKENIZED));
+                doc.Add(new TextField("title", this.Title, Field.Store.NO));
             }
             if (!string.IsNullOrEmpty(this.Artist))
             {
-                doc.Add(new Field("artist", this.Artist, Field.Store.NO, Field.Index.TOKENIZED));
+                doc.Add(new TextField("artist", this.Artist, Field.Store.NO));
             }
             if (!string.IsNullOrEmpty(this.Album))
             {
-                doc.Add(new Field("album", this.Album, Field.Store.NO, Field.Index.TOKENIZED));
+                doc.Add(new TextField("album", this.Album, Field.Store.NO));
             }
             if (!string.IsNullOrEmpty(this.Genre))
             {
-                doc.Add(new Field("genre", this.Genre, Field.Store.NO, Field.Index.TOKENIZED));
+                doc.Add(new TextField("genre", this.Genre, Field.Store.NO));
             }
             // The date is added even when empty, since LastModifyDateString returns empty text for
             // a MinValue date.
-            doc.Add(new Field("date", this.LastModifyDateString, Field.Store.NO, Field.Index.TOKENIZED));
-            doc.Add(new Field("fulltext", ToString(), Field.Store.NO, Field.Index.TOKENIZED));
+            doc.Add(new TextField("date", this.LastModifyDateString, Field.Store.NO));
+            doc.Add(new TextField("fulltext", ToString(), Field.Store.NO));
 
             // opaque store, unique id
-            doc.Add(new Field("id", ID, Field.Store.YES, Field.Index.UN_TOKENIZED));
+            doc.Add(new StringField("id", ID, Field.Store.YES));
 
             return doc;
         }

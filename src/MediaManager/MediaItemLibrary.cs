@@ -16,8 +16,11 @@ using Lucene.Net.Analysis;
 using Lucene.Net.Analysis.Standard;
 using Lucene.Net.Documents;
 using Lucene.Net.Index;
-using Lucene.Net.QueryParsers;
+using Lucene.Net.QueryParsers.Classic;
 using Lucene.Net.Search;
+using Lucene.Net.Analysis.Util;
+using Lucene.Net.Util;
+using FSDirectory = Lucene.Net.Store.FSDirectory;
 
 using Perst;
 
@@ -112,9 +115,9 @@ namespace MediaManager
     /// Returns null when the search index directory does not exist yet, or when parsing or
     /// searching throws; callers must handle a null result.
     /// </summary>
-    public Hits FindByFullTextSearch(string textStr)
+    public Document[] FindByFullTextSearch(string textStr)
     {
-      Hits searchHits = null;
+      Document[] searchHits = null;
       try
       {
         // Drops any cached searcher so the IndexSearcher getter below opens a fresh one that sees
@@ -132,11 +135,11 @@ namespace MediaManager
                                        ResourceMgr.Main.Localized("Query_AND"),
                                        ResourceMgr.Main.Localized("Query_NOT"),
                                        ResourceMgr.Main.Localized("Query_TO") };
-        StandardAnalyzer analyzer = new StandardAnalyzer(new string[0]);
-        QueryParser      qp       = new QueryParser("fulltext", analyzer);
+        StandardAnalyzer analyzer = new StandardAnalyzer(LuceneVersion.LUCENE_48, CharArraySet.EMPTY_SET);
+        QueryParser      qp       = new QueryParser(LuceneVersion.LUCENE_48, "fulltext", analyzer);
         // Terms without an operator must all match, so "red car" finds only documents containing
         // both words.
-        qp.SetDefaultOperator(QueryParser.Operator.AND);
+        qp.DefaultOperator = Operator.AND;
 
         // Each token is either a localized operator, rewritten to the Lucene keyword, or a term.
         // Plain terms get a trailing "*" so they match as prefixes; for example "car" becomes
@@ -161,7 +164,12 @@ namespace MediaManager
         // Opening the searcher closes the writer and reader, so pending additions are flushed
         // before the search runs.
         if ( this.IndexSearcher != null )
-          searchHits = this.IndexSearcher.Search(mq);
+        {
+          ScoreDoc[] scoreDocs = this.IndexSearcher.Search(mq, Math.Max(1, this.IndexSearcher.IndexReader.MaxDoc)).ScoreDocs;
+          searchHits = new Document[scoreDocs.Length];
+          for ( int i=0; i<scoreDocs.Length; ++i )
+            searchHits[i] = this.IndexSearcher.Doc(scoreDocs[i].Doc);
+        }
       }
       catch ( Exception ex )
       {
@@ -343,9 +351,8 @@ namespace MediaManager
         try
         {
           Term     item  = new Term("id", mitem.ID);
-          // Opening the reader closes the writer; deletes by the "id" term, so the document must
-          // have been indexed with that field.
-          this.IndexReader.DeleteDocuments(item);
+          // Deletes by the "id" term, so the document must have been indexed with that field.
+          this.IndexWriter.DeleteDocuments(item);
         }
         catch ( Exception ex )
         {
@@ -545,9 +552,9 @@ namespace MediaManager
       if ( m_indexWriter != null )
       {
         if ( m_log.IsInfoEnabled )
-          m_log.InfoFormat("Close Full Text Index - {0} documents.", m_indexWriter.DocCount());
+          m_log.InfoFormat("Close Full Text Index - {0} documents.", m_indexWriter.NumDocs);
 
-        m_indexWriter.Close();
+        m_indexWriter.Dispose();
         m_indexWriter = null;
 
       }
@@ -562,10 +569,10 @@ namespace MediaManager
       if ( m_indexWriter != null )
       {
         if ( m_log.IsInfoEnabled )
-          m_log.InfoFormat("Optimize Full Text Index - {0} documents.", m_indexWriter.DocCount());
+          m_log.InfoFormat("Optimize Full Text Index - {0} documents.", m_indexWriter.NumDocs);
 
-        m_indexWriter.Optimize();
-        m_indexWriter.Close();
+        m_indexWriter.ForceMerge(1);
+        m_indexWriter.Dispose();
         m_indexWriter = null;
       }
     }
@@ -584,15 +591,17 @@ namespace MediaManager
         this.CloseIndexReader();
         if ( m_indexWriter == null )
         {
-          StandardAnalyzer  analyzer    = new StandardAnalyzer(new string[0]);
+          StandardAnalyzer  analyzer    = new StandardAnalyzer(LuceneVersion.LUCENE_48, CharArraySet.EMPTY_SET);
           // A new index is created only when the directory is absent; otherwise documents are
           // appended to the existing index.
           bool              shouldCreate= !Directory.Exists(m_searchIndexPath);  // should create if directory doesn't exist
-          m_indexWriter = new IndexWriter(m_searchIndexPath, analyzer, shouldCreate);
+          IndexWriterConfig config      = new IndexWriterConfig(LuceneVersion.LUCENE_48, analyzer);
+          config.OpenMode = shouldCreate ? OpenMode.CREATE : OpenMode.CREATE_OR_APPEND;
           // High merge factor and buffer sizes make bulk imports fast, at the cost of memory and
           // more segment files until Optimize.
-          m_indexWriter.SetMergeFactor(1000);          
-          m_indexWriter.SetMaxBufferedDocs(1000);
+          config.MergePolicy = new LogDocMergePolicy { MergeFactor = 1000 };
+          config.MaxBufferedDocs = 1000;
+          m_indexWriter = new IndexWriter(FSDirectory.Open(m_searchIndexPath), config);
         }
         return m_indexWriter;
       }
@@ -602,7 +611,7 @@ namespace MediaManager
     {
       if ( m_indexSearcher != null )
       {
-        m_indexSearcher.Close();
+        m_indexSearcher.IndexReader.Dispose();
         m_indexSearcher = null;
       }
     }
@@ -621,7 +630,7 @@ namespace MediaManager
         {
           if ( Directory.Exists(m_searchIndexPath) )
           {
-            m_indexSearcher = new IndexSearcher(m_searchIndexPath);
+            m_indexSearcher = new IndexSearcher(DirectoryReader.Open(FSDirectory.Open(m_searchIndexPath)));
           }
         }
         return m_indexSearcher;
@@ -632,7 +641,7 @@ namespace MediaManager
     {
       if ( m_indexReader != null )
       {
-        m_indexReader.Close();
+        m_indexReader.Dispose();
         m_indexReader = null;
       }
     }
@@ -650,7 +659,7 @@ namespace MediaManager
         {
           if ( Directory.Exists(m_searchIndexPath) )
           {
-            m_indexReader = IndexReader.Open(m_searchIndexPath);
+            m_indexReader = DirectoryReader.Open(FSDirectory.Open(m_searchIndexPath));
           }
         }
         return m_indexReader;

@@ -175,34 +175,34 @@ namespace MediaManager
 			Document document = new Document();
 			if (!string.IsNullOrEmpty(Title))
 			{
-				document.Add(new Field("title", Title, Field.Store.NO, Field.Index.TOKENIZED));
+				document.Add(new TextField("title", Title, Field.Store.NO));
 			}
 			if (!string.IsNullOrEmpty(Artist))
 			{
-				document.Add(new Field("artist", Artist, Field.Store.NO, Field.Index.TOKENIZED));
+				document.Add(new TextField("artist", Artist, Field.Store.NO));
 			}
 			if (!string.IsNullOrEmpty(Album))
 			{
-				document.Add(new Field("album", Album, Field.Store.NO, Field.Index.TOKENIZED));
+				document.Add(new TextField("album", Album, Field.Store.NO));
 			}
 			if (!string.IsNullOrEmpty(Genre))
 			{
-				document.Add(new Field("genre", Genre, Field.Store.NO, Field.Index.TOKENIZED));
+				document.Add(new TextField("genre", Genre, Field.Store.NO));
 			}
-			document.Add(new Field("date", LastModifyDateString, Field.Store.NO, Field.Index.TOKENIZED));
+			document.Add(new TextField("date", LastModifyDateString, Field.Store.NO));
 			if (Year > 0)
 			{
-				document.Add(new Field("year", Year.ToString(), Field.Store.NO, Field.Index.TOKENIZED));
+				document.Add(new TextField("year", Year.ToString(), Field.Store.NO));
 			}
 			if (Track > 0)
 			{
 				// The track is padded to two digits ("03") to match the Name format built in
 				// GetMetadataAndThumbImages.
-				document.Add(new Field("track", Track.ToString("0#"), Field.Store.NO, Field.Index.TOKENIZED));
+				document.Add(new TextField("track", Track.ToString("0#"), Field.Store.NO));
 			}
-			document.Add(new Field("fulltext", ToString(), Field.Store.NO, Field.Index.TOKENIZED));
+			document.Add(new TextField("fulltext", ToString(), Field.Store.NO));
 			// The ID is stored untokenized so it can be matched exactly.
-			document.Add(new Field("id", ID, Field.Store.YES, Field.Index.UN_TOKENIZED));
+			document.Add(new StringField("id", ID, Field.Store.YES));
 			return document;
 		}
 
@@ -1259,17 +1259,17 @@ namespace MediaManager
 				// the kernel.
 				MetadataItem[] metadataItems = new MetadataItem[11];
 
-				metadataItems[0].SetString(MetadataEnum.eMetaTitle, Title);
-				metadataItems[1].SetString(MetadataEnum.eMetaArtist, Artist);
-				metadataItems[2].SetString(MetadataEnum.eMetaAlbum, Album);
-				metadataItems[3].SetString(MetadataEnum.eMetaAlbumArtist, AlbumArtist);
-				metadataItems[4].SetString(MetadataEnum.eMetaGenre, Genre);
-				metadataItems[5].SetInt(MetadataEnum.eMetaTrack, Track);
-				metadataItems[6].SetString(MetadataEnum.eMetaDescription, Description);
-				metadataItems[7].SetString(MetadataEnum.eMetaRating, ResourceMgr.Main.Localized(Rating.ToString()));
-				metadataItems[8].SetString(MetadataEnum.eMetaYear, YearString);
-				metadataItems[9].SetString(MetadataEnum.eMetaGracenoteFileID, GracenoteFileID);
-				metadataItems[10].SetString(MetadataEnum.eMetaGracenoteExtraData, GracenoteExtendedData);
+				metadataItems[0].SetString(MetadataEnum.Title, Title);
+				metadataItems[1].SetString(MetadataEnum.Artist, Artist);
+				metadataItems[2].SetString(MetadataEnum.Album, Album);
+				metadataItems[3].SetString(MetadataEnum.AlbumArtist, AlbumArtist);
+				metadataItems[4].SetString(MetadataEnum.Genre, Genre);
+				metadataItems[5].SetInt(MetadataEnum.Track, Track);
+				metadataItems[6].SetString(MetadataEnum.Description, Description);
+				metadataItems[7].SetString(MetadataEnum.Rating, ResourceMgr.Main.Localized(Rating.ToString()));
+				metadataItems[8].SetString(MetadataEnum.Year, YearString);
+				metadataItems[9].SetString(MetadataEnum.GracenoteFileID, GracenoteFileID);
+				metadataItems[10].SetString(MetadataEnum.GracenoteExtendedData, GracenoteExtendedData);
 
 				if (ThumbImageLarge != null)
 				{

@@ -9,8 +9,6 @@ using log4net;
 using log4net.Config;
 
 using MediaManager.GUI;
-using MediaManager.Forms;
-using MediaManager.Library;
 using MediaManager.Playback;
 
 

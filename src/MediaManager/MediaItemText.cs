@@ -9,7 +9,6 @@ namespace MediaManager
 	using log4net;
 	using MediaManager;
 	using MediaManager.GUI;
-    using MediaManager.UserControls;
     using MediaManager.Utils;
     using Sony.MediaSoftware.Tools;
 

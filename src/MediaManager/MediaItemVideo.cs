@@ -9,7 +9,6 @@ using System.Runtime.InteropServices;
 using log4net;
 
 using MediaManager.GUI;
-using MediaManager.FileManagement;
 using MediaManager.Interfaces;
 using MediaManager.Utils;
 using MediaManager.WpdApi;
@@ -895,39 +894,39 @@ namespace MediaManager
                 // matches these seven entries.
                 MetadataItem[] metadataItem = new MetadataItem[7];
 
-                metadataItem[0].MetadataID = MetadataEnum.METADATA_NAME;
+                metadataItem[0].MetadataID = MetadataEnum.Title;
                 metadataItem[0].textData = new Char[260];
                 Array.Copy(Name.ToCharArray(), metadataItem[0].textData, Name.ToCharArray().Length);
                 metadataItem[0].textCount = Name.ToCharArray().Length;
 
-                metadataItem[1].MetadataID = MetadataEnum.METADATA_YEAR;
+                metadataItem[1].MetadataID = MetadataEnum.Year;
                 metadataItem[1].textData = new Char[260];
                 // The year is written as empty text.
                 metadataItem[1].textCount = 0;
 
-                metadataItem[2].MetadataID = MetadataEnum.METADATA_COMMENT;
+                metadataItem[2].MetadataID = MetadataEnum.Description;
                 metadataItem[2].textData = new Char[260];
                 Array.Copy(this.Description.ToCharArray(), metadataItem[2].textData, this.Description.ToCharArray().Length);
                 metadataItem[2].textCount = this.Description.ToCharArray().Length;
 
                 String ratingString = ResourceMgr.Main.Localized(Rating.ToString());
 
-                metadataItem[3].MetadataID = MetadataEnum.METADATA_RATING;
+                metadataItem[3].MetadataID = MetadataEnum.Rating;
                 metadataItem[3].textData = new Char[260];
                 Array.Copy(ratingString.ToCharArray(), metadataItem[3].textData, ratingString.ToCharArray().Length);
                 metadataItem[3].textCount = ratingString.ToCharArray().Length;
 
-                metadataItem[4].MetadataID = MetadataEnum.METADATA_ARTIST;
+                metadataItem[4].MetadataID = MetadataEnum.Artist;
                 metadataItem[4].textData = new Char[260];
                 Array.Copy(this.Artist.ToCharArray(), metadataItem[4].textData, this.Artist.ToCharArray().Length);
                 metadataItem[4].textCount = this.Artist.ToCharArray().Length;
 
-                metadataItem[5].MetadataID = MetadataEnum.METADATA_GENRE;
+                metadataItem[5].MetadataID = MetadataEnum.Genre;
                 metadataItem[5].textData = new Char[260];
                 Array.Copy(this.Genre.ToCharArray(), metadataItem[5].textData, this.Genre.ToCharArray().Length);
                 metadataItem[5].textCount = this.Genre.ToCharArray().Length;
 
-                metadataItem[6].MetadataID = MetadataEnum.METADATA_TRACK;
+                metadataItem[6].MetadataID = MetadataEnum.Track;
                 metadataItem[6].numericData = EpisodeNumber;
 
                 PmmkKernel.WriteMetadataForFile(filePath, metadataItem, metadataItem.Length);

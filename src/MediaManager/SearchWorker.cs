@@ -9,9 +9,6 @@ using Lucene.Net.Search;
 using Lucene.Net.Documents;
 
 using MediaManager.GUI;
-using MediaManager.Library;
-using MediaManager.Cache;
-using MediaManager.Codec;
 
 namespace MediaManager
 {
@@ -50,15 +47,15 @@ namespace MediaManager
 			{
 				return;
 			}				
-			Hits searchHits=MediaItem.Library.FindByFullTextSearch(m_searchString);
+			Document[] searchHits=MediaItem.Library.FindByFullTextSearch(m_searchString);
 			if (searchHits==null)
 			{
 				return;
 			}
 			ProgressUpdate();
-			for (int idxHits=0; idxHits<searchHits.Length(); ++idxHits)
+			for (int idxHits=0; idxHits<searchHits.Length; ++idxHits)
 			{
-				Document doc=searchHits.Doc(idxHits);
+				Document doc=searchHits[idxHits];
 				MediaItem file=MediaItem.Library.FindByID(doc.Get("id"));
 				// Checked after each hit lookup so a cancelled search stops between items.
 				if (m_status!=EJobStatus.Inprogress)

@@ -3,16 +3,9 @@ using System.Collections;
 using System.IO;
 using System.Windows.Forms;
 
-using MediaManager.CDDB;
-using MediaManager.Configuration;
 using MediaManager.Dialogs;
-using MediaManager.Drm;
-using MediaManager.Cache;
 using MediaManager.GUI;
-using MediaManager.Library;
-using MediaManager.Media;
 using MediaManager.Playback;
-using MediaManager.Picture;
 
 namespace MediaManager
 {

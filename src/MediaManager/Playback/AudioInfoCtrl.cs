@@ -3,7 +3,6 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using MediaManager.Library;
 using MediaManager.GUI;
 using MediaManager.Utils;
 

@@ -2,11 +2,11 @@ namespace MediaManager.Playback
 {
     public enum EPlayerType
     {
-        PhotoPlayer,
-        InternalPlayer,
-        QuickTimePlayer,
-        WindowsMediaPlayer,
-        DirectShowPlayer,
+        Photo,
+        Internal,
+        QTControl,
+        WMPlayer,
+        DShowPlayer,
         /// <summary>
         /// Count is the number of player types, not a player; keep it last.
         /// </summary>

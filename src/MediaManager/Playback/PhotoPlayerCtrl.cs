@@ -5,9 +5,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
-using MediaManager.Framework;
 using MediaManager.GUI;
-using MediaManager.Library;
 using MediaManager.Utils;
 using Image = System.Drawing.Image;
 
@@ -17,7 +15,7 @@ namespace MediaManager.Playback
 {
     public class PhotoPlayerCtrl : UserControl, IPlayer
     {
-        private EPlayerState m_playerState = EPlayerState.Closed;
+        private EPlayerState m_playerState = EPlayerState.Undefined;
 
         private SNButton photoButton;
         private IContainer components;

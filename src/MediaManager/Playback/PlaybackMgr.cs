@@ -3,7 +3,6 @@ using System.IO;
 using System.Runtime.Serialization.Formatters;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
-using Utils;
 using log4net;
 using MediaManager;
 
@@ -559,7 +558,7 @@ namespace MediaManager.Playback
 			if(Player == null 
 				|| Player.PlayerState == EPlayerState.Finished 
 				|| Player.PlayerState == EPlayerState.Stopped 
-				|| Player.PlayerState == EPlayerState.Invalid 
+				|| Player.PlayerState == EPlayerState.Undefined 
 				)
 			{
 				// open the next item

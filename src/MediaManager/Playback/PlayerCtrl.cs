@@ -7,12 +7,7 @@ using System.Runtime.CompilerServices;
 
 using AxWMPLib;
 
-using MediaManager.Configuration;
-using MediaManager.Library;
 using MediaManager.GUI;
-using MediaManager.Authoring;
-using MediaManager.Media;
-using MediaManager.Utility;
 using MediaManager;
 
 using WMPLib;

@@ -6,7 +6,6 @@ using System.Drawing;
 using log4net;
 using MediaManager.GUI;
 using MediaManager;
-using MediaManager.ImageGrabber;
 using MediaManager.Properties;
 
 namespace MediaManager.Playback
