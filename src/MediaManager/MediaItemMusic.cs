@@ -77,7 +77,7 @@ namespace MediaManager
 			}
 			set
 			{
-				Composer = MediaItem.CreateDelimitedString(value);
+				Composer = CreateDelimitedString(value);
 				Modify();
 			}
 		}

@@ -186,7 +186,7 @@ namespace MediaManager
 
 			// The header image must sit beside the index because the page references it by
 			// relative URL.
-			CopyFile.CopyFileAndTimeStamps(headerSrc, headerDest, true);
+			ViewCtrl.CopyFileAndTimeStamps(headerSrc, headerDest, true);
 			
 			// The "*.htm*" pattern also matches the index file written below, because it is
 			// deleted before this scan and recreated after it. The .mht archives are listed in a
