@@ -26,19 +26,12 @@ namespace MediaManager
 
         private Image m_image;
 
+        /// <summary>
+        /// The file stays open until Dispose (GDI+ reads the EXIF block from the file itself).
+        /// </summary>
         public ExifMetadata(string filePath)
         {
-            using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-            {
-                m_image = Image.FromStream(new MemoryStream(ReadAll(fs)), false, false);
-            }
-        }
-
-        private static byte[] ReadAll(Stream s)
-        {
-            MemoryStream ms = new MemoryStream();
-            s.CopyTo(ms);
-            return ms.ToArray();
+            m_image = Image.FromFile(filePath);
         }
 
         private static PropertyItem Find(Image img, int id)
