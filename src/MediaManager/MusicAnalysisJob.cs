@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using log4net;
 using log4net.Config;
 
-using Sony.MediaSoftware.Audio.Wave;
+using static Sony.MediaSoftware.Audio.Wave;
 
 
 namespace MediaManager
