@@ -13,21 +13,29 @@ namespace MediaManager.Tests
 {
     /// <summary>
     /// The media library as the views use it: import of files into media items, the library
-    /// database with its full-text index, and the playlist files.
+    /// database with its full-text index, and the playlist files. As in the program, the library
+    /// database is open throughout.
     /// </summary>
     [Collection("MediaItemLibrary")]
     public class MediaTests : IDisposable
     {
         private readonly string m_dir;
+        private readonly string m_dbPath;
+        private MediaItemLibraryDB m_db;
 
         public MediaTests()
         {
             m_dir = Path.Combine(Path.GetTempPath(), "mm-media-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(m_dir);
+            m_dbPath = Path.Combine(m_dir, "cache", "library.db");
+            m_db = new MediaItemLibraryDB();
+            m_db.Open(m_dbPath);
+            MediaItem.LibraryDB = m_db;
         }
 
         public void Dispose()
         {
+            m_db.Close();
             MediaItem.LibraryDB = new MediaItemLibraryDB();
             try
             {
@@ -145,22 +153,16 @@ namespace MediaManager.Tests
         public void LibraryDBKeepsItemsAcrossAReopen()
         {
             string game = Write(Path.Combine("GAME", "EBOOT.PBP"), BootPackage("Space Race"));
-            string dbPath = Path.Combine(m_dir, "cache", "library.db");
-
-            MediaItemLibraryDB db = new MediaItemLibraryDB();
-            db.Open(dbPath);
-            MediaItem.LibraryDB = db;
             Assert.NotNull(MediaItem.Import(game, true));
-            db.Commit();
-            db.Close();
+            m_db.Commit();
+            m_db.Close();
 
-            MediaItemLibraryDB reopened = new MediaItemLibraryDB();
-            reopened.Open(dbPath);
-            MediaItem found = reopened.Library.FindBySrcFilePath(game);
+            m_db = new MediaItemLibraryDB();
+            m_db.Open(m_dbPath);
+            MediaItem found = m_db.Library.FindBySrcFilePath(game);
             Assert.IsType<MediaItemGame>(found);
             Assert.Equal("Space Race", found.Title);
-            Assert.Equal(1, reopened.Library.Count);
-            reopened.Close();
+            Assert.Single(m_db.Library.Cast<MediaItem>());
         }
 
         [Fact]
@@ -169,20 +171,43 @@ namespace MediaManager.Tests
             string race = Write(Path.Combine("RACE", "EBOOT.PBP"), BootPackage("Space Race"));
             string chess = Write(Path.Combine("CHESS", "EBOOT.PBP"), BootPackage("Chess Club"));
 
-            MediaItemLibraryDB db = new MediaItemLibraryDB();
-            db.Open(Path.Combine(m_dir, "cache", "library.db"));
-            MediaItem.LibraryDB = db;
             MediaItem.Import(race, true);
             MediaItem.Import(chess, true);
 
-            Document[] hits = db.Library.FindByFullTextSearch("Race");
+            Document[] hits = m_db.Library.FindByFullTextSearch("Race");
             Assert.Equal(new[] { race.ToLowerInvariant() }, hits.Select(d => d.Get("id")).ToArray());
-            Assert.Empty(db.Library.FindByFullTextSearch("Space Chess"));
+            Assert.Empty(m_db.Library.FindByFullTextSearch("Space Chess"));
 
             // a removed item leaves the index too
-            db.Library.Remove(db.Library.FindBySrcFilePath(race));
-            Assert.Empty(db.Library.FindByFullTextSearch("race"));
-            db.Close();
+            m_db.Library.Remove(m_db.Library.FindBySrcFilePath(race));
+            Assert.Empty(m_db.Library.FindByFullTextSearch("race"));
+        }
+
+        [Fact]
+        public void BookmarksFileReadsBackWhatItWrites()
+        {
+            // the device's text folder as the product sets it (the test host's product name
+            // selects none)
+            AppState.State.TextFolder = string.Empty;
+            string bookmarks = Write("bookmarks.html",
+                "<!DOCTYPE Bookmark-file-1>\n<TITLE>Bookmarks</TITLE>\n<DL><p>\n" +
+                "    <DT><A HREF=\"http://example.org/news%20page\" ADD_DATE=\"1146746096\" LAST_MODIFIED=\"1146746096\">News &amp; more</A>\n" +
+                "</DL><p>\n");
+            MediaItemCollection items = new MediaItemCollection();
+            MediaItemBookmark.ParseBookmarksHTML(bookmarks, ref items);
+
+            MediaItemBookmark bookmark = Assert.IsType<MediaItemBookmark>(Assert.Single(items.Cast<MediaItem>()));
+            Assert.Equal("News & more", bookmark.Name);
+            Assert.Equal("http://example.org/news page", bookmark.URL);
+            Assert.Equal(new DateTime(2006, 5, 4, 12, 34, 56, DateTimeKind.Utc), bookmark.LastModifyDateUtc);
+
+            string saved = Path.Combine(m_dir, "saved", "bookmarks.html");
+            MediaItemBookmark.SaveBookmarksHTML(saved, ref items);
+            MediaItemCollection reread = new MediaItemCollection();
+            MediaItemBookmark.ParseBookmarksHTML(saved, ref reread);
+            MediaItem again = Assert.Single(reread.Cast<MediaItem>());
+            Assert.Equal(bookmark.ID, again.ID);
+            Assert.Contains("HREF=\"http://example.org/news%20page\" ADD_DATE=\"1146746096\"", File.ReadAllText(saved));
         }
 
         [Fact]
