@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using MediaManager.Dialogs;
 using MediaManager.GUI;
 
-using Sony.MediaSoftware.Tools.ShellHelper;
+using static Sony.MediaSoftware.Tools.ShellHelper;
 
 namespace MediaManager
 {
