@@ -7,8 +7,6 @@ using log4net;
 using log4net.Config;
 
 using static Sony.MediaSoftware.Audio.Wave;
-using Sony.MediaSoftware.Mmlib.Params;
-using Sony.MediaSoftware.Mmlib;
 
 
 namespace MediaManager
