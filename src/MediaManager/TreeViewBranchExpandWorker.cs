@@ -2,8 +2,6 @@ using System.Windows.Forms;
 using System.Threading;
 
 using MediaManager.GUI;
-using MediaManager.Library;
-using MediaManager.Cache;
 using MediaManager.Playback;
 
 namespace MediaManager
