@@ -4,7 +4,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Text;
-using Lucene.Net.Documents;
+using System.Threading;
 using MediaManager;
 using MediaManager.Playback;
 using Xunit;
@@ -174,8 +174,18 @@ namespace MediaManager.Tests
             MediaItem.Import(race, true);
             MediaItem.Import(chess, true);
 
-            Document[] hits = m_db.Library.FindByFullTextSearch("Race");
-            Assert.Equal(new[] { race.ToLowerInvariant() }, hits.Select(d => d.Get("id")).ToArray());
+            // the search box's job: the matching items of the view's type land in its collection
+            MediaItemCollection found = new MediaItemCollection();
+            SearchWorker worker = new SearchWorker("Race", found, typeof(MediaItemGame));
+            using (ManualResetEvent done = new ManualResetEvent(false))
+            {
+                worker.CompleteHandler += job => done.Set();
+                worker.Start();
+                Assert.True(done.WaitOne(30000));
+            }
+            Assert.Equal(EJobStatus.Completed, worker.Status);
+            Assert.Equal(new[] { race.ToLowerInvariant() }, found.Cast<MediaItem>().Select(m => m.ID).ToArray());
+
             Assert.Empty(m_db.Library.FindByFullTextSearch("Space Chess"));
 
             // a removed item leaves the index too
