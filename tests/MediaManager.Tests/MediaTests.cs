@@ -220,6 +220,49 @@ namespace MediaManager.Tests
             Assert.Contains("HREF=\"http://example.org/news%20page\" ADD_DATE=\"1146746096\"", File.ReadAllText(saved));
         }
 
+        /// <summary>
+        /// A PCM wave file of the given length: 8 kHz, 16 bit, mono, silent.
+        /// </summary>
+        private static byte[] Wave(int seconds)
+        {
+            int data = 8000 * 2 * seconds;
+            MemoryStream ms = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(ms);
+            w.Write(Encoding.ASCII.GetBytes("RIFF")); w.Write(36 + data); w.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
+            w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(8000); w.Write(16000); w.Write((short)2); w.Write((short)16);
+            w.Write(Encoding.ASCII.GetBytes("data")); w.Write(data); w.Write(new byte[data]);
+            return ms.ToArray();
+        }
+
+        [Fact]
+        public void PlayerPlaysAWaveFileThroughTheBuiltInPlayer()
+        {
+            string wav = Write("tone.wav", Wave(2));
+            using (PlayerCtrl player = new PlayerCtrl())
+            {
+                player.PlaylistClear();
+                Assert.True(player.PlaylistAdd(wav));
+                player.Play();
+                IPlayer current = PlaybackMgr.Playback.Player;
+                Assert.IsType<InternalPlayer>(current);
+                Assert.Equal(EPlayerState.Playing, current.PlayerState);
+                Assert.Equal(2f, current.Duration, 3);
+
+                player.Pause();
+                Assert.Equal(EPlayerState.Paused, current.PlayerState);
+                float paused = current.Position;
+                Thread.Sleep(200);
+                Assert.Equal(paused, current.Position);
+
+                current.Position = 1.5f;
+                player.Play();
+                Thread.Sleep(700);
+                Assert.Equal(2f, current.Position, 3);
+                Assert.Equal(EPlayerState.Finished, current.PlayerState);
+                player.Stop();
+            }
+        }
+
         [Fact]
         public void PlaylistFilesOpenAndExportSimpleM3UWritesOne()
         {
