@@ -11,7 +11,7 @@ using System.Security.Cryptography;
 using System.Xml.Serialization;
 using MediaManager.Utils;
 using MediaManager.GUI;
-using PmmkKernel;
+using static MediaManager.PmmkKernel;
 
 namespace MediaManager
 {

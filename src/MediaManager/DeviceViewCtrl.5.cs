@@ -1017,7 +1017,7 @@ namespace MediaManager
 		/// <summary>
 		/// Custom Class which constructs the AddMediaItems thread in a way appropriate for connected devices
 		/// </summary>
-		public class AddMediaItemWorkerDevice : AddMediaItemWorker
+		public partial class AddMediaItemWorkerDevice : AddMediaItemWorker
 		{
 			/// <summary>
 			/// Initializes a new instance of the <see cref="AddMediaItemWorkerDevice"/> class.

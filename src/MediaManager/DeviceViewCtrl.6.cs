@@ -17,7 +17,7 @@ namespace MediaManager
         protected delegate string[] StartTransferOfFilesCallback(string[] srcFilePaths, string sourceRoot, string destRoot, bool updateTargetGUI);
 
         #region Add Items
-        public class AddMediaItemWorkerDevice : AddMediaItemWorker
+        public partial class AddMediaItemWorkerDevice : AddMediaItemWorker
         {
             private static readonly ILog m_log = LogManager.GetLogger(typeof(DeviceViewCtrl.AddMediaItemWorkerDevice));
 
@@ -40,7 +40,7 @@ namespace MediaManager
                         string[] subFolderPaths = device.DirectoryGetDirectories(folderPath);
                         foreach (string folder in subFolderPaths)
                         {
-                            if (m_status != JobBase.EJobStatus.Inprogress)
+                            if (m_status != EJobStatus.Inprogress)
                                 return added;
 
                             //skip system and hidden folders
@@ -57,7 +57,7 @@ namespace MediaManager
                                 item = MediaItem.Import(folder);
                             }
                             catch { }
-                            if (item != null && m_status == JobBase.EJobStatus.Inprogress && item is MediaItemFolder)
+                            if (item != null && m_status == EJobStatus.Inprogress && item is MediaItemFolder)
                             {                                
                                 added = true;
                                 lock (m_mediaItems)
@@ -80,7 +80,7 @@ namespace MediaManager
 
                         foreach (string file in allFiles)
                         {
-                            if (m_status != JobBase.EJobStatus.Inprogress)
+                            if (m_status != EJobStatus.Inprogress)
                                 return added;
 
                             string e = Path.GetExtension(file).ToLower();
@@ -106,7 +106,7 @@ namespace MediaManager
                             // another thread while this scan runs.
                             lock (m_mediaItems)
                             {
-                                if (item != null && m_status == JobBase.EJobStatus.Inprogress)
+                                if (item != null && m_status == EJobStatus.Inprogress)
                                 {
                                     if (m_targetType.IsAssignableFrom(item.GetType()) || item is MediaItemPlaylist)
                                     {
@@ -166,7 +166,7 @@ namespace MediaManager
                         string[] subFolderPaths = device.DirectoryGetDirectories(folderPath);
                         foreach (string folder in subFolderPaths)
                         {
-                            if (m_status == JobBase.EJobStatus.Inprogress)
+                            if (m_status == EJobStatus.Inprogress)
                                 added |= AddItemsInDeviceFolder(folder);
                         }
                     }
@@ -187,7 +187,7 @@ namespace MediaManager
                             string playlistFolder = Path.GetDirectoryName(folderPath);
                             foreach (MediaManager.Playback.PlaylistItem item in list)
                             {
-                                if (m_status != JobBase.EJobStatus.Inprogress)
+                                if (m_status != EJobStatus.Inprogress)
                                     return added;
 
                                 ProgressUpdate();
@@ -210,7 +210,7 @@ namespace MediaManager
                                 {
                                     // Playlist entries must match the target type; unlike the
                                     // folder scan, nested playlists are not accepted here.
-                                    if (i != null && m_status == JobBase.EJobStatus.Inprogress
+                                    if (i != null && m_status == EJobStatus.Inprogress
                                         && m_targetType.IsAssignableFrom(i.GetType()))
                                     {
                                         added = true;
@@ -233,7 +233,7 @@ namespace MediaManager
             }
             public override void DoProcess()
             {
-                if (m_status != JobBase.EJobStatus.Inprogress)
+                if (m_status != EJobStatus.Inprogress)
                     return;
 
                 ProgressUpdate();
@@ -350,7 +350,7 @@ namespace MediaManager
 				// remove unsynced
 				for (int i = 0; m_syncMediaFiles != null && i < m_syncMediaFiles.Count; i++)
 				{
-					if (m_status != JobBase.EJobStatus.Inprogress)
+					if (m_status != EJobStatus.Inprogress)
 						break;
 
 					// Progress is the share of entries settled so far; fileCount drops as
@@ -432,7 +432,7 @@ namespace MediaManager
                 // queue transfers that fit on the device
                 for (int i = 0; m_syncMediaFiles != null && i < m_syncMediaFiles.Count; i++)
                 {
-                    if (m_status != JobBase.EJobStatus.Inprogress)
+                    if (m_status != EJobStatus.Inprogress)
                         break;
 
                     ProgressPercentage = mediaFilesToRemove.Count * 100f / fileCount;
@@ -512,7 +512,7 @@ namespace MediaManager
 
                         for (int i = 0; m_syncMediaFiles != null && i < m_syncMediaFiles.Count; i++)
                         {
-                            if (m_status != JobBase.EJobStatus.Inprogress)
+                            if (m_status != EJobStatus.Inprogress)
                                 break;
 
                             MediaFile file = m_syncMediaFiles[i];
@@ -597,7 +597,7 @@ namespace MediaManager
                         {
                             // Cancelling leaves only this category's loop; the photo and video
                             // scans still start and stop on their first fresh item.
-                            if (m_status != JobBase.EJobStatus.Inprogress)
+                            if (m_status != EJobStatus.Inprogress)
                                 break;
 
                             ProgressUpdate();
@@ -626,7 +626,7 @@ namespace MediaManager
                         MediaItem item = MediaItem.Library.FindBySrcFilePath(file);
                         if (item != null && item.FreshContent)
                         {
-                            if (m_status != JobBase.EJobStatus.Inprogress)
+                            if (m_status != EJobStatus.Inprogress)
                                 break;
 
                             ProgressUpdate();
@@ -651,7 +651,7 @@ namespace MediaManager
                         MediaItem item = MediaItem.Library.FindBySrcFilePath(file);
                         if (item != null && item.FreshContent)
                         {
-                            if (m_status != JobBase.EJobStatus.Inprogress)
+                            if (m_status != EJobStatus.Inprogress)
                                 break;
 
                             ProgressUpdate();
@@ -682,7 +682,7 @@ namespace MediaManager
 
                 
                 // remove unsync ed and delete content from sync queue
-                if (m_status == JobBase.EJobStatus.Inprogress)
+                if (m_status == EJobStatus.Inprogress)
                 {
                     foreach (MediaFile f in mediaFilesToRemove)
                     {
@@ -766,7 +766,7 @@ namespace MediaManager
               
                for (int i = 0; i < fileCount; i++)
                {
-                   if (m_status != JobBase.EJobStatus.Inprogress)
+                   if (m_status != EJobStatus.Inprogress)
                        return;
 
                    ProgressPercentage = (i + 1) * 100f / fileCount;

@@ -154,7 +154,7 @@ namespace MediaManager
             EJobStatus ret;
             
             if (m_copyJob == null ||
-                (Status != EJobStatus.New && Status != EJobStatus.Inprogress))
+                (Status != EJobStatus.NotStarted && Status != EJobStatus.Inprogress))
             {
                 return Status;
             }
@@ -417,7 +417,7 @@ namespace MediaManager
                     // The loop below therefore ends on the first Completed, ErrorAbort or
                     // UserAbort.
                     m_status = GetJobStatus();
-                    if (m_status == EJobStatus.Inprogress || m_status == EJobStatus.Paused || m_status == EJobStatus.New || m_status == EJobStatus.Completed)
+                    if (m_status == EJobStatus.Inprogress || m_status == EJobStatus.Paused || m_status == EJobStatus.NotStarted || m_status == EJobStatus.Completed)
                     {
                         // get download progress
                         m_copyJob.GetProgress(out sProgress);
@@ -434,7 +434,7 @@ namespace MediaManager
                         // ThreadInterruptedException handler below.
                         Thread.Sleep(TIME_WAIT_SYNCH_DOWNLOAD);
                     }
-                } while (Status == EJobStatus.Inprogress || Status == EJobStatus.New || Status == EJobStatus.Paused);
+                } while (Status == EJobStatus.Inprogress || Status == EJobStatus.NotStarted || Status == EJobStatus.Paused);
             }
             catch (System.Threading.ThreadInterruptedException)
             {
@@ -500,7 +500,7 @@ namespace MediaManager
                 }
                 
                 // process paused
-                if (Status == EJobStatus.Inprogress || Status == EJobStatus.New)
+                if (Status == EJobStatus.Inprogress || Status == EJobStatus.NotStarted)
                 {
                     m_status = EJobStatus.UserAbort;
                     if (m_copyJob != null)

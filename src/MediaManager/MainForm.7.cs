@@ -39,7 +39,6 @@ namespace MediaManager {
 
     public partial class MainForm : SNForm {
         protected delegate void MediaItemSearchIndexCompletedDelegate();
-        private delegate void UpdateStateDelegate(bool fullUpdate);
 
         private static readonly ILog m_log = LogManager.GetLogger(typeof(MainForm));
         protected static MainForm m_mainForm = null;

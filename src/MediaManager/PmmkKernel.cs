@@ -44,7 +44,7 @@ namespace MediaManager
             /// PSP_STRICT has the same bit as PSP, so the two cannot be told apart once passed to
             /// the engine. The other values are single bits and can be combined.
             /// </summary>
-            UNKNOWN = 0x00000000, PSP_STRICT = PSP, PSP = 0x00000001, SEMC_LEGACY = 0x00000002, WALKMAN = 0x00000004, WALKMAN_STRICT = 0x00000008, SEMC = 0x00000010, SEMC_EMP = 0x00000020,
+            UNKNOWN = 0x00000000, PSP_STRICT = PSP, PSP = 0x00000001, GARDETIX_LEGACY = 0x00000002, WALKMAN = 0x00000004, WALKMAN_STRICT = 0x00000008, GARDETIX = 0x00000010, GARDETIX_EMP = 0x00000020,
         }
         #endregion
 

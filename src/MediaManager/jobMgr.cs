@@ -386,7 +386,7 @@ namespace MediaManager
     {
       for (int j = 0; j < Items.Count; j++)
       {
-        if (Items[j].Status == EJobStatus.Waiting || Items[j].Status == EJobStatus.Paused)
+        if (Items[j].Status == EJobStatus.NotStarted || Items[j].Status == EJobStatus.Paused)
         {
           return Items[j];
         }
@@ -409,7 +409,7 @@ namespace MediaManager
       int activeCount = 0;
       for (int j = 0; j < Items.Count; j++)
       {
-        if (Items[j].Status == EJobStatus.Waiting || Items[j].Status == EJobStatus.Paused)
+        if (Items[j].Status == EJobStatus.NotStarted || Items[j].Status == EJobStatus.Paused)
         {
           if (m_log.IsInfoEnabled) m_log.Info(String.Format("Start Job {0}-{1}", Items[j].ID, Items[j].Name));
           // Each job runs on its own thread, not the pool.
@@ -437,7 +437,7 @@ namespace MediaManager
     {
       for (int j = 0; j < Items.Count; j++)
       {
-        if (Items[j].Status == EJobStatus.Waiting ||
+        if (Items[j].Status == EJobStatus.NotStarted ||
             Items[j].Status == EJobStatus.Inprogress ||
             Items[j].Status == EJobStatus.Completed ||
             Items[j].Status == EJobStatus.UserAbort ||
