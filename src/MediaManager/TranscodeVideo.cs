@@ -1287,4 +1287,163 @@ namespace MediaManager
 		}
 	}
 	#endregion
+
+	#region Video
+	//---------------------------------------------------------------------------
+	/// <summary>
+	/// Converts a video file for the device (VideoEncodingFileExt, .mp4) through the engine's
+	/// video transcoder, with the template picked in the video view.
+	/// </summary>
+	[Serializable]
+	public class TranscodeVideo : TranscodeAudioBase
+	{
+		static readonly ILog m_log = LogManager.GetLogger(typeof(TranscodeVideo));
+
+		// Video bit rates (bits per second) of the templates, in template order.
+		internal static int[] TemplateRates = { 384 * 1000, 768 * 1000, 1024 * 1000, 1536 * 1000 };
+		internal static string[] TemplateNames = { "AVC 320x240 384 kbps", "AVC 320x240 768 kbps", "AVC 480x272 1024 kbps", "AVC 480x272 1536 kbps" };
+
+		// Renderer GUID of the engine's MP4 video writer, and one media type GUID per template.
+		internal static System.Guid GuidRenderer = new System.Guid("5B0C9A3E-8D1F-4E4A-9C71-2E6A1F0D7B21");
+		internal static System.Guid[] GuidTemplates =
+										{
+											new System.Guid("0E6F3B51-2A4C-4D8E-A1B7-3C9D5E7F1A01"),
+											new System.Guid("0E6F3B51-2A4C-4D8E-A1B7-3C9D5E7F1A02"),
+											new System.Guid("0E6F3B51-2A4C-4D8E-A1B7-3C9D5E7F1A03"),
+											new System.Guid("0E6F3B51-2A4C-4D8E-A1B7-3C9D5E7F1A04"),
+										};
+
+		internal static FileIOTemplate[] m_templates;
+		protected override FileIOTemplate[] Templates
+		{
+			get { return m_templates; }
+			set { m_templates = value; }
+		}
+
+		protected override System.Guid RendererGuid
+		{
+			get { return GuidRenderer; }
+		}
+		protected override Guid[] TemplateGuids
+		{
+			get { return GuidTemplates; }
+		}
+		protected override int DefaultTemplateIndex
+		{
+			get { return 1; }
+		}
+
+		public override string TargetFileExt
+		{
+			get { return AppState.State != null ? AppState.State.VideoEncodingFileExt : ".mp4"; }
+		}
+
+		public TranscodeVideo()
+		{
+			if (m_templates == null)
+			{
+				m_templates = new FileIOTemplate[TemplateRates.Length];
+				for (int i = 0; i < TemplateRates.Length; i++)
+				{
+					m_templates[i] = new FileIOTemplate(TemplateNames[i], GuidTemplates[i].ToString(), TemplateRates[i]);
+				}
+			}
+			m_currentTemplateIdx = DefaultTemplateIndex;
+		}
+
+		[Browsable(false)]
+		public override bool CanProcess(string srcPath, string dstPath)
+		{
+			string src = Path.GetExtension(srcPath);
+			string dst = Path.GetExtension(dstPath);
+			if (String.IsNullOrEmpty(src) || String.IsNullOrEmpty(dst))
+				return false;
+			return Array.IndexOf(MediaFile.VideoExtensions, src.ToLowerInvariant()) >= 0
+				&& dst.Equals(TargetFileExt, StringComparison.OrdinalIgnoreCase);
+		}
+
+		public override void DoProcess()
+		{
+			int rc = -100;
+			try
+			{
+				rc = PmmkKernel.TranscodeVideo(SourceFilePath, DestinationFilePath, RendererGuid,
+							TemplateGuids[m_currentTemplateIdx], this, AppState.State.OptimizeVideoEncodingForDevice);
+			}
+			catch (Exception e)
+			{
+				m_log.Error(e.Message, e);
+			}
+			if (rc >= 0)
+			{
+				BytesProcessed = TotalSizeInBytes;
+			}
+			else if (rc == unchecked((int) 0x8004E00C))
+			{
+				m_status = EJobStatus.UserAbort;
+			}
+			else
+			{
+				string error = rc != -100 ? ResourceMgr.Main.Localized(GetError(rc)) : ResourceMgr.Main.Localized("ErrorOccuredDuringEncoding");
+				ErrorMessage = string.Format("{0} {1}", error, SourceFilePath);
+			}
+		}
+	}
+	#endregion
+
+	#region CD rip
+	//---------------------------------------------------------------------------
+	/// <summary>
+	/// Rips a CD track (TrackNN.cda) to the CD rip format (CDRipEncodingFileExt) with the MP3
+	/// templates. Carries the disc and track for the music ID submission, and reads the music
+	/// analysis data (SMFMF) of the new file when music analysis is on.
+	/// </summary>
+	[Serializable]
+	public class TranscodeWAVToFileIO : TranscodeAudioToMP3
+	{
+		[NonSerialized]
+		private object m_cddbDisc;
+		private short m_cddbTrack;
+		private byte[] m_smfmf;
+
+		public object CddbDisc
+		{
+			get { return m_cddbDisc; }
+			set { m_cddbDisc = value; }
+		}
+
+		public short CddbTrack
+		{
+			get { return m_cddbTrack; }
+			set { m_cddbTrack = value; }
+		}
+
+		public byte[] SMFMF
+		{
+			get { return m_smfmf; }
+		}
+
+		public override string TargetFileExt
+		{
+			get { return AppState.State != null ? AppState.State.CDRipEncodingFileExt : ".mp3"; }
+		}
+
+		[Browsable(false)]
+		public override bool CanProcess(string srcPath, string dstPath)
+		{
+			return ".cda".Equals(Path.GetExtension(srcPath), StringComparison.OrdinalIgnoreCase)
+				&& TargetFileExt.Equals(Path.GetExtension(dstPath), StringComparison.OrdinalIgnoreCase);
+		}
+
+		public override void DoProcess()
+		{
+			base.DoProcess();
+			if (Status != EJobStatus.ErrorAbort && Status != EJobStatus.UserAbort &&
+				AppState.State.MusicAnalysisEnabled && File.Exists(DestinationFilePath))
+			{
+				m_smfmf = MusicAnalysisJob.PerformMusicAnalysis(DestinationFilePath, this, 0);
+			}
+		}
+	}
+	#endregion
 }
