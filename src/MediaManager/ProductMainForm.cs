@@ -1,0 +1,215 @@
+using System;
+using System.Windows.Forms;
+using MediaManager.GUI;
+
+namespace MediaManager
+{
+    /// <summary>
+    /// The product's main form: creates the views MainForm leaves to a subclass (device, settings,
+    /// game save, game, bookmark and text) in their panels, and holds the start sequence, which
+    /// uses MainForm's protected statics.
+    /// </summary>
+    public class ProductMainForm : MainForm
+    {
+        private DeviceViewCtrl m_deviceViewCtrl;
+        private SettingsCtrl m_settingsCtrl;
+        private GameSaveViewCtrl m_gameSaveViewCtrl;
+        private GameViewCtrl m_gameViewCtrl;
+        private BookmarkViewCtrl m_bookmarkViewCtrl;
+        private TextViewCtrl m_textViewCtrl;
+
+        public ProductMainForm(string rssFileNamePath)
+            : base(rssFileNamePath)
+        {
+        }
+
+        /// <summary>
+        /// Command line: /uninstall and /update clean up and end; /reset starts with a reset
+        /// configuration; any other argument is a feed file to subscribe to.
+        /// </summary>
+        public static int Run(string[] args)
+        {
+            string rssFile = String.Empty;
+            foreach (string arg in args)
+            {
+                string a = arg.ToLowerInvariant();
+                if (a == "/uninstall" || a == "-uninstall")
+                {
+                    UninstallCleanup();
+                    return 0;
+                }
+                else if (a == "/update" || a == "-update")
+                {
+                    UpdateCleanup();
+                    return 0;
+                }
+                else if (a == "/reset" || a == "-reset")
+                    m_resetConfig = true;
+                else
+                    rssFile = arg;
+            }
+
+            do
+            {
+                RestartApp = false;
+                if (Sony.MediaSoftware.Kernel.ConfigMgrFactory.HasRepositoryBeenInitialized(AppConsts.ConfigRepositoryID))
+                    m_configMgr = Sony.MediaSoftware.Kernel.ConfigMgrFactory.GetInstance(AppConsts.ConfigRepositoryID);
+                LoadAppState(null);
+                CheckLicence();
+
+                using (ProductMainForm form = new ProductMainForm(rssFile))
+                {
+                    Application.Run(form);
+                }
+                rssFile = String.Empty;
+            }
+            while (RestartApp);
+            return 0;
+        }
+
+        /// <summary>
+        /// Asks the engine's licence check for the feature set; only an accepted licence changes
+        /// it, so a refused check leaves the program in its lite set.
+        /// </summary>
+        private static void CheckLicence()
+        {
+            try
+            {
+                int daysLeft = 0;
+                int featureSet = 0;
+                if (PmmkKernel.InitializeSpike(ESpikeProduct.MMM1, Application.ProductName, IntPtr.Zero, IntPtr.Zero, 0))
+                {
+                    ESpikeResults result = PmmkKernel.Spike_SecurityCheck(ref daysLeft, ref featureSet, ESpikeRequest.Fast);
+                    if ((int)result >= 0)
+                        AppState.State.SpikeFeatureSet = featureSet;
+                    PmmkKernel.TerminateSpike();
+                }
+            }
+            catch (Exception e)
+            {
+                LogError("Licence check", e);
+            }
+        }
+
+        private static void LogError(string what, Exception e)
+        {
+            log4net.LogManager.GetLogger(typeof(ProductMainForm)).Error(what, e);
+        }
+
+        /// <summary>
+        /// Creates a view docked in its tab panel.
+        /// </summary>
+        private static T CreateView<T>(Control panel) where T : Control, new()
+        {
+            T view = new T();
+            view.Dock = DockStyle.Fill;
+            panel.Controls.Add(view);
+            return view;
+        }
+
+        public override DeviceViewCtrl DeviceViewCtrl
+        {
+            get
+            {
+                if (m_deviceViewCtrl == null)
+                    m_deviceViewCtrl = CreateView<DeviceViewCtrl>(devicePanel);
+                return m_deviceViewCtrl;
+            }
+        }
+
+        protected override DeviceViewCtrl BackupViewCtrl
+        {
+            get { return backupViewCtrl; }
+        }
+
+        public override SettingsControlBase SettingsCtrl
+        {
+            get
+            {
+                if (m_settingsCtrl == null)
+                    m_settingsCtrl = CreateView<SettingsCtrl>(settingsPanel);
+                return m_settingsCtrl;
+            }
+        }
+
+        protected override GameSaveViewCtrl GameSaveViewCtrl
+        {
+            get
+            {
+                if (m_gameSaveViewCtrl == null)
+                    m_gameSaveViewCtrl = CreateView<GameSaveViewCtrl>(gamesavePanel);
+                return m_gameSaveViewCtrl;
+            }
+        }
+
+        protected override GameViewCtrl GameViewCtrl
+        {
+            get
+            {
+                if (m_gameViewCtrl == null)
+                    m_gameViewCtrl = CreateView<GameViewCtrl>(gamePanel);
+                return m_gameViewCtrl;
+            }
+        }
+
+        protected override BookmarkViewCtrl BookmarkViewCtrl
+        {
+            get
+            {
+                if (m_bookmarkViewCtrl == null)
+                    m_bookmarkViewCtrl = CreateView<BookmarkViewCtrl>(bookmarkPanel);
+                return m_bookmarkViewCtrl;
+            }
+        }
+
+        protected override TextViewCtrl TextViewCtrl
+        {
+            get
+            {
+                if (m_textViewCtrl == null)
+                    m_textViewCtrl = CreateView<TextViewCtrl>(textPanel);
+                return m_textViewCtrl;
+            }
+        }
+
+        protected override void InitViewCtrls()
+        {
+            base.InitViewCtrls();
+            GameSaveViewCtrl.RootFolderPaths = AppState.State.GameSaveFolderPaths;
+            GameViewCtrl.RootFolderPaths = AppState.State.GameFolderPaths;
+            TextViewCtrl.TemplateID = AppState.State.TextEncodingTemplateID;
+        }
+
+        protected override void InitViewCtrlImageLists()
+        {
+            base.InitViewCtrlImageLists();
+            foreach (ViewCtrl view in new ViewCtrl[] { GameSaveViewCtrl, GameViewCtrl, BookmarkViewCtrl, TextViewCtrl })
+            {
+                view.ListViewImageList = listViewImageList;
+                view.TreeViewImageList = treeViewImageList;
+            }
+        }
+
+        protected override void SaveViewCtrlStates()
+        {
+            base.SaveViewCtrlStates();
+            AppState.State.GameSaveFolderPaths = GameSaveViewCtrl.RootFolderPaths;
+            AppState.State.GameFolderPaths = GameViewCtrl.RootFolderPaths;
+        }
+
+        protected override void ShutdownViewCtrls()
+        {
+            base.ShutdownViewCtrls();
+            foreach (ViewCtrl view in new ViewCtrl[] { DeviceViewCtrl, BackupViewCtrl, GameSaveViewCtrl, GameViewCtrl, BookmarkViewCtrl, TextViewCtrl })
+                view.Shutdown();
+        }
+
+        /// <summary>
+        /// Any portable device the device list offers is taken as this product's device.
+        /// </summary>
+        public override bool IsCorrectTypeOfWPDDevice(string deviceIDString)
+        {
+            return true;
+        }
+    }
+}
