@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using System.Threading;
+using MediaManager;
+using Xunit;
+
+namespace MediaManager.Tests
+{
+    /// <summary>
+    /// The job-queue rules as the job queue control drives them through a JobMgr: a paused queue
+    /// starts nothing until resumed, a failed job waits at the end of the list until retried, a
+    /// cancelled job leaves the list.
+    /// </summary>
+    public class JobQueueTests : IDisposable
+    {
+        private readonly string m_dir;
+        private readonly TransferMgr m_mgr;
+
+        public JobQueueTests()
+        {
+            m_dir = Path.Combine(Path.GetTempPath(), "mmjobs-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(m_dir);
+            TransferMgr mgr = null;
+            TransferMgr.Load(Path.Combine(m_dir, "none.state"), ref mgr, null);
+            m_mgr = mgr;
+        }
+
+        public void Dispose()
+        {
+            m_mgr.AbortAll();
+            m_mgr.Clear();
+            try { Directory.Delete(m_dir, true); } catch { }
+        }
+
+        private string Source(string name, int size)
+        {
+            string path = Path.Combine(m_dir, name);
+            File.WriteAllBytes(path, new byte[size]);
+            return path;
+        }
+
+        private static void WaitFor(Func<bool> condition)
+        {
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while (!condition() && DateTime.Now < end)
+                Thread.Sleep(20);
+            Assert.True(condition());
+        }
+
+        [Fact]
+        public void PausedQueueStartsNothingUntilResumed()
+        {
+            string src = Source("a.bin", 100000);
+            string dst = Path.Combine(m_dir, "out", "a.bin");
+            m_mgr.Pause();
+            m_mgr.Add(null, src, dst);
+            m_mgr.StartTopJobs();
+            Thread.Sleep(300);
+            Assert.Equal(EJobStatus.NotStarted, m_mgr.Items[0].Status);
+            Assert.False(File.Exists(dst));
+
+            m_mgr.Resume();
+            WaitFor(() => m_mgr.Items.Count == 0);
+            Assert.Equal(100000, new FileInfo(dst).Length);
+        }
+
+        [Fact]
+        public void FailedJobGoesLastAndRetryRunsItAgain()
+        {
+            // A file where the destination folder should be makes the copy fail when it runs.
+            string blocked = Source("blocked", 1);
+            string dst = Path.Combine(blocked, "d.bin");
+            m_mgr.Pause();
+            m_mgr.Add("failing", Source("d.bin", 5000), dst);
+            m_mgr.Add("second", Source("b.bin", 1000), Path.Combine(m_dir, "out", "b.bin"));
+
+            m_mgr.Resume();
+            WaitFor(() => m_mgr.Items.Count == 1);
+            Assert.Equal("failing", m_mgr.Items[0].ID);
+            Assert.Equal(EJobStatus.ErrorAbort, m_mgr.Items[0].Status);
+            Assert.True(m_mgr.AllJobsFailedWithError());
+
+            File.Delete(blocked);
+            lock (m_mgr.SyncRoot)
+            {
+                Assert.True(m_mgr.Retry(0));
+            }
+            m_mgr.StartTopJobs();
+            WaitFor(() => m_mgr.Items.Count == 0);
+            Assert.Equal(5000, new FileInfo(dst).Length);
+        }
+
+        [Fact]
+        public void CancelledJobLeavesTheQueue()
+        {
+            m_mgr.Pause();
+            m_mgr.Add("x", Source("c.bin", 1000), Path.Combine(m_dir, "out", "c.bin"));
+            IJob job = m_mgr.Items[0];
+            m_mgr.Remove(job);
+            Assert.Equal(0, m_mgr.Items.Count);
+            Assert.Equal(EJobStatus.UserAbort, job.Status);
+        }
+    }
+}

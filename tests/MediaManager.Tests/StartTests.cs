@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using MediaManager;
+using Xunit;
+
+namespace MediaManager.Tests
+{
+    /// <summary>
+    /// Starts the main form as the program's start does and checks that every tab shows its view,
+    /// then closes it and checks the state was saved.
+    /// </summary>
+    public class StartTests
+    {
+        private static readonly string[,] TabViews =
+        {
+            { "musicPanel", "MusicViewCtrl" }, { "cdripPanel", "RipViewCtrl" }, { "photoPanel", "PhotoViewCtrl" },
+            { "videoPanel", "VideoViewCtrl" }, { "feedPanel", "FeedViewCtrl" }, { "backupPanel", "DeviceViewCtrl" },
+            { "bookmarkPanel", "BookmarkViewCtrl" }, { "textPanel", "TextViewCtrl" }, { "gamesavePanel", "GameSaveViewCtrl" },
+            { "gamePanel", "GameViewCtrl" }, { "settingsPanel", "SettingsCtrl" }, { "devicePanel", "DeviceViewCtrl" },
+        };
+
+        [Fact]
+        public void MainFormOpensWithEveryTabsViewAndSavesOnClose()
+        {
+            MainForm.LoadAppState(null);
+
+            ProductMainForm form = new ProductMainForm(string.Empty);
+            try
+            {
+                form.Show();
+                Application.DoEvents();
+
+                for (int i = 0; i < TabViews.GetLength(0); i++)
+                {
+                    FieldInfo field = typeof(MainForm).GetField(TabViews[i, 0], BindingFlags.Instance | BindingFlags.NonPublic);
+                    Control panel = (Control)field.GetValue(form);
+                    bool found = false;
+                    foreach (Control child in panel.Controls)
+                        found |= child.GetType().Name == TabViews[i, 1];
+                    Assert.True(found, TabViews[i, 0] + " lacks its " + TabViews[i, 1]);
+                }
+
+                AppState.State.SyncOnConnect = !AppState.State.SyncOnConnect;
+                bool changed = AppState.State.SyncOnConnect;
+                form.Close();
+                Application.DoEvents();
+
+                MainForm.LoadAppState(null);
+                Assert.Equal(changed, AppState.State.SyncOnConnect);
+            }
+            finally
+            {
+                form.Dispose();
+            }
+        }
+    }
+}
