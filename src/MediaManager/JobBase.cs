@@ -249,7 +249,7 @@ namespace MediaManager
     /// <summary>
     /// Blocks until the GUI thread has run the delegate; throws when no context was supplied.
     /// </summary>
-    public object DoUIInvoke(Delegate uiDelegate, object[] args)
+    public object DoUIInvoke(Delegate uiDelegate, params object[] args)
     {
         if (m_delegateContext != null)
         {
