@@ -5,38 +5,22 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Reflection;
 
-using SMS.Library;
-using SMS.GameLauncher;
-using SMS.GameSampler;
 
 using PortableDeviceApiLib;
 using IPortableDeviceManager = PortableDeviceApiLib.IPortableDeviceManager;
-using TranslationDevice   = SMS.TranslationDevice.TranslationDevice;
-using TranslationInfoView = SMS.TranslationDevice.TranslationInfoView;
 
 using MediaManager;
 using MediaManager.GUI;
 using MediaManager.WpdApi;
-using MediaManager.Subsystems;
-using MediaManager.Images.ImageFormatter;
-using MediaManager.Library;
-using MediaManager.Library.Tasks;
-using MediaManager.UPnP;
 using MediaManager.Utils;
-using MediaManager.GameSample;
-using MediaManager.GameSampler;
-using MediaManager.ExternalDevice;
-using MediaManager.GameIndexer;
 using MediaManager.Feeds;
 using MediaManager.Properties;
 using Win32=MediaManager.Utils.Win32;
-using MediaManager.WebRequest;
 using ResourceMgr=MediaManager.GUI.ResourceMgr;
 
 using log4net;
 using Microsoft.Win32;
 
-using Port = SMS.GameLauncher.Port;
 
 using RssCacheMgr = RSS.RssCacheMgr;
 using RssItem = RSS.RssItem;

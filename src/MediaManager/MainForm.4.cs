@@ -7,15 +7,7 @@ namespace MediaManager
   using System.Threading;
 
   using MediaManager.GUI;
-  using MediaManager.MsDevice;
-  using MediaManager.Music;
-  using MediaManager.Mtp;
-  using MediaManager.Platform;
-  using MediaManager.Preferences;
-  using MediaManager.Update;
-  using MediaManager.Video;
 
-  using Device = MediaManager.Library.Device;
 
 
   public partial class MainForm : MediaManager.GUI.SNForm

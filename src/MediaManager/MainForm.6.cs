@@ -6,16 +6,10 @@ using System.Windows.Forms;
 using System.Threading;
 using log4net;
 using MediaManager;
-using MediaManager.Jobs;
-using MediaManager.Library;
-using MediaManager.Playlists;
 using MediaManager.Playback;
-using MediaManager.DeviceManager;
 using MediaManager.GUI;
 using MediaManager.Dialogs;
 using Sony.MediaSoftware.Audio;
-using Sony.MediaSoftware.BurnDrive;
-using Sony.MediaSoftware.MediaInfo;
 using Sony.MediaSoftware.Tools;
 
 #pragma warning restore 612

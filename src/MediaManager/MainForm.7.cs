@@ -19,23 +19,9 @@ namespace MediaManager {
 	using Sony.MediaSoftware.Kernel;
 	
 	using MediaManager.GUI;
-    using MediaManager.Library;
-    using MediaManager.Media;
-    using MediaManager.CDManager;
-    using MediaManager.CDRBurner;
-    using MediaManager.Utility;
-    using MediaManager.Df;
-	using MediaManager.DeviceManager;
-    using MediaManager.DeviceInfo;
-    using MediaManager.DeviceTransport;
-	using MediaManager.Mtp;
-    using MediaManager.Upnp;
-	using MediaManager.PartnerGui;
 
-	using MediaManager.Discography;
     using MediaManager.RSS;
     
-    using Sony.Gcp;
 
     public partial class MainForm : SNForm {
         protected delegate void MediaItemSearchIndexCompletedDelegate();

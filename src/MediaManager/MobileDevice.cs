@@ -13,7 +13,6 @@ using MediaManager.WpdApi;
 using Sony.MediaSoftware;
 using Sony.MediaSoftware.Audio;
 using Sony.MediaSoftware.Kernel;
-using Sony.MediaSoftware.Video;
 using Perst;
 #endregion
 

@@ -3,7 +3,6 @@ using Sony.MediaSoftware.Tools;
 namespace MediaManager
 {
     using MediaManager.Interfaces;
-    using MediaManager.Metadata;
     using MediaManager.Utilities;
     using Sony.MediaSoftware.Audio.Wave;
     using Sony.MediaSoftware.Tools;

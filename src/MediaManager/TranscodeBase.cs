@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.ComponentModel;
 
-using MediaManager.Library;
 using log4net;
 
 namespace MediaManager

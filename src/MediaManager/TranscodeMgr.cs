@@ -4,7 +4,6 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using MediaManager.GUI;
-using Utils;
 using log4net;
 
 namespace MediaManager

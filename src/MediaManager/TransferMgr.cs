@@ -6,7 +6,6 @@ using log4net;
 using MediaManager;
 using MediaManager.Transfer;
 using MediaManager.GUI;
-using MediaManager.MTP;
 
 namespace MediaManager
 {

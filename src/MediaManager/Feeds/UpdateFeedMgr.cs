@@ -4,7 +4,6 @@ using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 
 using MediaManager.GUI;
-using MediaManager.Library;
 
 namespace MediaManager.Feeds
 {
