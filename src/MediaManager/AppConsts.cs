@@ -41,6 +41,7 @@ namespace MediaManager
         /// </summary>
         public static int LiteFeatureSet = (1 << 4);
         public static int NoMusicFeatureSetFlag = (1 << 0);
+        public static int OneMeg = 1024 * 1024;
         public static string[] SensingMusicExtensions = new string[] { ".mp3",".mp4" };
 
         /// <summary>

@@ -17,7 +17,7 @@ using MediaManager.Framework;
 
 namespace MediaManager.Dialogs
 {
-	public class FlickrRssFeedDlg : SNForm, ICustomFeedDialog
+	public partial class FlickrRssFeedDlg : SNForm, ICustomFeedDialog
 	{
 		/// <summary>
 		/// The tag parameter is written with its "=", while the user ID parameter names get "="

@@ -460,7 +460,7 @@ namespace MediaManager.Feeds
                                                 mediaItem = new MediaItemVideo();
                                                 mediaFile = new MediaFile(fileName, enclosure.Url);
                                                 mediaFile.Size = enclosure.Length;
-                                                mediaFile.SyncStatus = isPreFresh ? ESyncStatus.Fresh : ESyncStatus.Content;
+                                                mediaFile.SyncStatus = isPreFresh ? ESyncStatus.Fresh : ESyncStatus.NoSync;
                                                 mediaItem.MediaFiles.Add(mediaFile);
                                                 mediaItem.Runtime = (int)item.Duration.TotalSeconds;
                                                 mediaItem.ArePropertiesUpToDate = true;
@@ -543,7 +543,7 @@ namespace MediaManager.Feeds
                                                 mediaItem = new MediaItemMusic();
                                                 mediaFile = new MediaFile(fileName, enclosure.Url);
                                                 mediaFile.Size = enclosure.Length;
-                                                mediaFile.SyncStatus = isPreFresh ? ESyncStatus.Fresh : ESyncStatus.Content;
+                                                mediaFile.SyncStatus = isPreFresh ? ESyncStatus.Fresh : ESyncStatus.NoSync;
                                                 mediaItem.MediaFiles.Add(mediaFile);
                                                 mediaItem.Runtime = (int)item.Duration.TotalSeconds;
                                                 mediaItem.ArePropertiesUpToDate = true;
@@ -591,7 +591,7 @@ namespace MediaManager.Feeds
                                                 mediaItem = new MediaItemPhoto();
                                                 mediaFile = new MediaFile(fileName, enclosure.Url);
                                                 mediaFile.Size = enclosure.Length;
-                                                mediaFile.SyncStatus = isPreFresh ? ESyncStatus.Fresh : ESyncStatus.Content;
+                                                mediaFile.SyncStatus = isPreFresh ? ESyncStatus.Fresh : ESyncStatus.NoSync;
                                                 mediaItem.MediaFiles.Add(mediaFile);
                                             }
                                             isMediaFile = true;
