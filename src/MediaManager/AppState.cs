@@ -750,7 +750,7 @@ namespace MediaManager
                 string recordedTvPath = Path.Combine ( myPicturePath.ToString() , "Recorded TV" );
                 if ( !Directory.Exists( recordedTvPath ) )
                     recordedTvPath = Path.Combine ( Directory.GetParent ( myMoviePath.ToString() ).FullName , "Recorded TV" );
-                RegistryKey wmcKey = Registry.LocalMachine.OpenSubKey( @"\SOFTWARE\Microsoft\Windows\CurrentVersion\Media Center\Service\Recording" );
+                RegistryKey wmcKey = Registry.LocalMachine.OpenSubKey( @"SOFTWARE\Microsoft\Windows\CurrentVersion\Media Center\Service\Recording" );
                 if ( wmcKey != null )
                     recordedTvPath = ( string )wmcKey.GetValue( "RecordPath", recordedTvPath );
                 // AllowTiVo is still at its field default here, because the constructor runs

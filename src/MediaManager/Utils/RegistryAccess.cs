@@ -7,6 +7,7 @@ namespace MediaManager.Utils
     /// Reads and writes the program's values under
     /// HKEY_CURRENT_USER\Software\&lt;CompanyName&gt;\&lt;ApplicationName&gt;\&lt;VersionNum&gt;.
     /// </summary>
+    [Serializable]
     public class RegistryAccess
     {
         private string m_companyName = String.Empty;
