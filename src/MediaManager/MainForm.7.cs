@@ -20,7 +20,7 @@ namespace MediaManager {
 	
 	using MediaManager.GUI;
 
-    using MediaManager.RSS;
+    using RSS;
     
 
     public partial class MainForm : SNForm {
