@@ -10,7 +10,9 @@ namespace Sony.MediaSoftware.Tools
 
     public static class NativeWin32
     {
-        public const int WM_CLOSE = 0x0010;
+        /// <summary>Private message asking a running instance to quit (the main form's WM_CUSTOM_QUIT); the
+        /// form answers it with Close(), which itself sends the system WM_CLOSE (0x0010).</summary>
+        public const int WM_CLOSE = 0x040B;
         public const int WM_COPYDATA = 0x004A;
         public const int WM_HELP = 0x0053;
         public const int WM_POWERBROADCAST = 0x0218;
