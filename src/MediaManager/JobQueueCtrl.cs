@@ -87,19 +87,19 @@ namespace MediaManager
         public TranscodeMgr TranscodeMgr
         {
             get { return m_transcodeMgr; }
-            set { m_transcodeMgr = (TranscodeMgr)Attach(m_transcodeMgr, value); }
+            set { Detach(m_transcodeMgr); m_transcodeMgr = value; Attach(value); }
         }
 
         public TransferMgr TransferMgr
         {
             get { return m_transferMgr; }
-            set { m_transferMgr = (TransferMgr)Attach(m_transferMgr, value); }
+            set { Detach(m_transferMgr); m_transferMgr = value; Attach(value); }
         }
 
         public DownloadMgr DownloadMgr
         {
             get { return m_downloadMgr; }
-            set { m_downloadMgr = (DownloadMgr)Attach(m_downloadMgr, value); }
+            set { Detach(m_downloadMgr); m_downloadMgr = value; Attach(value); }
         }
 
         /// <summary>
@@ -250,21 +250,24 @@ namespace MediaManager
             }
         }
 
-        private JobMgr Attach(JobMgr oldMgr, JobMgr newMgr)
+        private void Detach(JobMgr mgr)
         {
-            if (oldMgr != null)
+            if (mgr != null)
             {
-                oldMgr.JobMgrChanged -= new EventHandler(JobMgr_Changed);
-                oldMgr.JobMgrCompleted -= new EventHandler(JobMgr_Changed);
+                mgr.JobMgrChanged -= new EventHandler(JobMgr_Changed);
+                mgr.JobMgrCompleted -= new EventHandler(JobMgr_Changed);
             }
-            if (newMgr != null)
+        }
+
+        private void Attach(JobMgr mgr)
+        {
+            if (mgr != null)
             {
-                newMgr.JobMgrChanged += new EventHandler(JobMgr_Changed);
-                newMgr.JobMgrCompleted += new EventHandler(JobMgr_Changed);
+                mgr.JobMgrChanged += new EventHandler(JobMgr_Changed);
+                mgr.JobMgrCompleted += new EventHandler(JobMgr_Changed);
             }
             if (IsHandleCreated)
                 RefreshJobList();
-            return newMgr;
         }
 
         private void JobMgr_Changed(object sender, EventArgs e)

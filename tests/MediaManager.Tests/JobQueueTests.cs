@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
 using System.Threading;
 using MediaManager;
 using Xunit;
@@ -97,8 +99,45 @@ namespace MediaManager.Tests
             m_mgr.Add("x", Source("c.bin", 1000), Path.Combine(m_dir, "out", "c.bin"));
             IJob job = m_mgr.Items[0];
             m_mgr.Remove(job);
-            Assert.Equal(0, m_mgr.Items.Count);
+            Assert.Empty(m_mgr.Items);
             Assert.Equal(EJobStatus.UserAbort, job.Status);
+        }
+
+        [Fact]
+        public void QueueControlListsJobsAndCancelsTheSelectedOne()
+        {
+            m_mgr.Pause();
+            m_mgr.Add("first", Source("e.bin", 1000), Path.Combine(m_dir, "out", "e.bin"));
+            m_mgr.Add("second", Source("f.bin", 1000), Path.Combine(m_dir, "out", "f.bin"));
+            using (Form form = new Form())
+            {
+                JobQueueCtrl queue = new JobQueueCtrl();
+                form.Controls.Add(queue);
+                form.Show();
+                queue.TransferMgr = m_mgr;
+                Application.DoEvents();
+
+                Assert.Equal(2, queue.JobCount);
+                Assert.True(queue.BackgroundJobsExist);
+                ListView list = (ListView)Field(queue, "jobListView");
+                Assert.Equal("e.bin", list.Items[0].Text);
+                Assert.Equal("f.bin", list.Items[1].Text);
+
+                list.Items[1].Selected = true;
+                ((Button)Field(queue, "cancelButton")).PerformClick();
+                Assert.Single(m_mgr.Items);
+                Assert.Equal("first", m_mgr.Items[0].ID);
+                Assert.Single(list.Items);
+
+                ((Button)Field(queue, "resumeButton")).PerformClick();
+                WaitFor(() => m_mgr.Items.Count == 0);
+                Assert.False(queue.BackgroundJobsExist);
+            }
+        }
+
+        private static object Field(object target, string name)
+        {
+            return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
         }
     }
 }
