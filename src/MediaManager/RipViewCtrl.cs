@@ -82,7 +82,7 @@ namespace MediaManager
 
 			if ( m_cddbLinkMgr != null ) m_cddbLinkMgr.Shutdown();
 			if ( m_cddbControl != null ) m_cddbControl.Shutdown();
-			if ( m_cddbMusicIDSubmitActive ) GracenoteMusicIDSubmit.Shutdown();
+			if ( m_cddbMusicIDSubmitActive && GracenoteMusicIDSubmit != null ) GracenoteMusicIDSubmit.Shutdown();
 		}
 
 
