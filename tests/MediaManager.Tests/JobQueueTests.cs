@@ -13,6 +13,7 @@ namespace MediaManager.Tests
     /// starts nothing until resumed, a failed job waits at the end of the list until retried, a
     /// cancelled job leaves the list.
     /// </summary>
+    [Collection("GUI")]
     public class JobQueueTests : IDisposable
     {
         private readonly string m_dir;

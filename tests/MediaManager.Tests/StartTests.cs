@@ -11,6 +11,7 @@ namespace MediaManager.Tests
     /// Starts the main form as the program's start does and checks that every tab shows its view,
     /// then closes it and checks the state was saved.
     /// </summary>
+    [Collection("GUI")]
     public class StartTests
     {
         private static readonly string[,] TabViews =
