@@ -38,7 +38,7 @@ namespace MediaManager
                         string[] subFolderPaths = device.DirectoryGetDirectories(folderPath);
                         foreach (string folder in subFolderPaths)
                         {
-                            if (m_status != JobBase.EJobStatus.Inprogress)
+                            if (m_status != EJobStatus.Inprogress)
                                 return added;
 
                             //skip system and hidden folders
@@ -55,7 +55,7 @@ namespace MediaManager
                                 item = MediaItem.Import(folder);
                             }
                             catch { }
-                            if (item != null && m_status == JobBase.EJobStatus.Inprogress && item is MediaItemFolder)
+                            if (item != null && m_status == EJobStatus.Inprogress && item is MediaItemFolder)
                             {                                
                                 added = true;
                                 lock (m_mediaItems)
@@ -78,7 +78,7 @@ namespace MediaManager
 
                         foreach (string file in allFiles)
                         {
-                            if (m_status != JobBase.EJobStatus.Inprogress)
+                            if (m_status != EJobStatus.Inprogress)
                                 return added;
 
                             string e = Path.GetExtension(file).ToLower();
@@ -104,7 +104,7 @@ namespace MediaManager
                             // another thread while this scan runs.
                             lock (m_mediaItems)
                             {
-                                if (item != null && m_status == JobBase.EJobStatus.Inprogress)
+                                if (item != null && m_status == EJobStatus.Inprogress)
                                 {
                                     if (m_targetType.IsAssignableFrom(item.GetType()) || item is MediaItemPlaylist)
                                     {
@@ -164,7 +164,7 @@ namespace MediaManager
                         string[] subFolderPaths = device.DirectoryGetDirectories(folderPath);
                         foreach (string folder in subFolderPaths)
                         {
-                            if (m_status == JobBase.EJobStatus.Inprogress)
+                            if (m_status == EJobStatus.Inprogress)
                                 added |= AddItemsInDeviceFolder(folder);
                         }
                     }
@@ -185,7 +185,7 @@ namespace MediaManager
                             string playlistFolder = Path.GetDirectoryName(folderPath);
                             foreach (MediaManager.Playback.PlaylistItem item in list)
                             {
-                                if (m_status != JobBase.EJobStatus.Inprogress)
+                                if (m_status != EJobStatus.Inprogress)
                                     return added;
 
                                 ProgressUpdate();
@@ -208,7 +208,7 @@ namespace MediaManager
                                 {
                                     // Playlist entries must match the target type; unlike the
                                     // folder scan, nested playlists are not accepted here.
-                                    if (i != null && m_status == JobBase.EJobStatus.Inprogress
+                                    if (i != null && m_status == EJobStatus.Inprogress
                                         && m_targetType.IsAssignableFrom(i.GetType()))
                                     {
                                         added = true;
@@ -231,7 +231,7 @@ namespace MediaManager
             }
             public override void DoProcess()
             {
-                if (m_status != JobBase.EJobStatus.Inprogress)
+                if (m_status != EJobStatus.Inprogress)
                     return;
 
                 ProgressUpdate();
@@ -348,7 +348,7 @@ namespace MediaManager
 				// remove unsynced
 				for (int i = 0; m_syncMediaFiles != null && i < m_syncMediaFiles.Count; i++)
 				{
-					if (m_status != JobBase.EJobStatus.Inprogress)
+					if (m_status != EJobStatus.Inprogress)
 						break;
 
 					// Progress is the share of entries settled so far; fileCount drops as
@@ -430,7 +430,7 @@ namespace MediaManager
                 // queue transfers that fit on the device
                 for (int i = 0; m_syncMediaFiles != null && i < m_syncMediaFiles.Count; i++)
                 {
-                    if (m_status != JobBase.EJobStatus.Inprogress)
+                    if (m_status != EJobStatus.Inprogress)
                         break;
 
                     ProgressPercentage = mediaFilesToRemove.Count * 100f / fileCount;
@@ -510,7 +510,7 @@ namespace MediaManager
 
                         for (int i = 0; m_syncMediaFiles != null && i < m_syncMediaFiles.Count; i++)
                         {
-                            if (m_status != JobBase.EJobStatus.Inprogress)
+                            if (m_status != EJobStatus.Inprogress)
                                 break;
 
                             MediaFile file = m_syncMediaFiles[i];
@@ -595,7 +595,7 @@ namespace MediaManager
                         {
                             // Cancelling leaves only this category's loop; the photo and video
                             // scans still start and stop on their first fresh item.
-                            if (m_status != JobBase.EJobStatus.Inprogress)
+                            if (m_status != EJobStatus.Inprogress)
                                 break;
 
                             ProgressUpdate();
@@ -624,7 +624,7 @@ namespace MediaManager
                         MediaItem item = MediaItem.Library.FindBySrcFilePath(file);
                         if (item != null && item.FreshContent)
                         {
-                            if (m_status != JobBase.EJobStatus.Inprogress)
+                            if (m_status != EJobStatus.Inprogress)
                                 break;
 
                             ProgressUpdate();
@@ -649,7 +649,7 @@ namespace MediaManager
                         MediaItem item = MediaItem.Library.FindBySrcFilePath(file);
                         if (item != null && item.FreshContent)
                         {
-                            if (m_status != JobBase.EJobStatus.Inprogress)
+                            if (m_status != EJobStatus.Inprogress)
                                 break;
 
                             ProgressUpdate();
@@ -680,7 +680,7 @@ namespace MediaManager
 
                 
                 // remove unsync ed and delete content from sync queue
-                if (m_status == JobBase.EJobStatus.Inprogress)
+                if (m_status == EJobStatus.Inprogress)
                 {
                     foreach (MediaFile f in mediaFilesToRemove)
                     {
@@ -764,7 +764,7 @@ namespace MediaManager
               
                for (int i = 0; i < fileCount; i++)
                {
-                   if (m_status != JobBase.EJobStatus.Inprogress)
+                   if (m_status != EJobStatus.Inprogress)
                        return;
 
                    ProgressPercentage = (i + 1) * 100f / fileCount;

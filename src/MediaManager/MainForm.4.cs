@@ -7,15 +7,7 @@ namespace MediaManager
   using System.Threading;
 
   using MediaManager.GUI;
-  using MediaManager.MsDevice;
-  using MediaManager.Music;
-  using MediaManager.Mtp;
-  using MediaManager.Platform;
-  using MediaManager.Preferences;
-  using MediaManager.Update;
-  using MediaManager.Video;
 
-  using Device = MediaManager.Library.Device;
 
 
   public partial class MainForm : MediaManager.GUI.SNForm
@@ -31,26 +23,26 @@ namespace MediaManager
       this.mainPanel = new MediaManager.GUI.SNPanel();
       this.modePanels = new MediaManager.GUI.SNPanel();
       this.videoPanel = new MediaManager.GUI.SNTabPanel();
-      this.videoViewCtrl = new MediaManager.Video.VideoViewCtrl();
+      this.videoViewCtrl = new MediaManager.VideoViewCtrl();
       this.videoTabButton = new MediaManager.GUI.SNTabButton();
       this.backupPanel = new MediaManager.GUI.SNTabPanel();
-      this.backupViewCtrl = new MediaManager.MsDevice.DeviceViewCtrl();
+      this.backupViewCtrl = new MediaManager.DeviceViewCtrl();
       this.backupTabButton = new MediaManager.GUI.SNTabButton();
       this.textPanel = new MediaManager.GUI.SNTabPanel();
       this.textTabButton = new MediaManager.GUI.SNTabButton();
       this.bookmarkPanel = new MediaManager.GUI.SNTabPanel();
       this.bookmarkTabButton = new MediaManager.GUI.SNTabButton();
       this.musicPanel = new MediaManager.GUI.SNTabPanel();
-      this.musicViewCtrl = new MediaManager.Music.MusicViewCtrl();
+      this.musicViewCtrl = new MediaManager.MusicViewCtrl();
       this.musicTabButton = new MediaManager.GUI.SNTabButton();
       this.feedPanel = new MediaManager.GUI.SNTabPanel();
-      this.feedViewCtrl = new MediaManager.Update.FeedViewCtrl();
+      this.feedViewCtrl = new MediaManager.FeedViewCtrl();
       this.feedsTabButton = new MediaManager.GUI.SNTabButton();
       this.cdripPanel = new MediaManager.GUI.SNTabPanel();
-      this.cdRipViewCtrl = new MediaManager.Music.RipViewCtrl();
+      this.cdRipViewCtrl = new MediaManager.RipViewCtrl();
       this.cdripTabButton = new MediaManager.GUI.SNTabButton();
       this.photoPanel = new MediaManager.GUI.SNTabPanel();
-      this.photoViewCtrl = new MediaManager.Photo.PhotoViewCtrl();
+      this.photoViewCtrl = new MediaManager.PhotoViewCtrl();
       this.photoTabButton = new MediaManager.GUI.SNTabButton();
       this.gamesavePanel = new MediaManager.GUI.SNTabPanel();
       this.gamesaveTabButton = new MediaManager.GUI.SNTabButton();
@@ -72,13 +64,13 @@ namespace MediaManager
       this.devicePanel = new MediaManager.GUI.SNPanel();
       this.xferPanel = new MediaManager.GUI.SNPanel();
       this.xferRightPanel = new MediaManager.GUI.SNPanel();
-      this.jobQueueCtrl = new MediaManager.MsDevice.JobQueueCtrl();
+      this.jobQueueCtrl = new MediaManager.JobQueueCtrl();
       this.xferLeftPanel = new MediaManager.GUI.SNPanel();
       this.sepRight = new MediaManager.GUI.SNLabel();
       this.sepLeft = new MediaManager.GUI.SNLabel();
       this.xferToDeviceButton = new MediaManager.GUI.SNButton();
       this.xferToPCButton = new MediaManager.GUI.SNButton();
-      this.gaugeCtrl = new MediaManager.MsDevice.GaugeCtrl();
+      this.gaugeCtrl = new MediaManager.GaugeCtrl();
       this.bannerHorzSplitter = new MediaManager.GUI.SNSplitter(this.components);
       this.bannerPanel = new MediaManager.GUI.SNPanel();
       this.bannerWebBrowseCtrl = new MediaManager.GUI.SNWebBrowseCtrl();

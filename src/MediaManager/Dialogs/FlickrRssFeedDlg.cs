@@ -14,7 +14,7 @@ using Timer=System.Windows.Forms.Timer;
 
 namespace MediaManager.Dialogs
 {
-	public class FlickrRssFeedDlg : SNForm, ICustomFeedDialog
+	public partial class FlickrRssFeedDlg : SNForm, ICustomFeedDialog
 	{
 		/// <summary>
 		/// The tag parameter is written with its "=", while the user ID parameter names get "="
