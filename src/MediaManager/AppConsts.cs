@@ -12,9 +12,10 @@ namespace MediaManager
 
         /// <summary>
         /// Static fields initialise in textual order, so this must stay above the folder paths that
-        /// append it; the leading backslash lets them join by plain concatenation.
+        /// append it; the leading separator lets them join by plain concatenation. The host's own
+        /// separator keeps the paths whole for native code (GDI+), which no IO mapping reaches.
         /// </summary>
-        public static readonly string AppPathPrefix = @"\Sony\" + Application.ProductName;
+        public static readonly string AppPathPrefix = @"\Sony\".Replace('\\', Path.DirectorySeparatorChar) + Application.ProductName;
 		public static readonly string RegistryCompanyName = "Sony Creative Software";
 		public static readonly string RegistryCompanyNameInternal = "Sony Creative Software Internal";
 		public static readonly string CacheFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + AppPathPrefix;

@@ -27,7 +27,10 @@ namespace RSS
 		public OpmlDocument(string filePath)
 			: this()
 		{
-			using (XmlReader xmlReader = XmlReader.Create(filePath, ReaderSettings))
+			// A path is opened as a file: read as a URL, its backslashes would turn into slashes.
+			using (XmlReader xmlReader = File.Exists(filePath)
+				? XmlReader.Create(File.OpenRead(filePath), ReaderSettings)
+				: XmlReader.Create(filePath, ReaderSettings))
 			{
 				Read(xmlReader);
 			}
@@ -80,6 +83,7 @@ namespace RSS
 				XmlReaderSettings settings = new XmlReaderSettings();
 				settings.DtdProcessing = DtdProcessing.Ignore;
 				settings.XmlResolver = null;
+				settings.CloseInput = true;
 				return settings;
 			}
 		}

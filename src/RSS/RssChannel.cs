@@ -59,7 +59,8 @@ namespace RSS
 		{
 			try
 			{
-				using (XmlReader xmlTextReader = XmlReader.Create(filePath, ReaderSettings))
+				// Opened as a file: read as a URL, a path's backslashes would turn into slashes.
+				using (XmlReader xmlTextReader = XmlReader.Create(File.OpenRead(filePath), ReaderSettings))
 				{
 					Read(xmlTextReader);
 				}
@@ -219,6 +220,7 @@ namespace RSS
 				// Old feeds carry a DOCTYPE; it is neither fetched nor applied.
 				settings.DtdProcessing = DtdProcessing.Ignore;
 				settings.XmlResolver = null;
+				settings.CloseInput = true;
 				return settings;
 			}
 		}
