@@ -259,13 +259,33 @@ namespace MediaManager.Tests
             Assert.ThrowsAny<Exception>(() => new OpmlDocument(notOpml));
         }
 
+        [Fact]
+        public void RedirectFilePath_NamesEnclosureFromHeaderOrFinalUrl_NullWhenUnreachable()
+        {
+            // How UpdateFeedJob names an enclosure's file before downloading it.
+            string query = "?" + Guid.NewGuid().ToString("N");
+            m_server.Files["/media/final.mp3"] = new byte[] { 1, 2, 3 };
+            m_server.Files["/redirect"] = new byte[0];
+            m_server.Headers["/redirect"] = "Location: " + m_server.Root + "media/final.mp3";
+            m_server.Files["/get"] = new byte[] { 1, 2, 3 };
+            m_server.Headers["/get"] = "Content-Disposition: attachment; filename=\"episode-1.mp3\"";
+
+            Assert.Equal("episode-1.mp3", RssCacheMgr.Instance.GetRedirectFilePath(m_server.Root + "get" + query, false));
+            string redirect = m_server.Root + "redirect" + query;
+            Assert.Equal("final.mp3", Path.GetFileName(RssCacheMgr.Instance.GetRedirectFilePath(redirect, false)));
+            Assert.Equal(m_server.Root + "media/final.mp3", RssCacheMgr.Instance.GetRedirectUrl(redirect, false));
+            Assert.Null(RssCacheMgr.Instance.GetRedirectFilePath(m_server.Root + "gone.mp3" + query, false));
+        }
+
         /// <summary>
         /// An HTTP/1.0-style server on 127.0.0.1 that answers origin-form requests and, as a proxy,
-        /// absolute-form ones. A proxied request is served the file named by Alias.
+        /// absolute-form ones. A proxied request is served the file named by Alias. A path's extra
+        /// header is sent with it; a Location header makes the answer a redirect.
         /// </summary>
         private sealed class TestServer : IDisposable
         {
             public readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
+            public readonly Dictionary<string, string> Headers = new Dictionary<string, string>();
             public readonly List<string> Requests = new List<string>();
             public string Alias;
             private readonly TcpListener m_listener = new TcpListener(IPAddress.Loopback, 0);
@@ -322,15 +342,22 @@ namespace MediaManager.Tests
                 {
                     Requests.Add(target);
                 }
+                string path = target.StartsWith("/") ? target.Split('?')[0] : Alias;
                 byte[] body;
-                bool found = Files.TryGetValue(target.StartsWith("/") ? target : Alias, out body);
-                if (!found)
+                string status = "200 OK";
+                string header;
+                if (!Files.TryGetValue(path, out body))
                 {
+                    status = "404 Not Found";
                     body = Encoding.ASCII.GetBytes("not found");
                 }
-                byte[] head = Encoding.ASCII.GetBytes(
-                    (found ? "HTTP/1.1 200 OK" : "HTTP/1.1 404 Not Found") +
-                    "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+                header = Headers.TryGetValue(path, out header) ? header + "\r\n" : "";
+                if (header.StartsWith("Location"))
+                {
+                    status = "302 Found";
+                }
+                byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\n" + header +
+                    "Content-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
                 stream.Write(head, 0, head.Length);
                 stream.Write(body, 0, body.Length);
             }
