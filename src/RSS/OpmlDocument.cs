@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Text;
 using System.Xml;
 
 namespace RSS
@@ -29,8 +28,8 @@ namespace RSS
 		{
 			// A path is opened as a file: read as a URL, its backslashes would turn into slashes.
 			using (XmlReader xmlReader = File.Exists(filePath)
-				? XmlReader.Create(File.OpenRead(filePath), ReaderSettings)
-				: XmlReader.Create(filePath, ReaderSettings))
+				? XmlReader.Create(File.OpenRead(filePath), RssChannel.ReaderSettings)
+				: XmlReader.Create(filePath, RssChannel.ReaderSettings))
 			{
 				Read(xmlReader);
 			}
@@ -44,7 +43,7 @@ namespace RSS
 		{
 			using (WebResponse response = RssChannel.GetResponse(uri, proxy))
 			using (Stream stream = response.GetResponseStream())
-			using (XmlReader xmlReader = XmlReader.Create(stream, ReaderSettings))
+			using (XmlReader xmlReader = XmlReader.Create(stream, RssChannel.ReaderSettings))
 			{
 				Read(xmlReader);
 			}
@@ -73,18 +72,6 @@ namespace RSS
 			{
 				m_body = (OpmlBody)value;
 				m_body.SetDocument(this);
-			}
-		}
-
-		private static XmlReaderSettings ReaderSettings
-		{
-			get
-			{
-				XmlReaderSettings settings = new XmlReaderSettings();
-				settings.DtdProcessing = DtdProcessing.Ignore;
-				settings.XmlResolver = null;
-				settings.CloseInput = true;
-				return settings;
 			}
 		}
 
@@ -135,10 +122,7 @@ namespace RSS
 		/// </summary>
 		public void Save(string path)
 		{
-			XmlWriterSettings settings = new XmlWriterSettings();
-			settings.Indent = true;
-			settings.Encoding = new UTF8Encoding(false);
-			using (XmlWriter writer = XmlWriter.Create(path, settings))
+			using (XmlWriter writer = RssChannel.CreateWriter(path))
 			{
 				writer.WriteStartDocument();
 				writer.WriteStartElement("opml");

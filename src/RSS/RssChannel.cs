@@ -212,7 +212,7 @@ namespace RSS
 
 		#region Reading
 
-		private static XmlReaderSettings ReaderSettings
+		internal static XmlReaderSettings ReaderSettings
 		{
 			get
 			{
@@ -439,10 +439,7 @@ namespace RSS
 		/// </summary>
 		public void Save(string path)
 		{
-			XmlWriterSettings settings = new XmlWriterSettings();
-			settings.Indent = true;
-			settings.Encoding = new UTF8Encoding(false);
-			using (XmlWriter writer = XmlWriter.Create(path, settings))
+			using (XmlWriter writer = CreateWriter(path))
 			{
 				writer.WriteStartDocument();
 				writer.WriteStartElement("rss");
@@ -481,6 +478,17 @@ namespace RSS
 				writer.WriteEndElement();
 				writer.WriteEndDocument();
 			}
+		}
+
+		/// <summary>
+		/// An indenting UTF-8 writer to path.
+		/// </summary>
+		internal static XmlWriter CreateWriter(string path)
+		{
+			XmlWriterSettings settings = new XmlWriterSettings();
+			settings.Indent = true;
+			settings.Encoding = new UTF8Encoding(false);
+			return XmlWriter.Create(path, settings);
 		}
 
 		/// <summary>
