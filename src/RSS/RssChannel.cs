@@ -138,14 +138,15 @@ namespace RSS
 		}
 
 		/// <summary>
-		/// The rating text as the feed gives it (rating, media:rating, or itunes:explicit as
-		/// "Explicit", "Explicit-No" or "Clean").
+		/// A rating the program knows comes as the name of its ERating value, which is the key of
+		/// its text ("ERating_PG_13"); any other as the feed gives it (rating, media:rating, or
+		/// itunes:explicit read as "Explicit", "Explicit-No" or "Clean").
 		/// </summary>
 		[XmlElement("rating")]
 		[Category("RssChannel"), Description("The rating of the channel.")]
 		public string Rating
 		{
-			get { return m_rating; }
+			get { return (RatingEnum == ERating.ERating_None) ? m_rating : RatingEnum.ToString(); }
 			set { m_rating = value; }
 		}
 

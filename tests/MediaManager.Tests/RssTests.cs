@@ -27,7 +27,7 @@ namespace MediaManager.Tests
             "<channel>\n" +
             " <title>Test &amp; Cast</title><link>http://feeds.test.invalid/</link>\n" +
             " <description><![CDATA[A <b>test</b> feed]]></description>\n" +
-            " <managingEditor>editor@feeds.test.invalid</managingEditor><ttl>60</ttl>\n" +
+            " <managingEditor>editor@feeds.test.invalid</managingEditor><ttl>60</ttl><rating>TV-Y7</rating>\n" +
             " <language>en</language><atom:link xmlns:atom=\"http://www.w3.org/2005/Atom\" href=\"http://elsewhere.invalid/\" rel=\"self\"/>\n" +
             " <pubDate>Wed, 11 Jun 2003 09:30:00 +0000</pubDate>\n" +
             " <image><url>{LOGO}</url><title>Logo</title><link>http://feeds.test.invalid/home</link></image>\n" +
@@ -89,7 +89,7 @@ namespace MediaManager.Tests
             Assert.Equal("http://feeds.test.invalid/", channel.Link);
             Assert.Equal("editor@feeds.test.invalid", channel.ManagingEditor);
             Assert.Equal(60, channel.TTL);
-            Assert.Equal(ERating.ERating_None, channel.RatingEnum);
+            Assert.Equal(ERating.ERating_TV_Y7, channel.RatingEnum);
             Assert.Equal(new DateTime(2003, 6, 11, 9, 30, 0, DateTimeKind.Utc), channel.PubDateTime);
             Assert.Equal(2, channel.Items.Count);
 
@@ -153,6 +153,7 @@ namespace MediaManager.Tests
             Assert.Equal(ERating.ERating_PG_13, first.RatingEnum);
             Assert.True(cached.Items[1].Blocked);
             Assert.Equal(ERating.ERating_Explicit, cached.Items[1].RatingEnum);
+            Assert.Equal("ERating_TV_Y7", cached.Rating);
         }
 
         [Fact]
