@@ -59,7 +59,8 @@ namespace RSS
 		{
 			try
 			{
-				using (XmlReader xmlTextReader = XmlReader.Create(filePath, ReaderSettings))
+				// Opened as a file: read as a URL, a path's backslashes would turn into slashes.
+				using (XmlReader xmlTextReader = XmlReader.Create(File.OpenRead(filePath), ReaderSettings))
 				{
 					Read(xmlTextReader);
 				}
@@ -137,14 +138,15 @@ namespace RSS
 		}
 
 		/// <summary>
-		/// The rating text as the feed gives it (rating, media:rating, or itunes:explicit as
-		/// "Explicit", "Explicit-No" or "Clean").
+		/// A rating the program knows comes as the name of its ERating value, which is the key of
+		/// its text ("ERating_PG_13"); any other as the feed gives it (rating, media:rating, or
+		/// itunes:explicit read as "Explicit", "Explicit-No" or "Clean").
 		/// </summary>
 		[XmlElement("rating")]
 		[Category("RssChannel"), Description("The rating of the channel.")]
 		public string Rating
 		{
-			get { return m_rating; }
+			get { return (RatingEnum == ERating.ERating_None) ? m_rating : RatingEnum.ToString(); }
 			set { m_rating = value; }
 		}
 
@@ -211,7 +213,7 @@ namespace RSS
 
 		#region Reading
 
-		private static XmlReaderSettings ReaderSettings
+		internal static XmlReaderSettings ReaderSettings
 		{
 			get
 			{
@@ -219,6 +221,7 @@ namespace RSS
 				// Old feeds carry a DOCTYPE; it is neither fetched nor applied.
 				settings.DtdProcessing = DtdProcessing.Ignore;
 				settings.XmlResolver = null;
+				settings.CloseInput = true;
 				return settings;
 			}
 		}
@@ -437,10 +440,7 @@ namespace RSS
 		/// </summary>
 		public void Save(string path)
 		{
-			XmlWriterSettings settings = new XmlWriterSettings();
-			settings.Indent = true;
-			settings.Encoding = new UTF8Encoding(false);
-			using (XmlWriter writer = XmlWriter.Create(path, settings))
+			using (XmlWriter writer = CreateWriter(path))
 			{
 				writer.WriteStartDocument();
 				writer.WriteStartElement("rss");
@@ -479,6 +479,17 @@ namespace RSS
 				writer.WriteEndElement();
 				writer.WriteEndDocument();
 			}
+		}
+
+		/// <summary>
+		/// An indenting UTF-8 writer to path.
+		/// </summary>
+		internal static XmlWriter CreateWriter(string path)
+		{
+			XmlWriterSettings settings = new XmlWriterSettings();
+			settings.Indent = true;
+			settings.Encoding = new UTF8Encoding(false);
+			return XmlWriter.Create(path, settings);
 		}
 
 		/// <summary>

@@ -27,7 +27,7 @@ namespace MediaManager.Tests
             "<channel>\n" +
             " <title>Test &amp; Cast</title><link>http://feeds.test.invalid/</link>\n" +
             " <description><![CDATA[A <b>test</b> feed]]></description>\n" +
-            " <managingEditor>editor@feeds.test.invalid</managingEditor><ttl>60</ttl>\n" +
+            " <managingEditor>editor@feeds.test.invalid</managingEditor><ttl>60</ttl><rating>TV-Y7</rating>\n" +
             " <language>en</language><atom:link xmlns:atom=\"http://www.w3.org/2005/Atom\" href=\"http://elsewhere.invalid/\" rel=\"self\"/>\n" +
             " <pubDate>Wed, 11 Jun 2003 09:30:00 +0000</pubDate>\n" +
             " <image><url>{LOGO}</url><title>Logo</title><link>http://feeds.test.invalid/home</link></image>\n" +
@@ -89,7 +89,7 @@ namespace MediaManager.Tests
             Assert.Equal("http://feeds.test.invalid/", channel.Link);
             Assert.Equal("editor@feeds.test.invalid", channel.ManagingEditor);
             Assert.Equal(60, channel.TTL);
-            Assert.Equal(ERating.ERating_None, channel.RatingEnum);
+            Assert.Equal(ERating.ERating_TV_Y7, channel.RatingEnum);
             Assert.Equal(new DateTime(2003, 6, 11, 9, 30, 0, DateTimeKind.Utc), channel.PubDateTime);
             Assert.Equal(2, channel.Items.Count);
 
@@ -153,6 +153,7 @@ namespace MediaManager.Tests
             Assert.Equal(ERating.ERating_PG_13, first.RatingEnum);
             Assert.True(cached.Items[1].Blocked);
             Assert.Equal(ERating.ERating_Explicit, cached.Items[1].RatingEnum);
+            Assert.Equal("ERating_TV_Y7", cached.Rating);
         }
 
         [Fact]
@@ -259,13 +260,33 @@ namespace MediaManager.Tests
             Assert.ThrowsAny<Exception>(() => new OpmlDocument(notOpml));
         }
 
+        [Fact]
+        public void RedirectFilePath_NamesEnclosureFromHeaderOrFinalUrl_NullWhenUnreachable()
+        {
+            // How UpdateFeedJob names an enclosure's file before downloading it.
+            string query = "?" + Guid.NewGuid().ToString("N");
+            m_server.Files["/media/final.mp3"] = new byte[] { 1, 2, 3 };
+            m_server.Files["/redirect"] = new byte[0];
+            m_server.Headers["/redirect"] = "Location: " + m_server.Root + "media/final.mp3";
+            m_server.Files["/get"] = new byte[] { 1, 2, 3 };
+            m_server.Headers["/get"] = "Content-Disposition: attachment; filename=\"episode-1.mp3\"";
+
+            Assert.Equal("episode-1.mp3", RssCacheMgr.Instance.GetRedirectFilePath(m_server.Root + "get" + query, false));
+            string redirect = m_server.Root + "redirect" + query;
+            Assert.Equal("final.mp3", Path.GetFileName(RssCacheMgr.Instance.GetRedirectFilePath(redirect, false)));
+            Assert.Equal(m_server.Root + "media/final.mp3", RssCacheMgr.Instance.GetRedirectUrl(redirect, false));
+            Assert.Null(RssCacheMgr.Instance.GetRedirectFilePath(m_server.Root + "gone.mp3" + query, false));
+        }
+
         /// <summary>
         /// An HTTP/1.0-style server on 127.0.0.1 that answers origin-form requests and, as a proxy,
-        /// absolute-form ones. A proxied request is served the file named by Alias.
+        /// absolute-form ones. A proxied request is served the file named by Alias. A path's extra
+        /// header is sent with it; a Location header makes the answer a redirect.
         /// </summary>
         private sealed class TestServer : IDisposable
         {
             public readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
+            public readonly Dictionary<string, string> Headers = new Dictionary<string, string>();
             public readonly List<string> Requests = new List<string>();
             public string Alias;
             private readonly TcpListener m_listener = new TcpListener(IPAddress.Loopback, 0);
@@ -322,15 +343,22 @@ namespace MediaManager.Tests
                 {
                     Requests.Add(target);
                 }
+                string path = target.StartsWith("/") ? target.Split('?')[0] : Alias;
                 byte[] body;
-                bool found = Files.TryGetValue(target.StartsWith("/") ? target : Alias, out body);
-                if (!found)
+                string status = "200 OK";
+                string header;
+                if (!Files.TryGetValue(path, out body))
                 {
+                    status = "404 Not Found";
                     body = Encoding.ASCII.GetBytes("not found");
                 }
-                byte[] head = Encoding.ASCII.GetBytes(
-                    (found ? "HTTP/1.1 200 OK" : "HTTP/1.1 404 Not Found") +
-                    "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+                header = Headers.TryGetValue(path, out header) ? header + "\r\n" : "";
+                if (header.StartsWith("Location"))
+                {
+                    status = "302 Found";
+                }
+                byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\n" + header +
+                    "Content-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
                 stream.Write(head, 0, head.Length);
                 stream.Write(body, 0, body.Length);
             }
