@@ -16,8 +16,10 @@ namespace MediaManager.Tests
     /// <summary>
     /// The feed library as the feed screen uses it: feeds through RssCacheMgr and the program's
     /// proxy setting, subscriptions in OPML files. The feed host is a small HTTP server on
-    /// 127.0.0.1 that also answers as a proxy.
+    /// 127.0.0.1 that also answers as a proxy. In the GUI collection: the feed view's tests use
+    /// the same RssCacheMgr and must not see this proxy.
     /// </summary>
+    [Collection("GUI")]
     public class RssTests : IDisposable
     {
         private const string Feed =
