@@ -4,7 +4,9 @@
  * The kernel, file IO manager and player start and stop; every licence ("Spike") call refuses, so the program
  * keeps its lite feature set; audio and video transcoding hand on to ffmpeg, the video compatibility check to
  * ffprobe (a CD track TrackNN.cda is read from TrackNN.wav beside it); the WPD data-stream helper is a small COM object that asks the stream itself for its object id.
- * Calls with no host here (metadata, encoders, decoders, music analysis, firmware queries, WMDM, DRM,
+ * Metadata (MediaManager.Interfaces.IMetadataRead) is read through ffprobe, frames and the cover picture through
+ * ffmpeg, and edited tags are written back by an ffmpeg stream copy.
+ * Calls with no host here (encoders, decoders, music analysis, firmware queries, WMDM, DRM,
  * music-ID submission, the market component) return the engine's failure code.
  */
 #include <errno.h>
@@ -264,13 +266,282 @@ EXPORT int32_t Spike_UpdateUserInfo(void *hinst, void *hwnd) { return 0; }
 EXPORT int32_t Spike_SecurityCheck(int32_t *daysLeft, int32_t *featureSet, int32_t speed) { *daysLeft = 0; return SPIKE_NOLICENSE; }
 EXPORT void TerminateSpike(void) {}
 
+/* ---- metadata (MediaManager.Interfaces.IMetadataRead, MetadataItem, MetadataEnum) ---- */
+
+enum { M_TITLE, M_SUBTITLE, M_ARTIST, M_ALBUMARTIST, M_ALBUM, M_GENRE, M_YEAR, M_TRACK, M_DESCRIPTION, M_RATING,
+       M_GNFILEID, M_GNEXTDATA, M_BITRATE, M_DURATION, M_AUDIOSTREAMS, M_VIDEOSTREAMS, M_H264, M_WIDTH, M_HEIGHT, M_FPS };
+
+/* The tag each text id is stored under (ffmpeg's generic names). */
+static const char *const TAG_KEYS[] = { "title", "subtitle", "artist", "album_artist", "album", "genre", "date", "track",
+                                        "comment", "rating", "gracenotefileid", "gracenoteextendeddata" };
+#define TEXT_IDS (int)(sizeof TAG_KEYS / sizeof TAG_KEYS[0])
+
+typedef struct { int32_t id; WCHAR text[260]; int32_t count; int64_t number; double real; } MetadataItem;
+
+typedef struct Meta Meta;
+typedef struct {
+    HRESULT (*QueryInterface)(Meta *, const GUID *, void **);
+    uint32_t (*AddRef)(Meta *);
+    uint32_t (*Release)(Meta *);
+    int32_t (*Read)(Meta *, int32_t, MetadataItem *);
+    void (*GetBestThumb)(Meta *, int32_t *, void *, int32_t, int32_t, int32_t *, int32_t);
+    void (*GetThumbForIndex)(Meta *, int32_t, void *, int32_t, int32_t, int32_t *, int32_t);
+    int32_t (*IsPictureAvailable)(Meta *, int32_t, int32_t *);
+    int32_t (*GetPicture)(Meta *, int32_t, const WCHAR *, const WCHAR *, int32_t *, uint8_t *);
+    int32_t (*IsSmfmfAvailable)(Meta *, int32_t *);
+    int32_t (*GetSmfmf)(Meta *, int32_t *, uint8_t *);
+} MetaVtbl;
+struct Meta {
+    const MetaVtbl *vt;
+    int refs;
+    char *path;
+    char *tags[TEXT_IDS];
+    double seconds, fps;
+    long long bitrate;
+    int audio, video, h264, width, height, pic_stream;
+    uint8_t *pic;
+    size_t pic_size;
+};
+
+static const GUID IID_IMetadataRead = { 0x6C1D8F52, 0x3B0E, 0x4C5A, { 0x9E, 0x57, 0x2A, 0x8E, 0x0F, 0x4B, 0x7D, 0x31 } };
+static const GUID IID_IUnknown_ = { 0, 0, 0, { 0xC0, 0, 0, 0, 0, 0, 0, 0x46 } };
+
+static HRESULT meta_qi(Meta *m, const GUID *iid, void **p)
+{
+    if (!memcmp(iid, &IID_IUnknown_, sizeof(GUID)) || !memcmp(iid, &IID_IMetadataRead, sizeof(GUID))) { *p = m; m->refs++; return S_OK; }
+    *p = NULL;
+    return E_NOINTERFACE;
+}
+static uint32_t meta_addref(Meta *m) { return ++m->refs; }
+static uint32_t meta_release(Meta *m)
+{
+    int i, r = --m->refs;
+    if (r) return r;
+    for (i = 0; i < TEXT_IDS; i++) free(m->tags[i]);
+    free(m->path); free(m->pic); free(m);
+    return 0;
+}
+
+/* UTF-8 to at most chars UTF-16 units; returns the count. */
+static int to_w(WCHAR *dst, int chars, const char *s)
+{
+    int n = 0;
+    const unsigned char *p = (const unsigned char *)s;
+    while (*p && n < chars) {
+        uint32_t c = *p++;
+        if (c >= 0xF0 && p[0] && p[1] && p[2]) { c = ((c & 7) << 18) | ((p[0] & 0x3F) << 12) | ((p[1] & 0x3F) << 6) | (p[2] & 0x3F); p += 3; }
+        else if (c >= 0xE0 && p[0] && p[1]) { c = ((c & 15) << 12) | ((p[0] & 0x3F) << 6) | (p[1] & 0x3F); p += 2; }
+        else if (c >= 0xC0 && p[0]) { c = ((c & 31) << 6) | (p[0] & 0x3F); p += 1; }
+        if (c >= 0x10000) { if (n + 1 >= chars) break; c -= 0x10000; dst[n++] = 0xD800 + (c >> 10); c = 0xDC00 + (c & 0x3FF); }
+        dst[n++] = (WCHAR)c;
+    }
+    return n;
+}
+
+static int32_t meta_read(Meta *m, int32_t id, MetadataItem *item)
+{
+    const char *text;
+    if (!item) return 0;
+    item->id = id;
+    item->count = 0;
+    item->number = 0;
+    item->real = 0;
+    switch (id) {
+    case M_BITRATE: item->number = m->bitrate; return 1;
+    case M_DURATION: item->number = (int64_t)(m->seconds * 1000 + 0.5); return 1;
+    case M_AUDIOSTREAMS: item->number = m->audio; return 1;
+    case M_VIDEOSTREAMS: item->number = m->video; return 1;
+    case M_H264: item->number = m->h264; return 1;
+    case M_WIDTH: item->number = m->width; return 1;
+    case M_HEIGHT: item->number = m->height; return 1;
+    case M_FPS: item->real = m->fps; return 1;
+    }
+    if (id < 0 || id >= TEXT_IDS || !(text = m->tags[id])) return 0;
+    item->count = to_w(item->text, 260, text);
+    if (id == M_TRACK) item->number = atoi(text);
+    return 1;
+}
+
+/* Reads one frame at the given time, scaled to width x height, as 32-bit BGRX pixels. */
+static int read_frame(Meta *m, double at, uint8_t *pixels, int width, int height)
+{
+    char ss[32], scale[48];
+    char *argv[] = { "ffmpeg", "-nostdin", "-v", "error", "-ss", ss, "-i", m->path, "-map", "0:V:0", "-frames:v", "1",
+                     "-vf", scale, "-f", "rawvideo", "-pix_fmt", "bgra", "pipe:1", NULL };
+    size_t want = (size_t)width * height * 4, got = 0, n;
+    FILE *out;
+    pid_t pid;
+    if (!pixels || width <= 0 || height <= 0) return -1;
+    snprintf(ss, sizeof ss, "%.3f", at);
+    snprintf(scale, sizeof scale, "scale=%d:%d", width, height);
+    pid = run(argv, &out);
+    if (pid < 0) return -1;
+    while (got < want && (n = fread(pixels + got, 1, want - got, out)) > 0) got += n;
+    fclose(out);
+    return finish(pid) == 0 && got == want ? width * height : -1;
+}
+
+static void meta_best_thumb(Meta *m, int32_t *frame, void *pixels, int32_t w, int32_t h, int32_t *count, int32_t checkers)
+{
+    if (frame) *frame = 0;
+    *count = read_frame(m, m->seconds / 10, pixels, w, h);
+}
+
+static void meta_thumb_for_index(Meta *m, int32_t index, void *pixels, int32_t w, int32_t h, int32_t *count, int32_t checkers)
+{
+    *count = read_frame(m, m->fps > 0 ? index / m->fps : 0, pixels, w, h);
+}
+
+/* The attached picture (cover art) as stored in the file. */
+static int32_t meta_picture_available(Meta *m, int32_t type, int32_t *size)
+{
+    if (!m->pic && m->pic_stream >= 0) {
+        char map[16], chunk[4096];
+        char *argv[] = { "ffmpeg", "-nostdin", "-v", "error", "-i", m->path, "-map", map, "-c", "copy", "-f", "image2pipe", "pipe:1", NULL };
+        FILE *out;
+        size_t n;
+        pid_t pid;
+        snprintf(map, sizeof map, "0:%d", m->pic_stream);
+        pid = run(argv, &out);
+        if (pid >= 0) {
+            while ((n = fread(chunk, 1, sizeof chunk, out)) > 0) { m->pic = realloc(m->pic, m->pic_size + n); memcpy(m->pic + m->pic_size, chunk, n); m->pic_size += n; }
+            fclose(out);
+            if (finish(pid) != 0) { free(m->pic); m->pic = NULL; m->pic_size = 0; }
+        }
+        if (!m->pic) m->pic_stream = -1;
+    }
+    *size = (int32_t)m->pic_size;
+    return m->pic != NULL;
+}
+
+static int32_t meta_get_picture(Meta *m, int32_t type, const WCHAR *mime, const WCHAR *desc, int32_t *size, uint8_t *buffer)
+{
+    int32_t have;
+    if (!meta_picture_available(m, type, &have) || !buffer || *size < have) return 0;
+    memcpy(buffer, m->pic, have);
+    *size = have;
+    return 1;
+}
+
+static int32_t meta_smfmf_available(Meta *m, int32_t *size) { *size = 0; return 0; }
+static int32_t meta_get_smfmf(Meta *m, int32_t *size, uint8_t *buffer) { return 0; }
+
+static const MetaVtbl meta_vtbl = { meta_qi, meta_addref, meta_release, meta_read, meta_best_thumb, meta_thumb_for_index,
+                                    meta_picture_available, meta_get_picture, meta_smfmf_available, meta_get_smfmf };
+
+EXPORT HRESULT OpenMetadataForRead(const WCHAR *fileName, Meta **meta)
+{
+    char *path = utf8(fileName);
+    char *argv[] = { "ffprobe", "-v", "error", "-show_entries",
+                     "format=duration,bit_rate:format_tags:stream=index,codec_type,codec_name,width,height,avg_frame_rate:stream_disposition=attached_pic",
+                     "-of", "default", path, NULL };
+    char line[1024], codec[64] = "", type[16] = "";
+    int index = -1, width = 0, height = 0, attached = 0, i, num, den;
+    double fps = 0;
+    FILE *out;
+    Meta *m;
+    pid_t pid = run(argv, &out);
+    *meta = NULL;
+    if (pid < 0) { free(path); return E_FAIL; }
+    m = calloc(1, sizeof *m);
+    m->vt = &meta_vtbl;
+    m->refs = 1;
+    m->path = path;
+    m->pic_stream = -1;
+    while (fgets(line, sizeof line, out)) {
+        char *value = strchr(line, '=');
+        line[strcspn(line, "\r\n")] = 0;
+        if (!strcmp(line, "[/STREAM]")) {
+            if (!strcmp(type, "audio")) m->audio++;
+            else if (!strcmp(type, "video") && attached) m->pic_stream = index;
+            else if (!strcmp(type, "video") && m->video++ == 0) {
+                m->width = width; m->height = height; m->fps = fps; m->h264 = !strcmp(codec, "h264");
+            }
+            codec[0] = type[0] = 0; index = -1; width = height = attached = 0; fps = 0;
+            continue;
+        }
+        if (!value) continue;
+        *value++ = 0;
+        if (!strcmp(line, "index")) index = atoi(value);
+        else if (!strcmp(line, "codec_name")) snprintf(codec, sizeof codec, "%s", value);
+        else if (!strcmp(line, "codec_type")) snprintf(type, sizeof type, "%s", value);
+        else if (!strcmp(line, "width")) width = atoi(value);
+        else if (!strcmp(line, "height")) height = atoi(value);
+        else if (!strcmp(line, "avg_frame_rate") && sscanf(value, "%d/%d", &num, &den) == 2 && den) fps = (double)num / den;
+        else if (!strcmp(line, "DISPOSITION:attached_pic")) attached = atoi(value);
+        else if (!strcmp(line, "duration")) m->seconds = atof(value);
+        else if (!strcmp(line, "bit_rate")) m->bitrate = atoll(value);
+        else if (!strncmp(line, "TAG:", 4))
+            for (i = 0; i < TEXT_IDS; i++)
+                if (!strcasecmp(line + 4, TAG_KEYS[i]) || (i == M_YEAR && !strcasecmp(line + 4, "year")) || (i == M_DESCRIPTION && !strcasecmp(line + 4, "description")))
+                    if (!m->tags[i]) m->tags[i] = strdup(value);
+    }
+    fclose(out);
+    if (finish(pid) != 0) { meta_release(m); return E_FAIL; }
+    *meta = m;
+    return S_OK;
+}
+
+/* Writes the tags (and a front cover) with an ffmpeg stream copy into a file beside it, then replaces the file. */
+static HRESULT write_metadata(const WCHAR *fileName, const MetadataItem *items, int n, const uint8_t *picture, uint32_t pictureSize)
+{
+    char *path = utf8(fileName), *slash, *tmp, *argv[64], *texts[32], cover[] = "/tmp/pmmk-coverXXXXXX";
+    int a = 0, t = 0, i, rc;
+    FILE *out;
+    pid_t pid;
+    tmp = malloc(strlen(path) + 8);
+    strcpy(tmp, path);
+    slash = strrchr(tmp, '/');
+    slash = slash ? slash + 1 : tmp;
+    memmove(slash + 6, slash, strlen(slash) + 1);
+    memcpy(slash, ".pmmk-", 6);
+    argv[a++] = "ffmpeg"; argv[a++] = "-nostdin"; argv[a++] = "-y"; argv[a++] = "-v"; argv[a++] = "error"; argv[a++] = "-i"; argv[a++] = path;
+    if (picture && pictureSize) {
+        int fd = mkstemp(cover);
+        if (fd < 0 || write(fd, picture, pictureSize) != (ssize_t)pictureSize) { if (fd >= 0) close(fd); picture = NULL; }
+        else { close(fd); argv[a++] = "-i"; argv[a++] = cover; }
+    }
+    if (picture && pictureSize) { argv[a++] = "-map"; argv[a++] = "0:a"; argv[a++] = "-map"; argv[a++] = "1:0"; argv[a++] = "-disposition:v:0"; argv[a++] = "attached_pic"; }
+    else { argv[a++] = "-map"; argv[a++] = "0"; }
+    argv[a++] = "-c"; argv[a++] = "copy";
+    for (i = 0; i < n && t < 24; i++) {
+        WCHAR w[261];
+        char *value;
+        int id = items[i].id, count = items[i].count < 0 ? 0 : items[i].count > 260 ? 260 : items[i].count;
+        if (id < 0 || id >= TEXT_IDS) continue;
+        if (id == M_TRACK && count == 0) {
+            value = malloc(24);
+            if (items[i].number) snprintf(value, 24, "%lld", (long long)items[i].number); else value[0] = 0;
+        } else {
+            memcpy(w, items[i].text, count * sizeof(WCHAR));
+            w[count] = 0;
+            value = utf8(w);
+        }
+        texts[t] = malloc(strlen(TAG_KEYS[id]) + strlen(value) + 2);
+        sprintf(texts[t], "%s=%s", TAG_KEYS[id], value);
+        free(value);
+        argv[a++] = "-metadata"; argv[a++] = texts[t++];
+    }
+    argv[a++] = tmp; argv[a] = NULL;
+    pid = run(argv, &out);
+    rc = -1;
+    if (pid >= 0) { fclose(out); rc = finish(pid); }
+    if (rc == 0 && rename(tmp, path) != 0) rc = -1;
+    if (rc != 0) { unlink(tmp); last_error = "The tags could not be written to the file."; }
+    if (picture && pictureSize) unlink(cover);
+    for (i = 0; i < t; i++) free(texts[i]);
+    free(tmp); free(path);
+    return rc == 0 ? S_OK : E_FAIL;
+}
+
+/* The music-analysis block (SMFMF) has no place here and is left out. */
+EXPORT HRESULT WriteMetadataForFile(const WCHAR *f, const MetadataItem *items, int n) { return write_metadata(f, items, n, NULL, 0); }
+EXPORT HRESULT WriteMetadataForFileEx(const WCHAR *f, const MetadataItem *items, int n, int t, const WCHAR *m, uint32_t cb, const uint8_t *b) { return write_metadata(f, items, n, b, cb); }
+EXPORT HRESULT WriteMetadataForFileEx2(const WCHAR *f, const MetadataItem *items, int n, uint32_t cb, void *b) { return write_metadata(f, items, n, NULL, 0); }
+EXPORT HRESULT WriteMetadataForFileEx3(const WCHAR *f, const MetadataItem *items, int n, int t, const WCHAR *m, uint32_t cb, const uint8_t *b, uint32_t cb2, void *b2) { return write_metadata(f, items, n, b, cb); }
+
 /* ---- no host here: the engine's failure code ---- */
 
-EXPORT HRESULT OpenMetadataForRead(const WCHAR *f, void **meta) { return E_NOTIMPL; }
-EXPORT HRESULT WriteMetadataForFile(const WCHAR *f, void *items, int n) { return E_NOTIMPL; }
-EXPORT HRESULT WriteMetadataForFileEx(const WCHAR *f, void *items, int n, int t, const WCHAR *m, uint32_t cb, void *b) { return E_NOTIMPL; }
-EXPORT HRESULT WriteMetadataForFileEx2(const WCHAR *f, void *items, int n, uint32_t cb, void *b) { return E_NOTIMPL; }
-EXPORT HRESULT WriteMetadataForFileEx3(const WCHAR *f, void *items, int n, int t, const WCHAR *m, uint32_t cb, void *b, uint32_t cb2, void *b2) { return E_NOTIMPL; }
 EXPORT HRESULT SaveDiskTHMDib(const WCHAR *f, const WCHAR *a, const WCHAR *b, const WCHAR *c, const WCHAR *d, const WCHAR *e, void *bih) { return E_NOTIMPL; }
 EXPORT HRESULT RegisterPluginForFile(const WCHAR *f, void *hwnd) { return E_NOTIMPL; }
 EXPORT HRESULT AudioEncodeOpen(const WCHAR *f, GUID r, GUID t, void *wf, uint64_t *h, uint32_t *cb) { *h = 0; *cb = 0; return E_NOTIMPL; }
