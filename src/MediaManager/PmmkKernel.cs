@@ -131,7 +131,7 @@ namespace MediaManager
         /// <param name="fileName">Name of the file.</param>
         /// <param name="iMeta">The meta data interface.</param>
         [DllImport("pmmk.dll", SetLastError = true)]	// uses the C attribute extern "C"
-        public static extern int OpenMetadataForRead([MarshalAs(UnmanagedType.LPWStr)]string fileName, ref IMetadataRead iMeta);
+        public static extern int OpenMetadataForRead([MarshalAs(UnmanagedType.LPWStr)]string fileName, [In, Out] ref IMetadataRead iMeta);
 
         /// <summary>
         /// Writes the metadata for file.

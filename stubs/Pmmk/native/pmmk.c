@@ -276,7 +276,9 @@ static const char *const TAG_KEYS[] = { "title", "subtitle", "artist", "album_ar
                                         "comment", "rating", "gracenotefileid", "gracenoteextendeddata" };
 #define TEXT_IDS (int)(sizeof TAG_KEYS / sizeof TAG_KEYS[0])
 
-typedef struct { int32_t id; WCHAR text[260]; int32_t count; int64_t number; double real; } MetadataItem;
+/* The layout is 260 UTF-16 units of text, but Mono's marshaller moves a by-value char array one byte a
+ * character (Latin-1) into the first 260 bytes of that space, so the text is kept in that form here. */
+typedef struct { int32_t id; uint8_t text[520]; int32_t count; int64_t number; double real; } MetadataItem;
 
 typedef struct Meta Meta;
 typedef struct {
@@ -322,8 +324,8 @@ static uint32_t meta_release(Meta *m)
     return 0;
 }
 
-/* UTF-8 to at most chars UTF-16 units; returns the count. */
-static int to_w(WCHAR *dst, int chars, const char *s)
+/* UTF-8 to at most chars Latin-1 characters (others become '?'); returns the count. */
+static int to_latin1(uint8_t *dst, int chars, const char *s)
 {
     int n = 0;
     const unsigned char *p = (const unsigned char *)s;
@@ -332,8 +334,7 @@ static int to_w(WCHAR *dst, int chars, const char *s)
         if (c >= 0xF0 && p[0] && p[1] && p[2]) { c = ((c & 7) << 18) | ((p[0] & 0x3F) << 12) | ((p[1] & 0x3F) << 6) | (p[2] & 0x3F); p += 3; }
         else if (c >= 0xE0 && p[0] && p[1]) { c = ((c & 15) << 12) | ((p[0] & 0x3F) << 6) | (p[1] & 0x3F); p += 2; }
         else if (c >= 0xC0 && p[0]) { c = ((c & 31) << 6) | (p[0] & 0x3F); p += 1; }
-        if (c >= 0x10000) { if (n + 1 >= chars) break; c -= 0x10000; dst[n++] = 0xD800 + (c >> 10); c = 0xDC00 + (c & 0x3FF); }
-        dst[n++] = (WCHAR)c;
+        dst[n++] = c < 0x100 ? (uint8_t)c : '?';
     }
     return n;
 }
@@ -357,7 +358,7 @@ static int32_t meta_read(Meta *m, int32_t id, MetadataItem *item)
     case M_FPS: item->real = m->fps; return 1;
     }
     if (id < 0 || id >= TEXT_IDS || !(text = m->tags[id])) return 0;
-    item->count = to_w(item->text, 260, text);
+    item->count = to_latin1(item->text, 260, text);
     if (id == M_TRACK) item->number = atoi(text);
     return 1;
 }
@@ -505,7 +506,6 @@ static HRESULT write_metadata(const WCHAR *fileName, const MetadataItem *items, 
     else { argv[a++] = "-map"; argv[a++] = "0"; }
     argv[a++] = "-c"; argv[a++] = "copy";
     for (i = 0; i < n && t < 24; i++) {
-        WCHAR w[261];
         char *value;
         int id = items[i].id, count = items[i].count < 0 ? 0 : items[i].count > 260 ? 260 : items[i].count;
         if (id < 0 || id >= TEXT_IDS) continue;
@@ -513,9 +513,13 @@ static HRESULT write_metadata(const WCHAR *fileName, const MetadataItem *items, 
             value = malloc(24);
             if (items[i].number) snprintf(value, 24, "%lld", (long long)items[i].number); else value[0] = 0;
         } else {
-            memcpy(w, items[i].text, count * sizeof(WCHAR));
-            w[count] = 0;
-            value = utf8(w);
+            int k, o = 0;
+            value = malloc(count * 2 + 1);
+            for (k = 0; k < count; k++) {
+                uint8_t c = items[i].text[k];
+                if (c < 0x80) value[o++] = c; else { value[o++] = 0xC0 | (c >> 6); value[o++] = 0x80 | (c & 0x3F); }
+            }
+            value[o] = 0;
         }
         texts[t] = malloc(strlen(TAG_KEYS[id]) + strlen(value) + 2);
         sprintf(texts[t], "%s=%s", TAG_KEYS[id], value);
