@@ -274,6 +274,9 @@ namespace MediaManager
 			
 			EncoderParameter encoderParameter = new EncoderParameter(encoder, (int)encoderValue);
 			encoderParameters.Param[0] = encoderParameter;
+			// Mono's libgdiplus ignores the Transformation parameter, so there the pixels are turned before the save.
+			if (Type.GetType("Mono.Runtime") != null)
+				srcImage.RotateFlip(encoderValue == EncoderValue.TransformRotate180 ? RotateFlipType.Rotate180FlipNone : encoderValue == EncoderValue.TransformRotate270 ? RotateFlipType.Rotate270FlipNone : RotateFlipType.Rotate90FlipNone);
 			srcImage.Save(tempFile, ici, encoderParameters);
 			srcImage.Dispose();
 			File.Delete(fileName);

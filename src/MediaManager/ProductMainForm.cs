@@ -177,6 +177,9 @@ namespace MediaManager
             base.InitViewCtrls();
             GameSaveViewCtrl.RootFolderPaths = AppState.State.GameSaveFolderPaths;
             GameViewCtrl.RootFolderPaths = AppState.State.GameFolderPaths;
+            BookmarkViewCtrl.RootFolderPaths = AppState.State.BookmarkPaths;
+            // the product keeps no text folder by default (AppState.TextFolder is empty): the view starts with no root
+            TextViewCtrl.RootFolderPaths = AppState.State.TextPaths ?? new string[0];
             TextViewCtrl.TemplateID = AppState.State.TextEncodingTemplateID;
         }
 
@@ -195,6 +198,8 @@ namespace MediaManager
             base.SaveViewCtrlStates();
             AppState.State.GameSaveFolderPaths = GameSaveViewCtrl.RootFolderPaths;
             AppState.State.GameFolderPaths = GameViewCtrl.RootFolderPaths;
+            AppState.State.BookmarkPaths = BookmarkViewCtrl.RootFolderPaths;
+            AppState.State.TextPaths = TextViewCtrl.RootFolderPaths;
         }
 
         protected override void ShutdownViewCtrls()
