@@ -77,6 +77,9 @@ namespace MediaManager
             button.AutoSize = true;
             button.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             button.Margin = new Padding(1);
+            // Plain buttons: the control's ForeColor is the transfer bar's light text colour.
+            button.ForeColor = SystemColors.ControlText;
+            button.BackColor = SystemColors.Control;
             button.Click += click;
             buttonPanel.Controls.Add(button);
             return button;
