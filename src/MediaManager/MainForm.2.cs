@@ -548,6 +548,8 @@ namespace MediaManager
             {
                 m_log.Error("Exception occurred while trying to save rss cache.", e);
             }
+            // The views are shut down already: releasing the device must not refresh them.
+            GaugeCtrl.GaugeChanged -= new EventHandler(gaugeCtrl_Changed);
             GaugeCtrl.SetPath(null);
 
             Application.DoEvents();
