@@ -17,8 +17,8 @@ namespace MediaManager.GUI
         protected SNPanel m_titlePanel;
         protected SNPanel m_borderPanel;
         protected SNPanel m_borderPanelInactive;
-        protected SNButton m_captionButton;
-        protected SNButton m_gripperButton;
+        protected SNLabel m_captionButton;
+        protected SNLabel m_gripperButton;
         protected SNButton m_closeButton;
         protected SNButton m_minButton;
         protected SNButton m_maxButton;
@@ -39,8 +39,8 @@ namespace MediaManager.GUI
             m_titlePanel = new SNPanel();
             m_borderPanel = new SNPanel();
             m_borderPanelInactive = new SNPanel();
-            m_captionButton = new SNButton();
-            m_gripperButton = new SNButton();
+            m_captionButton = new SNLabel();
+            m_gripperButton = new SNLabel();
             m_closeButton = new SNButton();
             m_minButton = new SNButton();
             m_maxButton = new SNButton();
