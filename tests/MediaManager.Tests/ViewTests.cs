@@ -100,6 +100,30 @@ namespace MediaManager.Tests
             Assert.False(Directory.Exists(sub));
         }
 
+        [Fact]
+        public void PropertiesDialogShowsTheSelectedItem()
+        {
+            ListRoot();
+            m_view.ListView.Items[0].Selected = true;
+            MediaItem item = (MediaItem)m_view.ListView.Items[0].Tag;
+
+            string shown = null;
+            Answer<MediaItemPropertiesDlg>(dlg => { shown = Texts(dlg); dlg.Close(); });
+            Invoke("propertiesDlgMenuItem_Click");
+
+            Assert.NotNull(shown);
+            Assert.Contains("|" + item.Title + "|", shown);
+        }
+
+        private static string Texts(Control c)
+        {
+            string s = "|" + c.Text + "|";
+            foreach (Control child in c.Controls)
+                if (child.Visible)
+                    s += Texts(child);
+            return s;
+        }
+
         private void ListRoot()
         {
             Assert.True(m_view.SelectTreeNodeFromPath(m_root));
