@@ -112,7 +112,7 @@ namespace MediaManager.Tests
             Invoke("propertiesDlgMenuItem_Click");
 
             Assert.NotNull(shown);
-            Assert.Contains("|" + item.Title + "|", shown);
+            Assert.Contains("|" + Path.GetFileName(item.SrcFilePath) + "|", shown);
         }
 
         private static string Texts(Control c)
