@@ -105,7 +105,7 @@ namespace MediaManager.Tests
         {
             ListRoot();
             m_view.ListView.Items[0].Selected = true;
-            MediaItem item = (MediaItem)m_view.ListView.Items[0].Tag;
+            MediaItem item = m_view.FirstFocusedOrSelectedMediaItem();
 
             string shown = null;
             Answer<MediaItemPropertiesDlg>(dlg => { shown = Texts(dlg); dlg.Close(); });
