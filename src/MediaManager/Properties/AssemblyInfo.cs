@@ -2,8 +2,8 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 
 // Application.ProductName (which picks AppState's defaults and names the config and cache
-// folders; "PSP" in it selects the defaults of the device with game, save and bookmark folders)
-// and Application.ProductVersion come from these.
+// folders) and Application.ProductVersion come from these. The handheld game player's defaults (its
+// game, game save, bookmark and text folders) are the ones AppState picks for a name holding "PSP".
 [assembly: AssemblyTitle("MediaManager")]
 [assembly: AssemblyProduct("MediaManager PSP")]
 [assembly: AssemblyCompany("MediaManager")]
