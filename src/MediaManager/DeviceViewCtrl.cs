@@ -369,6 +369,7 @@ namespace MediaManager
 
 				// remove watchers
 				SetWatchEventsEnabled(false);
+				treeView.SelectedNode = null; // Mono selects another node while clearing
 				treeView.Nodes.Clear();
 
 

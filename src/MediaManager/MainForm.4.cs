@@ -1139,6 +1139,7 @@ namespace MediaManager
       // delayedActionTimer
       // 
       this.delayedActionTimer.Interval = 500;
+      this.delayedActionTimer.Tick += new System.EventHandler(this.delayedActionTimer_Tick);
       // 
       // treeViewImageList
       // 

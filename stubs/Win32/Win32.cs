@@ -1,7 +1,8 @@
 // Stands in for the program's shell32/user32/wininet declarations in MediaManager.Utils (Shell32, Win32,
-// WinINet): special folders from the desktop's user folders, shell change notification (no shell sends
-// notifications here, so none are received), window message registration, and the network state from this
-// machine's network interfaces.
+// WinINet): special folders from the desktop's user folders, shell change notification (the folders that
+// play removable and CD drives, HostDrives, are looked at each second: one that appears, goes or changes its
+// volume label is sent to the registered window as WM_DEVICECHANGE), window message registration, and the
+// network state from this machine's network interfaces.
 namespace MediaManager.Utils
 {
     using System;
@@ -10,6 +11,8 @@ namespace MediaManager.Utils
     using System.IO;
     using System.Net.NetworkInformation;
     using System.Text;
+    using System.Windows.Forms;
+    using Sony.MediaSoftware.Kernel;
 
     public class Shell32
     {
@@ -43,6 +46,9 @@ namespace MediaManager.Utils
 
         public ArrayList NotificationsReceived = new ArrayList();
         private uint m_registration;
+        private Timer m_pollTimer;
+        private Dictionary<string, string> m_drives;
+        private readonly Queue<NotifyInfos> m_pending = new Queue<NotifyInfos>();
 
         /// <summary>
         /// The user's folders are those of the desktop (XDG); the shared ones are the user's Public folder.
@@ -72,22 +78,73 @@ namespace MediaManager.Utils
         public uint RegisterChangeNotify(IntPtr hWnd, CSIDL folder, SHCNE events, bool recursive)
         {
             m_registration = (uint)(events != 0 ? 1 : 0);
+            m_drives = Drives();
+            if (m_pollTimer == null && m_registration != 0)
+            {
+                m_pollTimer = new Timer();
+                m_pollTimer.Interval = 1000;
+                m_pollTimer.Tick += delegate { Poll(hWnd, events); };
+                m_pollTimer.Start();
+            }
             return m_registration;
+        }
+
+        // drive root -> volume label of each drive folder that exists
+        private static Dictionary<string, string> Drives()
+        {
+            Dictionary<string, string> drives = new Dictionary<string, string>();
+            List<string> roots = new List<string>(HostDrives.RemovableDrives);
+            roots.AddRange(HostDrives.CDDrives);
+            foreach (string root in HostDrives.Existing(roots.ToArray()))
+            {
+                string label = Path.Combine(root, ".volumelabel");
+                drives[root] = File.Exists(label) ? File.ReadAllText(label) : string.Empty;
+            }
+            return drives;
+        }
+
+        private void Poll(IntPtr hWnd, SHCNE events)
+        {
+            if (m_registration == 0) return;
+            Dictionary<string, string> now = Drives();
+            foreach (KeyValuePair<string, string> d in now)
+            {
+                if (!m_drives.ContainsKey(d.Key)) Send(hWnd, events, SHCNE.SHCNE_DRIVEADD, d.Key);
+                else if (m_drives[d.Key] != d.Value) Send(hWnd, events, SHCNE.SHCNE_RENAMEFOLDER, d.Key);
+            }
+            foreach (string root in m_drives.Keys)
+                if (!now.ContainsKey(root)) Send(hWnd, events, SHCNE.SHCNE_DRIVEREMOVED, root);
+            m_drives = now;
+        }
+
+        private void Send(IntPtr hWnd, SHCNE events, SHCNE notification, string root)
+        {
+            Control window = Control.FromHandle(hWnd);
+            if ((events & notification) == 0 || window == null) return;
+            NotifyInfos info = new NotifyInfos(notification);
+            info.Item1 = root;
+            m_pending.Enqueue(info);
+            Message m = Message.Create(hWnd, 0x0219, IntPtr.Zero, IntPtr.Zero); // WM_DEVICECHANGE
+            typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(window, new object[] { m });
         }
 
         public bool UnregisterChangeNotify()
         {
             bool registered = m_registration != 0;
             m_registration = 0;
+            if (m_pollTimer != null) { m_pollTimer.Dispose(); m_pollTimer = null; }
             return registered;
         }
 
         /// <summary>
-        /// Reads a shell notification message into NotificationsReceived; the shell sends none here.
+        /// Reads a shell notification message into NotificationsReceived.
         /// </summary>
         public bool NotificationReceipt(IntPtr wParam, IntPtr lParam)
         {
-            return false;
+            if (m_pending.Count == 0) return false;
+            NotificationsReceived.Add(m_pending.Dequeue());
+            return true;
         }
     }
 
