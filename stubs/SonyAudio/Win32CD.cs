@@ -49,7 +49,8 @@ namespace Sony.MediaSoftware.Audio
             List<string> drives = new List<string>();
             foreach (string d in Directory.GetLogicalDrives())
                 if (d.Length > 1 && d[1] == ':') drives.Add(d);
-            drives.AddRange(HostDrives.Existing(HostDrives.RemovableDrives));
+            // a removable drive's root has no trailing separator: the program takes any root longer than "E:\" for a folder
+            foreach (string d in HostDrives.Existing(HostDrives.RemovableDrives)) drives.Add(d.TrimEnd('/'));
             drives.AddRange(HostDrives.Existing(HostDrives.CDDrives));
             return drives.ToArray();
         }

@@ -92,7 +92,9 @@ namespace Sony.MediaSoftware.Kernel
         /// </summary>
         public static string GetVolumePathName(string path)
         {
-            string drive = HostDrives.DriveOf(path, HostDrives.RemovableDrives) ?? HostDrives.DriveOf(path, HostDrives.CDDrives);
+            string drive = HostDrives.DriveOf(path, HostDrives.RemovableDrives);
+            if (drive != null) return drive.TrimEnd('/'); // as Win32CD.GetLogicalDrives hands it out
+            drive = HostDrives.DriveOf(path, HostDrives.CDDrives);
             return drive ?? Path.GetPathRoot(path);
         }
 

@@ -122,7 +122,7 @@ namespace MediaManager.Utils
             Control window = Control.FromHandle(hWnd);
             if ((events & notification) == 0 || window == null) return;
             NotifyInfos info = new NotifyInfos(notification);
-            info.Item1 = root;
+            info.Item1 = root.TrimEnd('/');
             m_pending.Enqueue(info);
             Message m = Message.Create(hWnd, 0x0219, IntPtr.Zero, IntPtr.Zero); // WM_DEVICECHANGE
             typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
