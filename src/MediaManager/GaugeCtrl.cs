@@ -684,9 +684,9 @@ namespace MediaManager
                     {
                         // Clearing and then re-setting the path saves the device state, disposes
                         // the device and reloads it, so the new name is picked up.
-                        string root = Device.RootPath;
+                        string uniqueID = Device.UniqueID;
                         SetPath(string.Empty);
-                        SetPath(root);
+                        InitPath(uniqueID);
                     }
                 }
             }

@@ -36,7 +36,8 @@ namespace Sony.MediaSoftware.Audio
 
         public static DriveTypes GetDriveType(string rootPathName)
         {
-            if (HostDrives.DriveOf(rootPathName, HostDrives.RemovableDrives) != null) return DriveTypes.DRIVE_REMOVABLE;
+            string removable = HostDrives.DriveOf(rootPathName, HostDrives.RemovableDrives);
+            if (removable != null) return Directory.Exists(removable) ? DriveTypes.DRIVE_REMOVABLE : DriveTypes.DRIVE_NO_ROOT_DIR; // unplugged
             if (HostDrives.DriveOf(rootPathName, HostDrives.CDDrives) != null) return DriveTypes.DRIVE_CDROM;
             return Directory.Exists(rootPathName ?? string.Empty) ? DriveTypes.DRIVE_FIXED : DriveTypes.DRIVE_NO_ROOT_DIR;
         }

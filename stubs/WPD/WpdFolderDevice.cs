@@ -202,7 +202,7 @@ namespace PortableDeviceApiLib
             {
                 ulong free, total, totalFree;
                 FileSystemUtils.GetDiskFreeSpaceEx(m_folder, out free, out total, out totalFree);
-                v.SetStringValue(ref PortableDevicePKeys.WPD_OBJECT_NAME, Path.GetFileName(m_folder));
+                v.SetStringValue(ref PortableDevicePKeys.WPD_OBJECT_NAME, "Internal storage"); // not the device name, which a rename replaces in the path
                 v.SetGuidValue(ref PortableDevicePKeys.WPD_OBJECT_CONTENT_TYPE, ref PortableDeviceGuids.WPD_CONTENT_TYPE_FUNCTIONAL_OBJECT);
                 v.SetGuidValue(ref PortableDevicePKeys.WPD_FUNCTIONAL_OBJECT_CATEGORY, ref PortableDeviceGuids.WPD_FUNCTIONAL_CATEGORY_STORAGE);
                 v.SetSignedIntegerValue(ref PortableDevicePKeys.WPD_STORAGE_ACCESS_CAPABILITY, 0);
