@@ -214,6 +214,10 @@ namespace MediaManager
                 {
                     // a property the target format can't hold is left out
                 }
+                catch (NotSupportedException)
+                {
+                    // nor can an image that takes no properties (a memory bitmap under libgdiplus)
+                }
             }
         }
 
@@ -224,7 +228,14 @@ namespace MediaManager
             pi.Type = type;
             pi.Len = value.Length;
             pi.Value = value;
-            img.SetPropertyItem(pi);
+            try
+            {
+                img.SetPropertyItem(pi);
+            }
+            catch (NotSupportedException)
+            {
+                // an image that takes no properties (a memory bitmap under libgdiplus) keeps none
+            }
         }
 
         public void Dispose()
