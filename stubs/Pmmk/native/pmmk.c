@@ -147,6 +147,9 @@ static HRESULT ffmpeg_convert(const WCHAR *src, const WCHAR *dst, char *const co
     int cancelled = 0;
     pid_t pid;
 
+    /* The program builds device paths with Windows separators (MONO_IOMAP maps them for its own file calls). */
+    for (i = 0; in[i]; i++) if (in[i] == '\\') in[i] = '/';
+    for (i = 0; out[i]; i++) if (out[i] == '\\') out[i] = '/';
     /* A CD track (TrackNN.cda in the CD drive's folder) has its audio in TrackNN.wav beside it. */
     if (ext && !strcasecmp(ext, ".cda")) strcpy(ext, ".wav");
     total = media_seconds(in);
