@@ -157,5 +157,21 @@ namespace MediaManager.Tests
             Assert.Null(m_mgr.CreateJobByFileExt(".doc", ".htm"));
             Assert.Null(m_mgr.CreateJobByFileExt(".xls", ".htm"));
         }
+
+        [Fact]
+        public void MusicAnalysisRunsOverTheSongsAndReportsTheOnesTheEngineCouldNotAnalyse()
+        {
+            string song = Make("song.mp3", "-f lavfi -i sine=frequency=440:duration=1");
+            string gone = Path.Combine(m_dir, "gone.mp3");
+            MusicAnalysisJob job = new MusicAnalysisJob("analysis", null, null, new[] { song, gone }, MediaFile.MusicExtensions, true);
+            ManualResetEvent done = new ManualResetEvent(false);
+            job.CompleteHandler += delegate { done.Set(); };
+            job.Start();
+            Assert.True(done.WaitOne(60000));
+
+            Assert.Equal(EJobStatus.ErrorAbort, job.Status);
+            Assert.Equal(1, job.TotalFilesAnalyzed);
+            Assert.Equal(Environment.NewLine + "song.mp3" + Environment.NewLine + "gone.mp3" + Environment.NewLine, job.ErrorMessage);
+        }
     }
 }
