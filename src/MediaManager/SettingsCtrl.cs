@@ -21,7 +21,7 @@ namespace MediaManager
             "SyncOnConnect", "ShowOverwriteWarning", "ShowNotEnoughSpaceWarning",
             "CopyMusicFiles", "CopyPhotoFiles", "CopyVideoFiles", "OptimizeVideoEncodingForDevice",
             "DeviceStorageUsePercentage", "EnableCDDBLookup", "RipMusicRoot", "BackupFolder",
-            "MaxDownloadJobs", "FeedAutoRefreshPeriod", "PromptRssFileSubscribe",
+            "MaxDownloadJobs", "FeedAutoRefreshPeriod", "PromptRssFileSubscribe", "ShowFeedDirectoryWebPage",
             "UseProxyServerHostAndPortOverride", "ProxyServerHostOverride", "ProxyServerPortOverride",
             "ParentalLock", "FeedRatingThreshold", "CultureOverride",
         };

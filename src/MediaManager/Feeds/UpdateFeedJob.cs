@@ -852,12 +852,13 @@ namespace MediaManager.Feeds
 
             // With ForceCacheUse set, the first pass runs on the cached feed. The feed is then
             // fetched without the cache flags, and the whole update runs again only if that copy
-            // has a newer publish date.
+            // has a newer publish date. A failed fetch leaves no channel and nothing to compare.
+            if (m_rssChannel == null) { return; }
             DateTime pubtime = m_rssChannel.PubDateTime;
             if (ForceCacheUse)
             {
                 m_rssChannel = (RSS.RssChannel)m_rssCacheMgr.GetFeed(new Uri(m_rssUrl), false, false);
-                if (m_rssChannel.PubDateTime > pubtime)
+                if (m_rssChannel != null && m_rssChannel.PubDateTime > pubtime)
                 {
                     UpdateRssFeed();
                 }
