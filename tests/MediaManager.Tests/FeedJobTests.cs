@@ -27,6 +27,7 @@ namespace MediaManager.Tests
         private readonly string m_feedsRoot = Path.Combine(Path.GetTempPath(), "FeedJobTests-" + Guid.NewGuid().ToString("N"));
         private readonly DateTime m_start = DateTime.UtcNow.AddHours(-12);
         private readonly byte[] m_mp3;
+        private readonly List<string> m_ranges = new List<string>();
         private int m_items = 3;
         private ProductMainForm m_form;
         private FeedViewCtrl m_view;
@@ -70,7 +71,18 @@ namespace MediaManager.Tests
                     HttpListenerContext ctx = m_http.GetContext();
                     string name = ctx.Request.Url.AbsolutePath.Substring(ctx.Request.Url.AbsolutePath.LastIndexOf('/') + 1);
                     byte[] body;
-                    if (name.EndsWith(".mp3"))
+                    string range = ctx.Request.Headers["Range"];
+                    if (name.EndsWith(".mp3") && range != null)
+                    {
+                        // bytes=N-: the rest of the file from N.
+                        m_ranges.Add(range);
+                        int from = int.Parse(range.Substring(6, range.IndexOf('-') - 6));
+                        body = new byte[m_mp3.Length - from];
+                        Array.Copy(m_mp3, from, body, 0, body.Length);
+                        ctx.Response.StatusCode = 206;
+                        ctx.Response.AddHeader("Content-Range", "bytes " + from + "-" + (m_mp3.Length - 1) + "/" + m_mp3.Length);
+                    }
+                    else if (name.EndsWith(".mp3"))
                         body = m_mp3;
                     else if (name.StartsWith("feed") || name.StartsWith("rated"))
                         body = Encoding.UTF8.GetBytes(Feed(name));
@@ -209,6 +221,27 @@ namespace MediaManager.Tests
 
             Assert.Equal(EJobStatus.Completed, job.Status);
             Assert.Null(job.RssChannel);
+        }
+
+        [Fact]
+        public void DownloadResumesFromTheBytesAlreadyOnDisk()
+        {
+            DownloadMgr downloads = m_view.DownloadMgr;
+            string target = Path.Combine(m_feedsRoot, "resumed.mp3");
+            IDownload download = (IDownload)downloads.Items[downloads.Add("resume", m_root + "cut.mp3", target)];
+            // What a cut leaves: the first 5000 bytes in the download's temp file.
+            string temp = (string)download.GetType().GetField("m_tempFilePath", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(download);
+            byte[] part = new byte[5000];
+            Array.Copy(m_mp3, part, part.Length);
+            File.WriteAllBytes(temp, part);
+
+            downloads.StartTopJobs();
+            ViewTests.Pump(() => download.Status == EJobStatus.Completed || download.Status == EJobStatus.ErrorAbort);
+
+            Assert.Equal(EJobStatus.Completed, download.Status);
+            Assert.Equal(new[] { "bytes=4999-" + int.MaxValue }, m_ranges.ToArray());
+            Assert.Equal(m_mp3, File.ReadAllBytes(target));
+            Assert.False(File.Exists(temp));
         }
 
         private void Invoke(string handler)
