@@ -97,11 +97,12 @@ namespace Sony.MediaSoftware.Kernel
         }
 
         /// <summary>
-        /// The roots of the CD drives: the folders named by the CD drive setting that exist.
+        /// The roots of the CD drives: the folders named by the CD drive setting that exist, each as
+        /// Path.GetDirectoryName gives it for a file on the disc (no trailing separator).
         /// </summary>
         public static string[] FindCDDrives()
         {
-            return HostDrives.Existing(HostDrives.CDDrives);
+            return Array.ConvertAll(HostDrives.Existing(HostDrives.CDDrives), d => d.TrimEnd('/'));
         }
 
         public static string FolderPathTail(string folderPath)

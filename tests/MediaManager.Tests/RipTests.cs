@@ -136,7 +136,7 @@ namespace MediaManager.Tests
         {
             Open(() => m_view.Visible && m_view.CurrentFolderPath.Length > 0);
 
-            Assert.Equal(m_disc + "/", m_view.CurrentFolderPath);
+            Assert.Equal(m_disc, m_view.CurrentFolderPath);
             Assert.Empty(Items());
             m_view.TransferSelectedItems();
             Assert.Empty(m_form.TranscodeMgr.Items);
