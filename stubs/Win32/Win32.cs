@@ -1,8 +1,7 @@
 // Stands in for the program's shell32/user32/wininet declarations in MediaManager.Utils (Shell32, Win32,
-// WinINet): special folders from the desktop's user folders, shell change notification (the folders that play
-// the removable and CD drives, HostDrives, are watched: when one appears or goes, a drive add/remove notice is
-// posted to the registered window as WM_DEVICECHANGE), window message registration, and the network state from
-// this machine's network interfaces.
+// WinINet): special folders from the desktop's user folders, shell change notification (no shell sends
+// notifications here, so none are received), window message registration, and the network state from this
+// machine's network interfaces.
 namespace MediaManager.Utils
 {
     using System;
@@ -11,10 +10,6 @@ namespace MediaManager.Utils
     using System.IO;
     using System.Net.NetworkInformation;
     using System.Text;
-    using System.Threading;
-    using System.Windows.Forms;
-    using Sony.MediaSoftware.Kernel;
-    using Sony.MediaSoftware.Tools;
 
     public class Shell32
     {
@@ -48,10 +43,6 @@ namespace MediaManager.Utils
 
         public ArrayList NotificationsReceived = new ArrayList();
         private uint m_registration;
-        private IntPtr m_hWnd;
-        private System.Threading.Timer m_watch;
-        private List<string> m_drives = new List<string>();
-        private readonly Queue<NotifyInfos> m_pending = new Queue<NotifyInfos>();
 
         /// <summary>
         /// The user's folders are those of the desktop (XDG); the shared ones are the user's Public folder.
@@ -81,12 +72,6 @@ namespace MediaManager.Utils
         public uint RegisterChangeNotify(IntPtr hWnd, CSIDL folder, SHCNE events, bool recursive)
         {
             m_registration = (uint)(events != 0 ? 1 : 0);
-            if (m_registration != 0 && m_watch == null)
-            {
-                m_hWnd = hWnd;
-                m_drives = CurrentDrives();
-                m_watch = new System.Threading.Timer(WatchDrives, null, 500, 500);
-            }
             return m_registration;
         }
 
@@ -94,58 +79,15 @@ namespace MediaManager.Utils
         {
             bool registered = m_registration != 0;
             m_registration = 0;
-            if (m_watch != null) m_watch.Dispose();
-            m_watch = null;
             return registered;
         }
 
         /// <summary>
-        /// Reads the oldest posted notification into NotificationsReceived.
+        /// Reads a shell notification message into NotificationsReceived; the shell sends none here.
         /// </summary>
         public bool NotificationReceipt(IntPtr wParam, IntPtr lParam)
         {
-            lock (m_pending)
-            {
-                if (m_pending.Count == 0) return false;
-                NotificationsReceived.Add(m_pending.Dequeue());
-                return true;
-            }
-        }
-
-        private static List<string> CurrentDrives()
-        {
-            List<string> drives = new List<string>(HostDrives.Existing(HostDrives.RemovableDrives));
-            drives.AddRange(HostDrives.Existing(HostDrives.CDDrives));
-            return drives;
-        }
-
-        /// <summary>
-        /// Posts a drive add/remove notice for each drive folder that appeared or went since the last look.
-        /// </summary>
-        private void WatchDrives(object state)
-        {
-            List<string> drives = CurrentDrives();
-            foreach (string drive in drives)
-                if (!m_drives.Contains(drive)) Post(SHCNE.SHCNE_DRIVEADD, drive);
-            foreach (string drive in m_drives)
-                if (!drives.Contains(drive)) Post(SHCNE.SHCNE_DRIVEREMOVED, drive);
-            m_drives = drives;
-        }
-
-        private void Post(SHCNE notification, string drive)
-        {
-            Control window = Control.FromHandle(m_hWnd);
-            if (window == null || window.IsDisposed) return;
-            NotifyInfos info = new NotifyInfos(notification);
-            info.Item1 = drive;
-            lock (m_pending) m_pending.Enqueue(info);
-            try
-            {
-                window.BeginInvoke(new MethodInvoker(delegate { NativeWin32.SendMessage(m_hWnd, NativeWin32.WM_DEVICECHANGE, IntPtr.Zero, IntPtr.Zero); }));
-            }
-            catch (InvalidOperationException)
-            {
-            }
+            return false;
         }
     }
 
