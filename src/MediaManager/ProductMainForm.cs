@@ -21,6 +21,47 @@ namespace MediaManager
         public ProductMainForm(string rssFileNamePath)
             : base(rssFileNamePath)
         {
+            NotifyIconContextMenu.MenuItems.AddRange(new MenuItem[] { openMenuItem, exitMenuItem });
+            openMenuItem.Click += new EventHandler(openMenuItem_Click);
+            exitMenuItem.Click += new EventHandler(exitMenuItem_Click);
+            notifyIcon.DoubleClick += new EventHandler(openMenuItem_Click);
+            notifyIcon.Icon = Icon;
+        }
+
+        /// <summary>
+        /// Minimized, the window goes to the tray: it leaves the screen and the tray icon shows.
+        /// </summary>
+        protected override void OnResize(EventArgs e)
+        {
+            base.OnResize(e);
+            if (WindowState == FormWindowState.Minimized && Visible)
+            {
+                notifyIcon.Visible = true;
+                Hide();
+            }
+        }
+
+        /// <summary>
+        /// Shown again (tray menu, the all-done popup), the window leaves the tray.
+        /// </summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (Visible)
+                notifyIcon.Visible = false;
+        }
+
+        private void openMenuItem_Click(object sender, EventArgs e)
+        {
+            Show();
+            WindowState = FormWindowState.Normal;
+            Activate();
+        }
+
+        private void exitMenuItem_Click(object sender, EventArgs e)
+        {
+            notifyIcon.Visible = false;
+            Close();
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
-// Stands in for the maker's help launcher in Sony.MediaSoftware.Tools (HelpManager): the help file is opened
-// with the desktop's viewer for it.
+// Stands in for the maker's help launcher in Sony.MediaSoftware.Tools (HelpManager): the call is recorded in
+// the program's log and the help file is opened with the desktop's viewer for it.
 namespace Sony.MediaSoftware.Tools
 {
     using System;
@@ -21,6 +21,7 @@ namespace Sony.MediaSoftware.Tools
 
         public bool ContextHelp(HelpFileType helpFileType, IntPtr hwnd, int command, int contextID, string helpFilePath)
         {
+            log4net.LogManager.GetLogger(typeof(HelpManager)).InfoFormat("ContextHelp {0} command {1} context {2}: {3}", helpFileType, command, contextID, helpFilePath);
             return ShellHelper.ShellExecute(hwnd, ShellHelper.ShellVerb.Open, helpFilePath, string.Empty, string.Empty);
         }
     }

@@ -1,5 +1,5 @@
 // Stands in for the maker's shell helper in Sony.MediaSoftware.Tools (ShellHelper, ShellVerb, Recycle):
-// ShellExecute over Process.Start (the desktop's opener), BrowseForFolder over FolderBrowserDialog, the file
+// ShellExecute over Process.Start (the desktop's opener, xdg-open), BrowseForFolder over FolderBrowserDialog, the file
 // manager for SelectFileInExplorer, the user's freedesktop trash folder for the recycle bin, and shell icons
 // drawn from the system icons.
 namespace Sony.MediaSoftware.Tools
@@ -31,7 +31,15 @@ namespace Sony.MediaSoftware.Tools
                 ProcessStartInfo si = new ProcessStartInfo(file, parameters ?? string.Empty);
                 si.UseShellExecute = true;
                 if (!string.IsNullOrEmpty(directory)) si.WorkingDirectory = directory;
-                using (Process.Start(si)) { }
+                try
+                {
+                    using (Process.Start(si)) { }
+                }
+                catch (System.ComponentModel.Win32Exception)
+                {
+                    // Mono runs the file itself; a document or address goes to the desktop's opener.
+                    using (Process.Start("xdg-open", "\"" + file.Replace("\"", "\\\"") + "\"")) { }
+                }
                 return true;
             }
             catch (Exception)
