@@ -24,6 +24,7 @@ namespace MediaManager.Tests
         private readonly string m_disc;
         private readonly string m_music;
         private readonly string m_drives;
+        private readonly string m_ripRoot;
         private ProductMainForm m_form;
         private RipViewCtrl m_view;
 
@@ -36,6 +37,7 @@ namespace MediaManager.Tests
             m_drives = Environment.GetEnvironmentVariable("MM_CD_DRIVES");
             Environment.SetEnvironmentVariable("MM_CD_DRIVES", m_disc);
             MainForm.LoadAppState(null);
+            m_ripRoot = AppState.State.RipMusicRoot;
             AppState.State.RipMusicRoot = m_music;
         }
 
@@ -45,6 +47,7 @@ namespace MediaManager.Tests
             {
                 m_form.TranscodeMgr.AbortAll();
                 m_form.TranscodeMgr.Clear();
+                AppState.State.RipMusicRoot = m_ripRoot;
                 m_form.Close();
                 m_form.Dispose();
             }
