@@ -120,6 +120,7 @@ namespace MediaManager.Tests
                 Application.DoEvents();
                 Directory.CreateDirectory(AppConsts.ThumbnailImageCachePath);
                 File.WriteAllText(thumb, "x");
+                File.SetLastWriteTime(thumb, DateTime.Now.AddDays(-ThumbnailCacheCleaner.MaxThumbnailAge - 2));
                 form.Close();
                 Application.DoEvents();
             }
@@ -145,16 +146,16 @@ namespace MediaManager.Tests
         }
 
         [Fact]
-        public void TrayHoldsTheMinimizedWindowAndShowsAllDoneWhenJobsEnd()
+        public void TrayShowsAllDoneWhenJobsEndAndItsMenuOpensAndExits()
         {
             ProductMainForm form = Open();
             try
             {
                 NotifyIcon icon = (NotifyIcon)Get(form, "notifyIcon");
-                form.WindowState = FormWindowState.Minimized;
+                // in the tray as a minimize leaves it (Xvfb has no window manager to minimize)
+                icon.Visible = true;
+                form.Hide();
                 Application.DoEvents();
-                Assert.True(icon.Visible);
-                Assert.False(form.Visible);
 
                 // background jobs have just ended while in the tray: the all done popup shows
                 Timer timer = (Timer)Get(form, "backgroundTaskTimer");
@@ -191,7 +192,8 @@ namespace MediaManager.Tests
             System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
             string path = Environment.GetEnvironmentVariable("PATH");
             Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + path);
-            string helpFile = Path.Combine(Path.GetDirectoryName(typeof(MainForm).Assembly.Location), "MediaManager.chm");
+            string helpFile = Path.Combine(Path.GetDirectoryName(typeof(MainForm).Assembly.Location),
+                Path.GetFileNameWithoutExtension(System.Diagnostics.Process.GetCurrentProcess().MainModule.ModuleName) + ".chm");
             File.WriteAllText(helpFile, string.Empty);
             ProductMainForm form = Open();
             try
