@@ -89,7 +89,7 @@ namespace MediaManager.Utils
             return m_registration;
         }
 
-        // drive root -> volume label of each drive folder that exists
+        // drive root (as the drives are handed out, no trailing separator) -> volume label of each drive folder that exists
         private static Dictionary<string, string> Drives()
         {
             Dictionary<string, string> drives = new Dictionary<string, string>();
@@ -98,7 +98,7 @@ namespace MediaManager.Utils
             foreach (string root in HostDrives.Existing(roots.ToArray()))
             {
                 string label = Path.Combine(root, ".volumelabel");
-                drives[root] = File.Exists(label) ? File.ReadAllText(label) : string.Empty;
+                drives[root.TrimEnd('/')] = File.Exists(label) ? File.ReadAllText(label) : string.Empty;
             }
             return drives;
         }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using MediaManager;
+using MediaManager.Dialogs;
 using MediaManager.GUI;
 using Xunit;
 
@@ -142,6 +143,39 @@ namespace MediaManager.Tests
             {
                 form.Close();
                 form.Dispose();
+            }
+        }
+
+        [Fact]
+        public void ShutdownWithJobsQueuedAsksFirst()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "mm-queued-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "a.bin"), "data");
+            ProductMainForm form = Open();
+            try
+            {
+                form.TransferMgr.Pause();
+                form.TransferMgr.Add(null, Path.Combine(dir, "a.bin"), Path.Combine(dir, "out", "a.bin"));
+
+                // the default answer keeps the program open with its queue
+                Ui.WhenShown<SNMessageBoxForm>(box => ((IButtonControl)box.AcceptButton).PerformClick());
+                form.Close();
+                Application.DoEvents();
+                Assert.False(form.IsDisposed);
+                Assert.True(form.Visible);
+                Assert.Single(form.TransferMgr.Items);
+
+                Ui.WhenShown<SNMessageBoxForm>(box => ((Button)Ui.Find(box, "btnYes")).PerformClick());
+                form.Close();
+                Application.DoEvents();
+                Assert.False(form.Visible);
+                Assert.False(File.Exists(Path.Combine(dir, "out", "a.bin")));
+            }
+            finally
+            {
+                form.Dispose();
+                Directory.Delete(dir, true);
             }
         }
 
