@@ -179,6 +179,49 @@ namespace MediaManager.Tests
             }
         }
 
+        private static void Pump(Func<bool> done, int seconds)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(seconds); !done() && DateTime.Now < end; )
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+
+        [Fact]
+        public void DeviceFolderComingAndGoingUpdatesTheGauge()
+        {
+            string drive = Path.Combine(Path.GetTempPath(), "mm-drive-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("MM_REMOVABLE_DRIVES", drive);
+            ProductMainForm form = Open();
+            try
+            {
+                GaugeCtrl gauge = (GaugeCtrl)Get(form, "gaugeCtrl");
+                Assert.False(gauge.Device.IsConnected);
+
+                // plugged in: the new device is named (declined here) and shown in the gauge
+                Ui.WhenShown<RequestStringDlg>(dlg => dlg.DialogResult = DialogResult.Cancel);
+                Directory.CreateDirectory(Path.Combine(drive, AppState.State.SignatureFolder));
+                Pump(() => gauge.Device.IsConnected, 15);
+                Assert.True(gauge.Device.IsConnected);
+                Assert.StartsWith(drive, gauge.Device.RootPath);
+                Pump(() => false, 2); // the shell's next look
+
+                // pulled out: the gauge drops it
+                Directory.Delete(drive, true);
+                Pump(() => !gauge.Device.IsConnected, 15);
+                Assert.False(gauge.Device.IsConnected);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MM_REMOVABLE_DRIVES", null);
+                form.Close();
+                form.Dispose();
+                if (Directory.Exists(drive))
+                    Directory.Delete(drive, true);
+            }
+        }
+
         [Fact]
         public void TrayShowsAllDoneWhenJobsEndAndItsMenuOpensAndExits()
         {
