@@ -51,6 +51,19 @@ namespace MediaManager
                 notifyIcon.Visible = false;
         }
 
+        /// <summary>
+        /// F1 asks for help: Windows turns the key into WM_HELP (HelpRequested) itself, Mono does not.
+        /// </summary>
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            if (e.KeyCode == Keys.F1 && !e.Handled && Type.GetType("Mono.Runtime") != null)
+            {
+                OnHelpRequested(new HelpEventArgs(MousePosition));
+                e.Handled = true;
+            }
+        }
+
         private void openMenuItem_Click(object sender, EventArgs e)
         {
             Show();

@@ -276,12 +276,14 @@ namespace MediaManager.Tests
             try
             {
                 Call(form, "helpButton_Click", form, EventArgs.Empty);
+                Sony.MediaSoftware.Tools.NativeWin32.SendMessage(form.Handle, 0x0100 /* WM_KEYDOWN */, new IntPtr((int)Keys.F1), IntPtr.Zero);
                 AppState.State.StoreUrl = "http://127.0.0.1:1/store";
                 Call(form, "storeButton_Click", form, EventArgs.Empty);
-                for (int i = 0; i < 50 && (!File.Exists(record) || File.ReadAllLines(record).Length < 2); i++)
+                for (int i = 0; i < 50 && (!File.Exists(record) || File.ReadAllLines(record).Length < 3); i++)
                     System.Threading.Thread.Sleep(100);
                 string[] opened = File.ReadAllLines(record);
-                Assert.Equal(new string[] { helpFile, "http://127.0.0.1:1/store" }, opened);
+                Array.Sort(opened, StringComparer.Ordinal); // the openers run at once
+                Assert.Equal(new string[] { helpFile, helpFile, "http://127.0.0.1:1/store" }, opened);
             }
             finally
             {
