@@ -149,8 +149,9 @@ namespace MediaManager.Tests
         public void CancelledRipLeavesNoFiles()
         {
             MakeDisc(120, 3, 4);
-            AnswerDiscInfo(dlg => dlg.DialogResult = DialogResult.Cancel);
-            Open(() => Items().Length == 2 && Items()[0].Artist.Length > 0);
+            bool answered = false;
+            AnswerDiscInfo(dlg => { answered = true; dlg.DialogResult = DialogResult.Cancel; });
+            Open(() => answered && Items().Length == 2 && m_view.ListView.Items[0].Selected && m_view.ListView.Items[1].Selected);
             string[] files = { Items()[0].SrcFilePath, Items()[1].SrcFilePath };
 
             m_view.TransferSelectedItems();
