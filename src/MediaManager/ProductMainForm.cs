@@ -21,6 +21,47 @@ namespace MediaManager
         public ProductMainForm(string rssFileNamePath)
             : base(rssFileNamePath)
         {
+            NotifyIconContextMenu.MenuItems.AddRange(new MenuItem[] { openMenuItem, exitMenuItem });
+            openMenuItem.Click += new EventHandler(openMenuItem_Click);
+            exitMenuItem.Click += new EventHandler(exitMenuItem_Click);
+            notifyIcon.DoubleClick += new EventHandler(openMenuItem_Click);
+            notifyIcon.Icon = Icon;
+        }
+
+        /// <summary>
+        /// Minimized, the window goes to the tray: it leaves the screen and the tray icon shows.
+        /// </summary>
+        protected override void OnResize(EventArgs e)
+        {
+            base.OnResize(e);
+            if (WindowState == FormWindowState.Minimized && Visible)
+            {
+                notifyIcon.Visible = true;
+                Hide();
+            }
+        }
+
+        /// <summary>
+        /// Shown again (tray menu, the all-done popup), the window leaves the tray.
+        /// </summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (Visible)
+                notifyIcon.Visible = false;
+        }
+
+        private void openMenuItem_Click(object sender, EventArgs e)
+        {
+            Show();
+            WindowState = FormWindowState.Normal;
+            Activate();
+        }
+
+        private void exitMenuItem_Click(object sender, EventArgs e)
+        {
+            notifyIcon.Visible = false;
+            Close();
         }
 
         /// <summary>
@@ -177,6 +218,9 @@ namespace MediaManager
             base.InitViewCtrls();
             GameSaveViewCtrl.RootFolderPaths = AppState.State.GameSaveFolderPaths;
             GameViewCtrl.RootFolderPaths = AppState.State.GameFolderPaths;
+            BookmarkViewCtrl.RootFolderPaths = AppState.State.BookmarkPaths;
+            // the product keeps no text folder by default (AppState.TextFolder is empty): the view starts with no root
+            TextViewCtrl.RootFolderPaths = AppState.State.TextPaths ?? new string[0];
             TextViewCtrl.TemplateID = AppState.State.TextEncodingTemplateID;
         }
 
@@ -195,6 +239,8 @@ namespace MediaManager
             base.SaveViewCtrlStates();
             AppState.State.GameSaveFolderPaths = GameSaveViewCtrl.RootFolderPaths;
             AppState.State.GameFolderPaths = GameViewCtrl.RootFolderPaths;
+            AppState.State.BookmarkPaths = BookmarkViewCtrl.RootFolderPaths;
+            AppState.State.TextPaths = TextViewCtrl.RootFolderPaths;
         }
 
         protected override void ShutdownViewCtrls()
