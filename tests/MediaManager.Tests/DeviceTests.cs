@@ -52,6 +52,7 @@ namespace MediaManager.Tests
             MainForm.LoadAppState(null);
             AppState.State.FirstRun = false;
             AppState.State.DeviceUniqueID = string.Empty;
+            AppState.State.SyncOnConnect = true; // a plugged-in drive is looked up again only then
             ViewTests.Answer<RequestStringDlg>(dlg => dlg.DialogResult = DialogResult.OK);
             m_form = new ProductMainForm(string.Empty);
             m_form.Show();
@@ -221,7 +222,6 @@ namespace MediaManager.Tests
             MobileDevice.SaveBinary(stateFile, saved);
 
             Directory.Move(m_dev + ".off", m_dev);
-            AppState.State.SyncOnConnect = true;
             Start(false);
             ViewTests.Pump(() => !File.Exists(onDevice));
             Assert.False(File.Exists(onDevice));
