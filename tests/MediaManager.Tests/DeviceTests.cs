@@ -53,6 +53,7 @@ namespace MediaManager.Tests
             AppState.State.FirstRun = false;
             AppState.State.DeviceUniqueID = string.Empty;
             AppState.State.SyncOnConnect = true; // a plugged-in drive is looked up again only then
+            AppState.State.EnableWPD_MTP = mtp; // on in the profile of the products that take MTP devices
             ViewTests.Answer<RequestStringDlg>(dlg => dlg.DialogResult = DialogResult.OK);
             m_form = new ProductMainForm(string.Empty);
             m_form.Show();
