@@ -17,7 +17,8 @@ namespace MediaManager.Tests
     /// <summary>
     /// The feed screen's jobs as the started main form joins them, against feeds and enclosures
     /// served on 127.0.0.1: refresh with its download and keep limits, removing feeds with and
-    /// without their files, and the errors the code reports.
+    /// without their files, OPML export and drops, a resumed download, and the errors the code
+    /// reports.
     /// </summary>
     [Collection("GUI")]
     public class FeedJobTests : IDisposable
@@ -55,6 +56,11 @@ namespace MediaManager.Tests
 
         public void Dispose()
         {
+            // The subscriptions made here leave My Feeds before it is saved on close.
+            OpmlOutline myFeeds = (OpmlOutline)typeof(FeedViewCtrl).GetField("m_myFeedsOutline", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_view);
+            for (int i = myFeeds.Items.Count - 1; i >= 0; i--)
+                if (myFeeds.Items[i].XmlUrl != null && myFeeds.Items[i].XmlUrl.StartsWith(m_root))
+                    myFeeds.Items.RemoveAt(i);
             m_form.Close();
             m_form.Dispose();
             m_http.Stop();
@@ -221,6 +227,40 @@ namespace MediaManager.Tests
 
             Assert.Equal(EJobStatus.Completed, job.Status);
             Assert.Null(job.RssChannel);
+        }
+
+        [Fact]
+        public void ExportedOpmlDroppedBackAndADroppedUrlSubscribe()
+        {
+            string url = m_root + "feedOpml.xml";
+            OpmlOutline feed = (OpmlOutline)Subscribe(url).Tag;
+            feed.MaxItemsToKeep = 5;
+            string file = Path.Combine(m_feedsRoot, "Exported.opml");
+            Directory.CreateDirectory(m_feedsRoot);
+            typeof(FeedViewCtrl).GetMethod("ExportOpml", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(m_view, new object[] { feed, file });
+            Remove(url, false);
+
+            Drop(new DataObject(DataFormats.FileDrop, new[] { file }));
+            TreeNode back = null;
+            ViewTests.Pump(() => (back = FindNode(Tree.Nodes, url)) != null);
+            Assert.Equal(5, ((OpmlOutline)back.Tag).MaxItemsToKeep);
+
+            DataObject link = new DataObject("UniformResourceLocator", m_root + "feedLink.xml");
+            link.SetData(m_root + "feedLink.xml");
+            Drop(link);
+            TreeNode dropped = null;
+            ViewTests.Pump(() => (dropped = FindNode(Tree.Nodes, m_root + "feedLink.xml")) != null);
+            Assert.Equal("Cast feedLink.xml", dropped.Text);
+        }
+
+        private void Drop(DataObject data)
+        {
+            string shown = null;
+            ViewTests.Answer<SNMessageBoxForm>(box => { shown = box.Message; box.Close(); });
+            typeof(FeedViewCtrl).GetMethod("treeView_DragDrop", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(m_view, new object[] { Tree, new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy) });
+            ViewTests.Pump(() => true);
+            Assert.Null(shown);
         }
 
         [Fact]
