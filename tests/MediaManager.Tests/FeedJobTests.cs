@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using MediaManager;
 using MediaManager.Dialogs;
 using MediaManager.Feeds;
+using MediaManager.GUI;
 using RSS;
 using Xunit;
 
@@ -264,6 +265,143 @@ namespace MediaManager.Tests
         }
 
         [Fact]
+        public void FlickrGoogleVideoAndImageStationDialogsBuildTheirFeedAndSubscribeThroughTheProxySetting()
+        {
+            // The dialogs' fixed hosts are reached through the program's proxy setting, pointed here.
+            Proxy proxy = new Proxy();
+            proxy.Answers["/search/people/?q=alice"] = "<html><a href=\"/photos/12345678@N01/\">alice</a></html>";
+            proxy.Answers["/services/feeds/photos_public.gne?id=12345678@N01"] = Feed("flickr");
+            proxy.Answers["/videosearch?q=cats+dogs"] = Feed("google");
+            proxy.Answers["/getAlbums.xml?username=bob"] = "<response result=\"success\"><album id=\"77\"><name>Holiday</name></album></response>";
+            proxy.Answers["/images.xml?album_id=77"] = Feed("imagestation");
+            IWebProxy oldProxy = WebRequest.DefaultWebProxy;
+            bool oldVideo = AppState.State.VideoFeaturesEnabled;
+            WebRequest.DefaultWebProxy = new WebProxy(proxy.Root);
+            AppState.State.VideoFeaturesEnabled = true;
+            try
+            {
+                ViewTests.Answer<FlickrRssFeedDlg>(dlg =>
+                {
+                    Field<Control>(dlg, "m_txtFlickrUserName").Text = "alice";
+                    SNButtonDropDown type = Field<SNButtonDropDown>(dlg, "m_feedTypeDropDown");
+                    type.ItemClicked = type.MenuStrip.Items[1];
+                    Click(dlg, "okButton_Click");
+                });
+                Invoke("addFlickrFeedMenuItem_Click");
+                ViewTests.Answer<GoogleVideoRssFeedDlg>(dlg =>
+                {
+                    Field<Control>(dlg, "m_txtGoogleSearchTerms").Text = "cats dogs";
+                    Click(dlg, "okButton_Click");
+                });
+                Invoke("addGoogleVideoFeedMenuItem_Click");
+                ViewTests.Answer<ImageStationRssFeedDlg>(dlg =>
+                {
+                    Field<Control>(dlg, "m_txtImageStationUserName").Text = "bob";
+                    Click(dlg, "albumDropDown_Clicked");
+                    SNButtonDropDown albums = Field<SNButtonDropDown>(dlg, "m_albumDropDown");
+                    albums.ItemClicked = albums.MenuStrip.Items[0];
+                    Click(dlg, "okButton_Click");
+                });
+                Invoke("addImageStationFeedMenuItem_Click");
+
+                string[] feeds =
+                {
+                    "http://api.flickr.com/services/feeds/photos_public.gne?id=12345678@N01&format=rss_200_enc&lang",
+                    "http://video.google.com/videosearch?q=cats+dogs&output=rss",
+                    "http://www.imagestation.com/services/rss/images.xml?album_id=77",
+                };
+                foreach (string feed in feeds)
+                {
+                    TreeNode node = null;
+                    ViewTests.Pump(() => (node = FindNode(Tree.Nodes, feed)) != null);
+                    Assert.NotNull(node);
+                }
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = oldProxy;
+                AppState.State.VideoFeaturesEnabled = oldVideo;
+                proxy.Dispose();
+                OpmlOutline myFeeds = (OpmlOutline)typeof(FeedViewCtrl).GetField("m_myFeedsOutline", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_view);
+                for (int i = myFeeds.Items.Count - 1; i >= 0; i--)
+                    if (myFeeds.Items[i].Text.StartsWith("Cast "))
+                        myFeeds.Items.RemoveAt(i);
+            }
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        private static void Click(Form dlg, string handler)
+        {
+            dlg.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dlg, new object[] { dlg, EventArgs.Empty });
+            dlg.DialogResult = DialogResult.OK;
+        }
+
+        /// <summary>
+        /// A proxy on 127.0.0.1: answers each absolute-form request whose address ends with one
+        /// of the keys; anything else gets a 404.
+        /// </summary>
+        private sealed class Proxy : IDisposable
+        {
+            public readonly Dictionary<string, string> Answers = new Dictionary<string, string>();
+            private readonly System.Net.Sockets.TcpListener m_listener = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+
+            public Proxy()
+            {
+                m_listener.Start();
+                new Thread(Serve) { IsBackground = true }.Start();
+            }
+
+            public string Root
+            {
+                get { return "http://127.0.0.1:" + ((IPEndPoint)m_listener.LocalEndpoint).Port + "/"; }
+            }
+
+            private void Serve()
+            {
+                while (true)
+                {
+                    try
+                    {
+                        using (System.Net.Sockets.TcpClient client = m_listener.AcceptTcpClient())
+                        {
+                            Stream stream = client.GetStream();
+                            StreamReader reader = new StreamReader(stream, Encoding.ASCII);
+                            string target = reader.ReadLine().Split(' ')[1];
+                            while (!string.IsNullOrEmpty(reader.ReadLine()))
+                            {
+                            }
+                            string body = null;
+                            foreach (KeyValuePair<string, string> answer in Answers)
+                                if (target.Split('&')[0].EndsWith(answer.Key))
+                                    body = answer.Value;
+                            byte[] bytes = Encoding.UTF8.GetBytes(body ?? "");
+                            byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + (body == null ? "404 Not Found" : "200 OK") +
+                                "\r\nContent-Length: " + bytes.Length + "\r\nConnection: close\r\n\r\n");
+                            stream.Write(head, 0, head.Length);
+                            stream.Write(bytes, 0, bytes.Length);
+                        }
+                    }
+                    catch (IOException)
+                    {
+                    }
+                    catch (Exception)
+                    {
+                        return; // the listener was stopped
+                    }
+                }
+            }
+
+            public void Dispose()
+            {
+                m_listener.Stop();
+            }
+        }
+
+        [Fact]
         public void DownloadResumesFromTheBytesAlreadyOnDisk()
         {
             DownloadMgr downloads = m_view.DownloadMgr;
@@ -296,7 +434,7 @@ namespace MediaManager.Tests
             foreach (TreeNode node in nodes)
             {
                 OpmlOutline outline = node.Tag as OpmlOutline;
-                if (outline != null && url.Equals(outline.XmlUrl))
+                if (outline != null && outline.XmlUrl != null && outline.XmlUrl.StartsWith(url))
                     return node;
                 TreeNode found = FindNode(node.Nodes, url);
                 if (found != null)
