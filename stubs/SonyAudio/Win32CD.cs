@@ -36,7 +36,8 @@ namespace Sony.MediaSoftware.Audio
 
         public static DriveTypes GetDriveType(string rootPathName)
         {
-            if (HostDrives.DriveOf(rootPathName, HostDrives.RemovableDrives) != null) return DriveTypes.DRIVE_REMOVABLE;
+            string removable = HostDrives.DriveOf(rootPathName, HostDrives.RemovableDrives);
+            if (removable != null) return Directory.Exists(removable) ? DriveTypes.DRIVE_REMOVABLE : DriveTypes.DRIVE_NO_ROOT_DIR; // unplugged
             if (HostDrives.DriveOf(rootPathName, HostDrives.CDDrives) != null) return DriveTypes.DRIVE_CDROM;
             return Directory.Exists(rootPathName ?? string.Empty) ? DriveTypes.DRIVE_FIXED : DriveTypes.DRIVE_NO_ROOT_DIR;
         }
@@ -49,7 +50,8 @@ namespace Sony.MediaSoftware.Audio
             List<string> drives = new List<string>();
             foreach (string d in Directory.GetLogicalDrives())
                 if (d.Length > 1 && d[1] == ':') drives.Add(d);
-            drives.AddRange(HostDrives.Existing(HostDrives.RemovableDrives));
+            // a removable drive's root has no trailing separator: the program takes any root longer than "E:\" for a folder
+            foreach (string d in HostDrives.Existing(HostDrives.RemovableDrives)) drives.Add(d.TrimEnd('/'));
             drives.AddRange(HostDrives.Existing(HostDrives.CDDrives));
             return drives.ToArray();
         }

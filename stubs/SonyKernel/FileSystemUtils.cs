@@ -92,16 +92,19 @@ namespace Sony.MediaSoftware.Kernel
         /// </summary>
         public static string GetVolumePathName(string path)
         {
-            string drive = HostDrives.DriveOf(path, HostDrives.RemovableDrives) ?? HostDrives.DriveOf(path, HostDrives.CDDrives);
+            string drive = HostDrives.DriveOf(path, HostDrives.RemovableDrives);
+            if (drive != null) return drive.TrimEnd('/'); // as Win32CD.GetLogicalDrives hands it out
+            drive = HostDrives.DriveOf(path, HostDrives.CDDrives);
             return drive ?? Path.GetPathRoot(path);
         }
 
         /// <summary>
-        /// The roots of the CD drives: the folders named by the CD drive setting that exist.
+        /// The roots of the CD drives: the folders named by the CD drive setting that exist, each as
+        /// Path.GetDirectoryName gives it for a file on the disc (no trailing separator).
         /// </summary>
         public static string[] FindCDDrives()
         {
-            return HostDrives.Existing(HostDrives.CDDrives);
+            return Array.ConvertAll(HostDrives.Existing(HostDrives.CDDrives), d => d.TrimEnd('/'));
         }
 
         public static string FolderPathTail(string folderPath)
