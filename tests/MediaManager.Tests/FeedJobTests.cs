@@ -161,6 +161,7 @@ namespace MediaManager.Tests
             OpmlOutline outline = (OpmlOutline)node.Tag;
             outline.MaxItemsToDownload = 2;
             m_items = 6;
+            Tree.SelectedNode = FindNode(Tree.Nodes, m_root + "feed.xml");
             Invoke("refreshButton_Click");
 
             // Three fresh episodes: the two newest come down.
