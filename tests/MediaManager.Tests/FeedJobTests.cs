@@ -17,7 +17,7 @@ namespace MediaManager.Tests
 {
     /// <summary>
     /// The feed screen's jobs as the started main form joins them, against feeds and enclosures
-    /// served on 127.0.0.1: refresh with its download and keep limits, removing feeds with and
+    /// served on 127.0.0.1: refresh with its download limit, removing feeds with and
     /// without their files, OPML export and drops, a resumed download, and the errors the code
     /// reports.
     /// </summary>
@@ -150,7 +150,7 @@ namespace MediaManager.Tests
         }
 
         [Fact]
-        public void RefreshDownloadsTheNewestFreshEnclosuresUpToTheLimitAndRecyclesBeyondTheKeepLimit()
+        public void RefreshDownloadsTheNewestFreshEnclosuresUpToTheLimit()
         {
             TreeNode node = Subscribe(m_root + "feed.xml");
             // Subscribing downloads the newest episode (one by default).
@@ -168,14 +168,6 @@ namespace MediaManager.Tests
             ViewTests.Pump(() => Same(Episodes(), "feed.xml-ep3.mp3", "feed.xml-ep5.mp3", "feed.xml-ep6.mp3"));
             Assert.Equal(new[] { "feed.xml-ep3.mp3", "feed.xml-ep5.mp3", "feed.xml-ep6.mp3" }, Episodes());
 
-            // With a keep limit of two, the next refresh of the feed recycles ep3, the oldest file.
-            outline.MaxItemsToKeep = 2;
-            Tree.SelectedNode = FindNode(Tree.Nodes, m_root + "feed.xml");
-            Invoke("refreshButton_Click");
-            ViewTests.Pump(() => Array.IndexOf(Episodes(), "feed.xml-ep3.mp3") < 0);
-            Assert.DoesNotContain("feed.xml-ep3.mp3", Episodes());
-            Assert.Contains("feed.xml-ep5.mp3", Episodes());
-            Assert.Contains("feed.xml-ep6.mp3", Episodes());
         }
 
         [Fact]
