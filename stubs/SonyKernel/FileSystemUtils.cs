@@ -152,9 +152,20 @@ namespace Sony.MediaSoftware.Kernel
         public static void DeleteDirectoryAndContents(string directoryPath)
         {
             if (!Directory.Exists(directoryPath)) return;
-            foreach (string file in Directory.GetFiles(directoryPath, "*", SearchOption.AllDirectories))
-                File.SetAttributes(file, FileAttributes.Normal);
-            Directory.Delete(directoryPath, true);
+            try
+            {
+                foreach (string file in Directory.GetFiles(directoryPath, "*", SearchOption.AllDirectories))
+                    File.SetAttributes(file, FileAttributes.Normal);
+                Directory.Delete(directoryPath, true);
+            }
+            catch (IOException) when (Path.DirectorySeparatorChar == '/')
+            {
+                // Under MONO_IOMAP a name holding '\\' (a Windows subpath made on Unix) can't be reached by
+                // managed calls, which map it to '/': the tree is removed as it is stored.
+                using (System.Diagnostics.Process rm = System.Diagnostics.Process.Start("rm", "-rf -- \"" + directoryPath + "\""))
+                    rm.WaitForExit(30000);
+                if (Directory.Exists(directoryPath)) throw;
+            }
         }
     }
 }
