@@ -89,8 +89,21 @@ namespace MediaManager.Tests
         public void FeedOptionsShowTheFeedAndKeepTheChanges()
         {
             TreeNode node = Subscribe();
-            node.TreeView.SelectedNode = node;
-            ViewTests.Pump(() => true);
+            // the view's tree workers (started by the subscription and the tab) reselect a node when
+            // they end: select the feed once they are done and the view follows it
+            FieldInfo worker = typeof(FeedViewCtrl).GetField("m_updateOpmlTreeViewWorker", BindingFlags.Instance | BindingFlags.NonPublic);
+            FieldInfo current = typeof(FeedViewCtrl).GetField("m_currentOutline", BindingFlags.Instance | BindingFlags.NonPublic);
+            TreeView tree = node.TreeView;
+            ViewTests.Pump(() =>
+            {
+                JobBase job = (JobBase)worker.GetValue(m_view);
+                if (job != null && job.Status == EJobStatus.Inprogress)
+                    return false;
+                node = FindNode(tree.Nodes, m_url);
+                if (node != null && tree.SelectedNode != node)
+                    tree.SelectedNode = node;
+                return node != null && current.GetValue(m_view) == node.Tag;
+            });
 
             string shown = null;
             ViewTests.Answer<FeedOptionsDlg>(dlg =>
