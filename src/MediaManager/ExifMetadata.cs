@@ -191,8 +191,15 @@ namespace MediaManager
             }
             MemoryStream ms = new MemoryStream();
             thumb.Save(ms, ImageFormat.Jpeg);
-            SetProperty(target, TagThumbnailFormat, 4, BitConverter.GetBytes(6));
-            SetProperty(target, TagThumbnailData, 7, ms.ToArray());
+            try
+            {
+                SetProperty(target, TagThumbnailFormat, 4, BitConverter.GetBytes(6));
+                SetProperty(target, TagThumbnailData, 7, ms.ToArray());
+            }
+            catch (NotSupportedException)
+            {
+                // Mono's libgdiplus sets no property items: the image is saved without the EXIF thumbnail
+            }
         }
 
         /// <summary>
