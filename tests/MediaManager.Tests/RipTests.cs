@@ -24,6 +24,7 @@ namespace MediaManager.Tests
         private readonly string m_disc;
         private readonly string m_music;
         private readonly string m_drives;
+        private readonly string m_ripRoot;
         private ProductMainForm m_form;
         private RipViewCtrl m_view;
 
@@ -36,6 +37,7 @@ namespace MediaManager.Tests
             m_drives = Environment.GetEnvironmentVariable("MM_CD_DRIVES");
             Environment.SetEnvironmentVariable("MM_CD_DRIVES", m_disc);
             MainForm.LoadAppState(null);
+            m_ripRoot = AppState.State.RipMusicRoot;
             AppState.State.RipMusicRoot = m_music;
         }
 
@@ -45,6 +47,7 @@ namespace MediaManager.Tests
             {
                 m_form.TranscodeMgr.AbortAll();
                 m_form.TranscodeMgr.Clear();
+                AppState.State.RipMusicRoot = m_ripRoot;
                 m_form.Close();
                 m_form.Dispose();
             }
@@ -146,8 +149,9 @@ namespace MediaManager.Tests
         public void CancelledRipLeavesNoFiles()
         {
             MakeDisc(120, 3, 4);
-            AnswerDiscInfo(dlg => dlg.DialogResult = DialogResult.Cancel);
-            Open(() => Items().Length == 2 && Items()[0].Artist.Length > 0);
+            bool answered = false;
+            AnswerDiscInfo(dlg => { answered = true; dlg.DialogResult = DialogResult.Cancel; });
+            Open(() => answered && Items().Length == 2 && m_view.ListView.Items[0].Selected && m_view.ListView.Items[1].Selected);
             string[] files = { Items()[0].SrcFilePath, Items()[1].SrcFilePath };
 
             m_view.TransferSelectedItems();

@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using MediaManager;
+using MediaManager.Dialogs;
 using MediaManager.GUI;
 using Xunit;
 
@@ -120,6 +121,7 @@ namespace MediaManager.Tests
                 Application.DoEvents();
                 Directory.CreateDirectory(AppConsts.ThumbnailImageCachePath);
                 File.WriteAllText(thumb, "x");
+                File.SetLastWriteTime(thumb, DateTime.Now.AddDays(-ThumbnailCacheCleaner.MaxThumbnailAge - 2));
                 form.Close();
                 Application.DoEvents();
             }
@@ -145,16 +147,92 @@ namespace MediaManager.Tests
         }
 
         [Fact]
-        public void TrayHoldsTheMinimizedWindowAndShowsAllDoneWhenJobsEnd()
+        public void ShutdownWithJobsQueuedAsksFirst()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "mm-queued-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "a.bin"), "data");
+            ProductMainForm form = Open();
+            try
+            {
+                form.TransferMgr.Pause();
+                form.TransferMgr.Add(null, Path.Combine(dir, "a.bin"), Path.Combine(dir, "out", "a.bin"));
+
+                // the default answer keeps the program open with its queue
+                Ui.WhenShown<SNMessageBoxForm>(box => ((IButtonControl)box.AcceptButton).PerformClick());
+                form.Close();
+                Application.DoEvents();
+                Assert.False(form.IsDisposed);
+                Assert.True(form.Visible);
+                Assert.Single(form.TransferMgr.Items);
+
+                Ui.WhenShown<SNMessageBoxForm>(box => ((Button)Ui.Find(box, "btnYes")).PerformClick());
+                form.Close();
+                Application.DoEvents();
+                Assert.False(form.Visible);
+                Assert.False(File.Exists(Path.Combine(dir, "out", "a.bin")));
+            }
+            finally
+            {
+                form.Dispose();
+                Directory.Delete(dir, true);
+            }
+        }
+
+        private static void Pump(Func<bool> done, int seconds)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(seconds); !done() && DateTime.Now < end; )
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+
+        [Fact]
+        public void DeviceFolderComingAndGoingUpdatesTheGauge()
+        {
+            string drive = Path.Combine(Path.GetTempPath(), "mm-drive-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("MM_REMOVABLE_DRIVES", drive);
+            ProductMainForm form = Open();
+            try
+            {
+                GaugeCtrl gauge = (GaugeCtrl)Get(form, "gaugeCtrl");
+                Assert.False(gauge.Device.IsConnected);
+
+                // plugged in: the new device is named (declined here) and shown in the gauge
+                Ui.WhenShown<RequestStringDlg>(dlg => dlg.DialogResult = DialogResult.Cancel);
+                Directory.CreateDirectory(Path.Combine(drive, AppState.State.SignatureFolder));
+                Pump(() => gauge.Device.IsConnected, 15);
+                Assert.True(gauge.Device.IsConnected);
+                Assert.StartsWith(drive, gauge.Device.RootPath);
+                Pump(() => false, 2); // the shell's next look
+
+                // pulled out: the gauge drops it
+                Directory.Delete(drive, true);
+                Pump(() => !gauge.Device.IsConnected, 15);
+                Assert.False(gauge.Device.IsConnected);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MM_REMOVABLE_DRIVES", null);
+                form.Close();
+                form.Dispose();
+                if (Directory.Exists(drive))
+                    Directory.Delete(drive, true);
+            }
+        }
+
+        [Fact]
+        public void TrayShowsAllDoneWhenJobsEndAndItsMenuOpensAndExits()
         {
             ProductMainForm form = Open();
             try
             {
                 NotifyIcon icon = (NotifyIcon)Get(form, "notifyIcon");
-                form.WindowState = FormWindowState.Minimized;
+                // in the tray as a minimize leaves it (Xvfb has no window manager to minimize)
+                icon.Visible = true;
+                form.Hide();
                 Application.DoEvents();
-                Assert.True(icon.Visible);
-                Assert.False(form.Visible);
 
                 // background jobs have just ended while in the tray: the all done popup shows
                 Timer timer = (Timer)Get(form, "backgroundTaskTimer");
@@ -191,18 +269,21 @@ namespace MediaManager.Tests
             System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
             string path = Environment.GetEnvironmentVariable("PATH");
             Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + path);
-            string helpFile = Path.Combine(Path.GetDirectoryName(typeof(MainForm).Assembly.Location), "MediaManager.chm");
+            string helpFile = Path.Combine(Path.GetDirectoryName(typeof(MainForm).Assembly.Location),
+                Path.GetFileNameWithoutExtension(System.Diagnostics.Process.GetCurrentProcess().MainModule.ModuleName) + ".chm");
             File.WriteAllText(helpFile, string.Empty);
             ProductMainForm form = Open();
             try
             {
                 Call(form, "helpButton_Click", form, EventArgs.Empty);
+                Sony.MediaSoftware.Tools.NativeWin32.SendMessage(form.Handle, 0x0100 /* WM_KEYDOWN */, new IntPtr((int)Keys.F1), IntPtr.Zero);
                 AppState.State.StoreUrl = "http://127.0.0.1:1/store";
                 Call(form, "storeButton_Click", form, EventArgs.Empty);
-                for (int i = 0; i < 50 && (!File.Exists(record) || File.ReadAllLines(record).Length < 2); i++)
+                for (int i = 0; i < 50 && (!File.Exists(record) || File.ReadAllLines(record).Length < 3); i++)
                     System.Threading.Thread.Sleep(100);
                 string[] opened = File.ReadAllLines(record);
-                Assert.Equal(new string[] { helpFile, "http://127.0.0.1:1/store" }, opened);
+                Array.Sort(opened, StringComparer.Ordinal); // the openers run at once
+                Assert.Equal(new string[] { helpFile, helpFile, "http://127.0.0.1:1/store" }, opened);
             }
             finally
             {
