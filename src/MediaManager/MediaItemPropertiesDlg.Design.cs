@@ -306,175 +306,175 @@ namespace MediaManager {
             // gameSaveGameLabel
             // 
             resources.ApplyResources(this.gameSaveGameLabel, "gameSaveGameLabel");
-            ((MediaManager.GUI.SNLabel)(this.gameSaveGameLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.gameSaveGameLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveGameLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.gameSaveGameLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.gameSaveGameLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.gameSaveGameLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.gameSaveGameLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveGameLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.gameSaveGameLabel.Name = "gameSaveGameLabel";
-            ((MediaManager.GUI.SNLabel)(this.gameSaveGameLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.gameSaveGameLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("gameSaveGameLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.gameSaveGameLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.gameSaveGameLabel)).WordWrap = false;
             // 
             // gameSaveParentalControlLabel
             // 
             resources.ApplyResources(this.gameSaveParentalControlLabel, "gameSaveParentalControlLabel");
-            ((MediaManager.GUI.SNLabel)(this.gameSaveParentalControlLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.gameSaveParentalControlLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveParentalControlLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.gameSaveParentalControlLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.gameSaveParentalControlLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.gameSaveParentalControlLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.gameSaveParentalControlLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveParentalControlLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.gameSaveParentalControlLabel.Name = "gameSaveParentalControlLabel";
-            ((MediaManager.GUI.SNLabel)(this.gameSaveParentalControlLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.gameSaveParentalControlLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("gameSaveParentalControlLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.gameSaveParentalControlLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.gameSaveParentalControlLabel)).WordWrap = false;
             // 
             // gameSaveSavedDataLabel
             // 
             resources.ApplyResources(this.gameSaveSavedDataLabel, "gameSaveSavedDataLabel");
-            ((MediaManager.GUI.SNLabel)(this.gameSaveSavedDataLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.gameSaveSavedDataLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveSavedDataLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.gameSaveSavedDataLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.gameSaveSavedDataLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.gameSaveSavedDataLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.gameSaveSavedDataLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveSavedDataLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.gameSaveSavedDataLabel.Name = "gameSaveSavedDataLabel";
-            ((MediaManager.GUI.SNLabel)(this.gameSaveSavedDataLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.gameSaveSavedDataLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("gameSaveSavedDataLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.gameSaveSavedDataLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.gameSaveSavedDataLabel)).WordWrap = false;
             // 
             // gameSaveDetailsLabel
             // 
             resources.ApplyResources(this.gameSaveDetailsLabel, "gameSaveDetailsLabel");
-            ((MediaManager.GUI.SNLabel)(this.gameSaveDetailsLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.gameSaveDetailsLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveDetailsLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.gameSaveDetailsLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.m_buttonExtender.SetDefaultBackdrop(this.gameSaveDetailsLabel, false);
             this.buttonExtender.SetDefaultBackdrop(this.gameSaveDetailsLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.gameSaveDetailsLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveDetailsLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.gameSaveDetailsLabel.Name = "gameSaveDetailsLabel";
-            ((MediaManager.GUI.SNLabel)(this.gameSaveDetailsLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.gameSaveDetailsLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("gameSaveDetailsLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.gameSaveDetailsLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.gameSaveDetailsLabel)).WordWrap = false;
             // 
             // gameSaveUpdatedLabel
             // 
             resources.ApplyResources(this.gameSaveUpdatedLabel, "gameSaveUpdatedLabel");
-            ((MediaManager.GUI.SNLabel)(this.gameSaveUpdatedLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.gameSaveUpdatedLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveUpdatedLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.gameSaveUpdatedLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.gameSaveUpdatedLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.gameSaveUpdatedLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.gameSaveUpdatedLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveUpdatedLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.gameSaveUpdatedLabel.Name = "gameSaveUpdatedLabel";
-            ((MediaManager.GUI.SNLabel)(this.gameSaveUpdatedLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.gameSaveUpdatedLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("gameSaveUpdatedLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.gameSaveUpdatedLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.gameSaveUpdatedLabel)).WordWrap = false;
             // 
             // gameSaveSizeLabel
             // 
             resources.ApplyResources(this.gameSaveSizeLabel, "gameSaveSizeLabel");
-            ((MediaManager.GUI.SNLabel)(this.gameSaveSizeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.gameSaveSizeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveSizeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.gameSaveSizeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.gameSaveSizeLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.gameSaveSizeLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.gameSaveSizeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveSizeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.gameSaveSizeLabel.Name = "gameSizeLabel";
-            ((MediaManager.GUI.SNLabel)(this.gameSaveSizeLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.gameSaveSizeLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("gameSaveSizeLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.gameSaveSizeLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.gameSaveSizeLabel)).WordWrap = false;
             // 
             // gameSaveGameValue
             // 
             resources.ApplyResources(this.gameSaveGameValue, "gameSaveGameValue");
-            ((MediaManager.GUI.SNLabel)(this.gameSaveGameValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.gameSaveGameValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveGameValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.gameSaveGameValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.gameSaveGameValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.gameSaveGameValue, false);
-            ((MediaManager.GUI.SNLabel)(this.gameSaveGameValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveGameValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.gameSaveGameValue.Name = "gameSaveGameValue";
             this.gameSaveGameValue.Tag = "Title";
-            ((MediaManager.GUI.SNLabel)(this.gameSaveGameValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.gameSaveGameValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("gameSaveGameValue.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.gameSaveGameValue)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.gameSaveGameValue)).WordWrap = false;
             // 
             // gameSaveParentalControlValue
             // 
             resources.ApplyResources(this.gameSaveParentalControlValue, "gameSaveParentalControlValue");
-            ((MediaManager.GUI.SNLabel)(this.gameSaveParentalControlValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.gameSaveParentalControlValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveParentalControlValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.gameSaveParentalControlValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.gameSaveParentalControlValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.gameSaveParentalControlValue, false);
-            ((MediaManager.GUI.SNLabel)(this.gameSaveParentalControlValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveParentalControlValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.gameSaveParentalControlValue.Name = "gameSaveParentalControlValue";
             this.gameSaveParentalControlValue.Tag = "ParentalControlString";
-            ((MediaManager.GUI.SNLabel)(this.gameSaveParentalControlValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.gameSaveParentalControlValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("gameSaveParentalControlValue.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.gameSaveParentalControlValue)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.gameSaveParentalControlValue)).WordWrap = false;
             // 
             // gameSaveSavedDataValue
             // 
             resources.ApplyResources(this.gameSaveSavedDataValue, "gameSaveSavedDataValue");
-            ((MediaManager.GUI.SNLabel)(this.gameSaveSavedDataValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.gameSaveSavedDataValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveSavedDataValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.gameSaveSavedDataValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.gameSaveSavedDataValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.gameSaveSavedDataValue, false);
-            ((MediaManager.GUI.SNLabel)(this.gameSaveSavedDataValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveSavedDataValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.gameSaveSavedDataValue.Name = "gameSaveSavedDataValue";
             this.gameSaveSavedDataValue.Tag = "SavedDataTitle";
-            ((MediaManager.GUI.SNLabel)(this.gameSaveSavedDataValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.gameSaveSavedDataValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("gameSaveSavedDataValue.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.gameSaveSavedDataValue)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.gameSaveSavedDataValue)).WordWrap = false;
             // 
             // gameSaveDetailsValue
             // 
             resources.ApplyResources(this.gameSaveDetailsValue, "gameSaveDetailsValue");
-            ((MediaManager.GUI.SNLabel)(this.gameSaveDetailsValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.gameSaveDetailsValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveDetailsValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.gameSaveDetailsValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.gameSaveDetailsValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.gameSaveDetailsValue, false);
-            ((MediaManager.GUI.SNLabel)(this.gameSaveDetailsValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveDetailsValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.gameSaveDetailsValue.Name = "gameSaveDetailsValue";
             this.gameSaveDetailsValue.Tag = "Description";
-            ((MediaManager.GUI.SNLabel)(this.gameSaveDetailsValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.gameSaveDetailsValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("gameSaveDetailsValue.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.gameSaveDetailsValue)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.gameSaveDetailsValue)).WordWrap = false;
             // 
             // gameSaveUpdatedValue
             // 
             resources.ApplyResources(this.gameSaveUpdatedValue, "gameSaveUpdatedValue");
-            ((MediaManager.GUI.SNLabel)(this.gameSaveUpdatedValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.gameSaveUpdatedValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveUpdatedValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.gameSaveUpdatedValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.gameSaveUpdatedValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.gameSaveUpdatedValue, false);
-            ((MediaManager.GUI.SNLabel)(this.gameSaveUpdatedValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveUpdatedValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.gameSaveUpdatedValue.Name = "gameSaveUpdatedValue";
             this.gameSaveUpdatedValue.Tag = "LastModifyDateString";
-            ((MediaManager.GUI.SNLabel)(this.gameSaveUpdatedValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.gameSaveUpdatedValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("gameSaveUpdatedValue.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.gameSaveUpdatedValue)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.gameSaveUpdatedValue)).WordWrap = false;
             // 
             // gameSaveSizeValue
             // 
             resources.ApplyResources(this.gameSaveSizeValue, "gameSaveSizeValue");
-            ((MediaManager.GUI.SNLabel)(this.gameSaveSizeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.gameSaveSizeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveSizeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.gameSaveSizeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.gameSaveSizeValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.gameSaveSizeValue, false);
-            ((MediaManager.GUI.SNLabel)(this.gameSaveSizeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSaveSizeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.gameSaveSizeValue.Name = "gameSizeValue";
             this.gameSaveSizeValue.Tag = "SrcFileSizeString";
-            ((MediaManager.GUI.SNLabel)(this.gameSaveSizeValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.gameSaveSizeValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("gameSaveSizeValue.TextColors")))};
             // 
             // unknownDateValue
             // 
             resources.ApplyResources(this.unknownDateValue, "unknownDateValue");
-            ((MediaManager.GUI.SNLabel)(this.unknownDateValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.unknownDateValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownDateValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.unknownDateValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.unknownDateValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.unknownDateValue, false);
-            ((MediaManager.GUI.SNLabel)(this.unknownDateValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownDateValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.unknownDateValue.Name = "unknownDateValue";
             this.unknownDateValue.Tag = "LastModifyDateString";
-            ((MediaManager.GUI.SNLabel)(this.unknownDateValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.unknownDateValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("unknownDateValue.TextColors")))};
             // 
             // propertiesPanel
@@ -539,470 +539,470 @@ namespace MediaManager {
             // musicTitleLabel
             // 
             resources.ApplyResources(this.musicTitleLabel, "musicTitleLabel");
-            ((MediaManager.GUI.SNLabel)(this.musicTitleLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicTitleLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicTitleLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicTitleLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicTitleLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicTitleLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.musicTitleLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicTitleLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicTitleLabel.Name = "musicTitleLabel";
-            ((MediaManager.GUI.SNLabel)(this.musicTitleLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicTitleLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicTitleLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.musicTitleLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.musicTitleLabel)).WordWrap = false;
             // 
             // musicArtistLabel
             // 
             resources.ApplyResources(this.musicArtistLabel, "musicArtistLabel");
-            ((MediaManager.GUI.SNLabel)(this.musicArtistLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicArtistLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicArtistLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicArtistLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicArtistLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicArtistLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.musicArtistLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicArtistLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicArtistLabel.Name = "musicArtistLabel";
-            ((MediaManager.GUI.SNLabel)(this.musicArtistLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicArtistLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicArtistLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.musicArtistLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.musicArtistLabel)).WordWrap = false;
             // 
             // musicAlbumLabel
             // 
             resources.ApplyResources(this.musicAlbumLabel, "musicAlbumLabel");
-            ((MediaManager.GUI.SNLabel)(this.musicAlbumLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicAlbumLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicAlbumLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicAlbumLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicAlbumLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicAlbumLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.musicAlbumLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicAlbumLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicAlbumLabel.Name = "musicAlbumLabel";
-            ((MediaManager.GUI.SNLabel)(this.musicAlbumLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicAlbumLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicAlbumLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.musicAlbumLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.musicAlbumLabel)).WordWrap = false;
             // 
             // musicTrackLabel
             // 
             resources.ApplyResources(this.musicTrackLabel, "musicTrackLabel");
-            ((MediaManager.GUI.SNLabel)(this.musicTrackLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicTrackLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicTrackLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicTrackLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicTrackLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicTrackLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.musicTrackLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicTrackLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicTrackLabel.Name = "musicTrackLabel";
-            ((MediaManager.GUI.SNLabel)(this.musicTrackLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicTrackLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicTrackLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.musicTrackLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.musicTrackLabel)).WordWrap = false;
             // 
             // musicYearLabel
             // 
             resources.ApplyResources(this.musicYearLabel, "musicYearLabel");
-            ((MediaManager.GUI.SNLabel)(this.musicYearLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicYearLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicYearLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicYearLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicYearLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicYearLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.musicYearLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicYearLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicYearLabel.Name = "musicYearLabel";
-            ((MediaManager.GUI.SNLabel)(this.musicYearLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicYearLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicYearLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.musicYearLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.musicYearLabel)).WordWrap = false;
             // 
             // musicDateLabel
             // 
             resources.ApplyResources(this.musicDateLabel, "musicDateLabel");
-            ((MediaManager.GUI.SNLabel)(this.musicDateLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicDateLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicDateLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicDateLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicDateLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicDateLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.musicDateLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicDateLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicDateLabel.Name = "musicDateLabel";
-            ((MediaManager.GUI.SNLabel)(this.musicDateLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicDateLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicDateLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.musicDateLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.musicDateLabel)).WordWrap = false;
             // 
             // musicGenreLabel
             // 
             resources.ApplyResources(this.musicGenreLabel, "musicGenreLabel");
-            ((MediaManager.GUI.SNLabel)(this.musicGenreLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicGenreLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicGenreLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicGenreLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.m_buttonExtender.SetDefaultBackdrop(this.musicGenreLabel, false);
             this.buttonExtender.SetDefaultBackdrop(this.musicGenreLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.musicGenreLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicGenreLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicGenreLabel.Name = "musicGenreLabel";
-            ((MediaManager.GUI.SNLabel)(this.musicGenreLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicGenreLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicGenreLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.musicGenreLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.musicGenreLabel)).WordWrap = false;
             // 
             // musicParentalRatingLabel
             // 
             resources.ApplyResources(this.musicParentalRatingLabel, "musicParentalRatingLabel");
-            ((MediaManager.GUI.SNLabel)(this.musicParentalRatingLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicParentalRatingLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicParentalRatingLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicParentalRatingLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicParentalRatingLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicParentalRatingLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.musicParentalRatingLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicParentalRatingLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicParentalRatingLabel.Name = "musicParentalRatingLabel";
-            ((MediaManager.GUI.SNLabel)(this.musicParentalRatingLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicParentalRatingLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicParentalRatingLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.musicParentalRatingLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.musicParentalRatingLabel)).WordWrap = false;
             // 
             // musicLengthLabel
             // 
             resources.ApplyResources(this.musicLengthLabel, "musicLengthLabel");
-            ((MediaManager.GUI.SNLabel)(this.musicLengthLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicLengthLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicLengthLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicLengthLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicLengthLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicLengthLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.musicLengthLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicLengthLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicLengthLabel.Name = "musicLengthLabel";
-            ((MediaManager.GUI.SNLabel)(this.musicLengthLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicLengthLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicLengthLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.musicLengthLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.musicLengthLabel)).WordWrap = false;
             // 
             // musicBitRateLabel
             // 
             resources.ApplyResources(this.musicBitRateLabel, "musicBitRateLabel");
-            ((MediaManager.GUI.SNLabel)(this.musicBitRateLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicBitRateLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicBitRateLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicBitRateLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicBitRateLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicBitRateLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.musicBitRateLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicBitRateLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicBitRateLabel.Name = "musicBitRateLabel";
-            ((MediaManager.GUI.SNLabel)(this.musicBitRateLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicBitRateLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicBitRateLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.musicBitRateLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.musicBitRateLabel)).WordWrap = false;
             // 
             // musicFileTypeLabel
             // 
             resources.ApplyResources(this.musicFileTypeLabel, "musicFileTypeLabel");
-            ((MediaManager.GUI.SNLabel)(this.musicFileTypeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicFileTypeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicFileTypeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicFileTypeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicFileTypeLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicFileTypeLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.musicFileTypeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicFileTypeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicFileTypeLabel.Name = "musicFileTypeLabel";
-            ((MediaManager.GUI.SNLabel)(this.musicFileTypeLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicFileTypeLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicFileTypeLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.musicFileTypeLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.musicFileTypeLabel)).WordWrap = false;
             // 
             // musicFileSizeLabel
             // 
             resources.ApplyResources(this.musicFileSizeLabel, "musicFileSizeLabel");
-            ((MediaManager.GUI.SNLabel)(this.musicFileSizeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicFileSizeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicFileSizeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicFileSizeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicFileSizeLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicFileSizeLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.musicFileSizeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicFileSizeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicFileSizeLabel.Name = "musicFileSizeLabel";
-            ((MediaManager.GUI.SNLabel)(this.musicFileSizeLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicFileSizeLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicFileSizeLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.musicFileSizeLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.musicFileSizeLabel)).WordWrap = false;
             // 
             // musicFileNameLabel
             // 
             resources.ApplyResources(this.musicFileNameLabel, "musicFileNameLabel");
-            ((MediaManager.GUI.SNLabel)(this.musicFileNameLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicFileNameLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicFileNameLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicFileNameLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.m_buttonExtender.SetDefaultBackdrop(this.musicFileNameLabel, false);
             this.buttonExtender.SetDefaultBackdrop(this.musicFileNameLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.musicFileNameLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicFileNameLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicFileNameLabel.Name = "musicFileNameLabel";
-            ((MediaManager.GUI.SNLabel)(this.musicFileNameLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicFileNameLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicFileNameLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.musicFileNameLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.musicFileNameLabel)).WordWrap = false;
             // 
             // musicSensMeLabel
             // 
             resources.ApplyResources(this.musicSensMeLabel, "musicSensMeLabel");
-            ((MediaManager.GUI.SNLabel)(this.musicSensMeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicSensMeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicSensMeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicSensMeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicSensMeLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicSensMeLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.musicSensMeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicSensMeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicSensMeLabel.Name = "musicSensMeLabel";
-            ((MediaManager.GUI.SNLabel)(this.musicSensMeLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicSensMeLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicSensMeLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.musicSensMeLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.musicSensMeLabel)).WordWrap = false;
             // 
             // musicFolderLabel
             // 
             resources.ApplyResources(this.musicFolderLabel, "musicFolderLabel");
-            ((MediaManager.GUI.SNLabel)(this.musicFolderLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicFolderLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicFolderLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicFolderLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.m_buttonExtender.SetDefaultBackdrop(this.musicFolderLabel, false);
             this.buttonExtender.SetDefaultBackdrop(this.musicFolderLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.musicFolderLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicFolderLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicFolderLabel.Name = "musicFolderLabel";
-            ((MediaManager.GUI.SNLabel)(this.musicFolderLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicFolderLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicFolderLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.musicFolderLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.musicFolderLabel)).WordWrap = false;
             // 
             // musicProtectedLabel
             // 
             resources.ApplyResources(this.musicProtectedLabel, "musicProtectedLabel");
-            ((MediaManager.GUI.SNLabel)(this.musicProtectedLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicProtectedLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicProtectedLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicProtectedLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicProtectedLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicProtectedLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.musicProtectedLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicProtectedLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicProtectedLabel.Name = "musicFolderLabel";
-            ((MediaManager.GUI.SNLabel)(this.musicProtectedLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicProtectedLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicProtectedLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.musicProtectedLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.musicProtectedLabel)).WordWrap = false;
             // 
             // musicTransferLabel
             // 
             resources.ApplyResources(this.musicTransferLabel, "musicTransferLabel");
-            ((MediaManager.GUI.SNLabel)(this.musicTransferLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicTransferLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicTransferLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicTransferLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicTransferLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicTransferLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.musicTransferLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicTransferLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicTransferLabel.Name = "musicFolderLabel";
-            ((MediaManager.GUI.SNLabel)(this.musicTransferLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicTransferLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicTransferLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.musicTransferLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.musicTransferLabel)).WordWrap = false;
             // 
             // musicEmptyLabel
             // 
             resources.ApplyResources(this.musicEmptyLabel, "musicEmptyLabel");
-            ((MediaManager.GUI.SNLabel)(this.musicEmptyLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicEmptyLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicEmptyLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicEmptyLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicEmptyLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicEmptyLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.musicEmptyLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicEmptyLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicEmptyLabel.Name = "musicFolderValue";
             this.musicEmptyLabel.Tag = "";
-            ((MediaManager.GUI.SNLabel)(this.musicEmptyLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicEmptyLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicEmptyLabel.TextColors")))};
             // 
             // musicTitleValue
             // 
             resources.ApplyResources(this.musicTitleValue, "musicTitleValue");
-            ((MediaManager.GUI.SNLabel)(this.musicTitleValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicTitleValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicTitleValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicTitleValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.m_buttonExtender.SetDefaultBackdrop(this.musicTitleValue, false);
             this.buttonExtender.SetDefaultBackdrop(this.musicTitleValue, false);
-            ((MediaManager.GUI.SNLabel)(this.musicTitleValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicTitleValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicTitleValue.Name = "musicTitleValue";
             this.musicTitleValue.Tag = "Title";
-            ((MediaManager.GUI.SNLabel)(this.musicTitleValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicTitleValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicTitleValue.TextColors")))};
             // 
             // musicArtistValue
             // 
             resources.ApplyResources(this.musicArtistValue, "musicArtistValue");
-            ((MediaManager.GUI.SNLabel)(this.musicArtistValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicArtistValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicArtistValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicArtistValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicArtistValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicArtistValue, false);
-            ((MediaManager.GUI.SNLabel)(this.musicArtistValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicArtistValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicArtistValue.Name = "musicArtistValue";
             this.musicArtistValue.Tag = "Artist";
-            ((MediaManager.GUI.SNLabel)(this.musicArtistValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicArtistValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicArtistValue.TextColors")))};
             // 
             // musicAlbumValue
             // 
             resources.ApplyResources(this.musicAlbumValue, "musicAlbumValue");
-            ((MediaManager.GUI.SNLabel)(this.musicAlbumValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicAlbumValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicAlbumValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicAlbumValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicAlbumValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicAlbumValue, false);
-            ((MediaManager.GUI.SNLabel)(this.musicAlbumValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicAlbumValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicAlbumValue.Name = "musicAlbumValue";
             this.musicAlbumValue.Tag = "Album";
-            ((MediaManager.GUI.SNLabel)(this.musicAlbumValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicAlbumValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicAlbumValue.TextColors")))};
             // 
             // musicTrackValue
             // 
             resources.ApplyResources(this.musicTrackValue, "musicTrackValue");
-            ((MediaManager.GUI.SNLabel)(this.musicTrackValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicTrackValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicTrackValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicTrackValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicTrackValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicTrackValue, false);
-            ((MediaManager.GUI.SNLabel)(this.musicTrackValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicTrackValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicTrackValue.Name = "musicTrackValue";
             this.musicTrackValue.Tag = "Track";
-            ((MediaManager.GUI.SNLabel)(this.musicTrackValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicTrackValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicTrackValue.TextColors")))};
             // 
             // musicYearValue
             // 
             resources.ApplyResources(this.musicYearValue, "musicYearValue");
-            ((MediaManager.GUI.SNLabel)(this.musicYearValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicYearValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicYearValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicYearValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicYearValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicYearValue, false);
-            ((MediaManager.GUI.SNLabel)(this.musicYearValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicYearValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicYearValue.Name = "musicYearValue";
             this.musicYearValue.Tag = "YearString";
-            ((MediaManager.GUI.SNLabel)(this.musicYearValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicYearValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicYearValue.TextColors")))};
             // 
             // musicDateValue
             // 
             resources.ApplyResources(this.musicDateValue, "musicDateValue");
-            ((MediaManager.GUI.SNLabel)(this.musicDateValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicDateValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicDateValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicDateValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicDateValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicDateValue, false);
-            ((MediaManager.GUI.SNLabel)(this.musicDateValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicDateValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicDateValue.Name = "musicDateValue";
             this.musicDateValue.Tag = "LastModifyDateString";
-            ((MediaManager.GUI.SNLabel)(this.musicDateValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicDateValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicDateValue.TextColors")))};
             // 
             // musicGenreValue
             // 
             resources.ApplyResources(this.musicGenreValue, "musicGenreValue");
-            ((MediaManager.GUI.SNLabel)(this.musicGenreValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicGenreValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicGenreValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicGenreValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicGenreValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicGenreValue, false);
-            ((MediaManager.GUI.SNLabel)(this.musicGenreValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicGenreValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicGenreValue.Name = "musicGenreValue";
             this.musicGenreValue.Tag = "Genre";
-            ((MediaManager.GUI.SNLabel)(this.musicGenreValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicGenreValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicGenreValue.TextColors")))};
             // 
             // musicParentalRatingValue
             // 
             resources.ApplyResources(this.musicParentalRatingValue, "musicParentalRatingValue");
-            ((MediaManager.GUI.SNLabel)(this.musicParentalRatingValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicParentalRatingValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicParentalRatingValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicParentalRatingValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicParentalRatingValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicParentalRatingValue, false);
-            ((MediaManager.GUI.SNLabel)(this.musicParentalRatingValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicParentalRatingValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicParentalRatingValue.Name = "musicParentalRatingValue";
             this.musicParentalRatingValue.Tag = "ParentalRatingString";
-            ((MediaManager.GUI.SNLabel)(this.musicParentalRatingValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicParentalRatingValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicParentalRatingValue.TextColors")))};
             // 
             // musicLengthValue
             // 
             resources.ApplyResources(this.musicLengthValue, "musicLengthValue");
-            ((MediaManager.GUI.SNLabel)(this.musicLengthValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicLengthValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicLengthValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicLengthValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicLengthValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicLengthValue, false);
-            ((MediaManager.GUI.SNLabel)(this.musicLengthValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicLengthValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicLengthValue.Name = "musicLengthValue";
             this.musicLengthValue.Tag = "RuntimeString";
-            ((MediaManager.GUI.SNLabel)(this.musicLengthValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicLengthValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicLengthValue.TextColors")))};
             // 
             // musicBitRateValue
             // 
             resources.ApplyResources(this.musicBitRateValue, "musicBitRateValue");
-            ((MediaManager.GUI.SNLabel)(this.musicBitRateValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicBitRateValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicBitRateValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicBitRateValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicBitRateValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicBitRateValue, false);
-            ((MediaManager.GUI.SNLabel)(this.musicBitRateValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicBitRateValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicBitRateValue.Name = "musicBitRateValue";
             this.musicBitRateValue.Tag = "BitrateString";
-            ((MediaManager.GUI.SNLabel)(this.musicBitRateValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicBitRateValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicBitRateValue.TextColors")))};
             // 
             // musicFileTypeValue
             // 
             resources.ApplyResources(this.musicFileTypeValue, "musicFileTypeValue");
-            ((MediaManager.GUI.SNLabel)(this.musicFileTypeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicFileTypeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicFileTypeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicFileTypeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicFileTypeValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicFileTypeValue, false);
-            ((MediaManager.GUI.SNLabel)(this.musicFileTypeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicFileTypeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicFileTypeValue.Name = "musicFileTypeValue";
             this.musicFileTypeValue.Tag = "SrcFileType";
-            ((MediaManager.GUI.SNLabel)(this.musicFileTypeValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicFileTypeValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicFileTypeValue.TextColors")))};
             // 
             // musicFileSizeValue
             // 
             resources.ApplyResources(this.musicFileSizeValue, "musicFileSizeValue");
-            ((MediaManager.GUI.SNLabel)(this.musicFileSizeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicFileSizeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicFileSizeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicFileSizeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicFileSizeValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicFileSizeValue, false);
-            ((MediaManager.GUI.SNLabel)(this.musicFileSizeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicFileSizeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicFileSizeValue.Name = "musicFileSizeValue";
             this.musicFileSizeValue.Tag = "SrcFileSizeString";
-            ((MediaManager.GUI.SNLabel)(this.musicFileSizeValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicFileSizeValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicFileSizeValue.TextColors")))};
             // 
             // musicFileNameValue
             // 
             resources.ApplyResources(this.musicFileNameValue, "musicFileNameValue");
-            ((MediaManager.GUI.SNLabel)(this.musicFileNameValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicFileNameValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicFileNameValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicFileNameValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicFileNameValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicFileNameValue, false);
-            ((MediaManager.GUI.SNLabel)(this.musicFileNameValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicFileNameValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicFileNameValue.Name = "musicFileNameValue";
             this.musicFileNameValue.Tag = "SrcFileName";
-            ((MediaManager.GUI.SNLabel)(this.musicFileNameValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicFileNameValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicFileNameValue.TextColors")))};
             // 
             // musicSensMeValue
             // 
             resources.ApplyResources(this.musicSensMeValue, "musicSensMeValue");
-            ((MediaManager.GUI.SNLabel)(this.musicSensMeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicSensMeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicSensMeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicSensMeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicSensMeValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicSensMeValue, false);
-            ((MediaManager.GUI.SNLabel)(this.musicSensMeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicSensMeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicSensMeValue.Name = "musicSensMeValue";
             this.musicSensMeValue.Tag = "SensMeStatusString";
-            ((MediaManager.GUI.SNLabel)(this.musicSensMeValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicSensMeValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicSensMeValue.TextColors")))};
             // 
             // musicFolderValue
             // 
             resources.ApplyResources(this.musicFolderValue, "musicFolderValue");
-            ((MediaManager.GUI.SNLabel)(this.musicFolderValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicFolderValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicFolderValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicFolderValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicFolderValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicFolderValue, false);
-            ((MediaManager.GUI.SNLabel)(this.musicFolderValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicFolderValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicFolderValue.Name = "musicFolderValue";
             this.musicFolderValue.Tag = "SrcFileFolder";
-            ((MediaManager.GUI.SNLabel)(this.musicFolderValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicFolderValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicFolderValue.TextColors")))};
             // 
             // musicProtectedValue
             // 
             resources.ApplyResources(this.musicProtectedValue, "musicProtectedValue");
-            ((MediaManager.GUI.SNLabel)(this.musicProtectedValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicProtectedValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicProtectedValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicProtectedValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicProtectedValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicProtectedValue, false);
-            ((MediaManager.GUI.SNLabel)(this.musicProtectedValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicProtectedValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicProtectedValue.Name = "musicFolderValue";
             this.musicProtectedValue.Tag = "ProtectedString";
-            ((MediaManager.GUI.SNLabel)(this.musicProtectedValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicProtectedValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicProtectedValue.TextColors")))};
             // 
             // musicTransferValue
             // 
             resources.ApplyResources(this.musicTransferValue, "musicTransferValue");
-            ((MediaManager.GUI.SNLabel)(this.musicTransferValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicTransferValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicTransferValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicTransferValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.musicTransferValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.musicTransferValue, false);
-            ((MediaManager.GUI.SNLabel)(this.musicTransferValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicTransferValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicTransferValue.Name = "musicFolderValue";
             this.musicTransferValue.Tag = "TransferAllowedString";
-            ((MediaManager.GUI.SNLabel)(this.musicTransferValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicTransferValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicTransferValue.TextColors")))};
             // 
             // musicUpdateLicense
             // 
             resources.ApplyResources(this.musicUpdateLicense, "musicUpdateLicense");
-            ((MediaManager.GUI.SNLabel)(this.musicUpdateLicense)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.musicUpdateLicense)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.musicUpdateLicense)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.musicUpdateLicense)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.musicUpdateLicense.Cursor = System.Windows.Forms.Cursors.Hand;
             this.m_buttonExtender.SetDefaultBackdrop(this.musicUpdateLicense, false);
             this.buttonExtender.SetDefaultBackdrop(this.musicUpdateLicense, false);
-            ((MediaManager.GUI.SNLabel)(this.musicUpdateLicense)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.musicUpdateLicense)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.musicUpdateLicense.Name = "musicFolderValue";
             this.musicUpdateLicense.Tag = "LicenseUpdateString";
-            ((MediaManager.GUI.SNLabel)(this.musicUpdateLicense)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.musicUpdateLicense)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("musicUpdateLicense.TextColors")))};
             this.musicUpdateLicense.Click += new System.EventHandler(this.musicUpdateLicense_Click);
             // 
@@ -1043,365 +1043,365 @@ namespace MediaManager {
             // videoTitleLabel
             // 
             resources.ApplyResources(this.videoTitleLabel, "videoTitleLabel");
-            ((MediaManager.GUI.SNLabel)(this.videoTitleLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoTitleLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoTitleLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoTitleLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoTitleLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoTitleLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.videoTitleLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoTitleLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoTitleLabel.Name = "videoTitleLabel";
-            ((MediaManager.GUI.SNLabel)(this.videoTitleLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoTitleLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoTitleLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.videoTitleLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.videoTitleLabel)).WordWrap = false;
             // 
             // videoSeriesTitleLabel
             // 
             resources.ApplyResources(this.videoSeriesTitleLabel, "videoSeriesTitleLabel");
-            ((MediaManager.GUI.SNLabel)(this.videoSeriesTitleLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoSeriesTitleLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoSeriesTitleLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoSeriesTitleLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.m_buttonExtender.SetDefaultBackdrop(this.videoSeriesTitleLabel, false);
             this.buttonExtender.SetDefaultBackdrop(this.videoSeriesTitleLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.videoSeriesTitleLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoSeriesTitleLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoSeriesTitleLabel.Name = "videoSeriesTitleLabel";
-            ((MediaManager.GUI.SNLabel)(this.videoSeriesTitleLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoSeriesTitleLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoSeriesTitleLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.videoSeriesTitleLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.videoSeriesTitleLabel)).WordWrap = false;
             // 
             // videoEpisodeTitleLabel
             // 
             resources.ApplyResources(this.videoEpisodeTitleLabel, "videoEpisodeTitleLabel");
-            ((MediaManager.GUI.SNLabel)(this.videoEpisodeTitleLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoEpisodeTitleLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoEpisodeTitleLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoEpisodeTitleLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoEpisodeTitleLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoEpisodeTitleLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.videoEpisodeTitleLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoEpisodeTitleLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoEpisodeTitleLabel.Name = "videoEpisodeTitleLabel";
-            ((MediaManager.GUI.SNLabel)(this.videoEpisodeTitleLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoEpisodeTitleLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoEpisodeTitleLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.videoEpisodeTitleLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.videoEpisodeTitleLabel)).WordWrap = false;
             // 
             // videoEpisodeNumberLabel
             // 
             resources.ApplyResources(this.videoEpisodeNumberLabel, "videoEpisodeNumberLabel");
-            ((MediaManager.GUI.SNLabel)(this.videoEpisodeNumberLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoEpisodeNumberLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoEpisodeNumberLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoEpisodeNumberLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoEpisodeNumberLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoEpisodeNumberLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.videoEpisodeNumberLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoEpisodeNumberLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoEpisodeNumberLabel.Name = "videoEpisodeNumberLabel";
-            ((MediaManager.GUI.SNLabel)(this.videoEpisodeNumberLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoEpisodeNumberLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoEpisodeNumberLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.videoEpisodeNumberLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.videoEpisodeNumberLabel)).WordWrap = false;
             // 
             // videoDescriptionLabel
             // 
             resources.ApplyResources(this.videoDescriptionLabel, "videoDescriptionLabel");
-            ((MediaManager.GUI.SNLabel)(this.videoDescriptionLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoDescriptionLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoDescriptionLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoDescriptionLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoDescriptionLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoDescriptionLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.videoDescriptionLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoDescriptionLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoDescriptionLabel.Name = "videoDescriptionLabel";
-            ((MediaManager.GUI.SNLabel)(this.videoDescriptionLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoDescriptionLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoDescriptionLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.videoDescriptionLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.videoDescriptionLabel)).WordWrap = false;
             // 
             // videoParentalRatingLabel
             // 
             resources.ApplyResources(this.videoParentalRatingLabel, "videoParentalRatingLabel");
-            ((MediaManager.GUI.SNLabel)(this.videoParentalRatingLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoParentalRatingLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoParentalRatingLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoParentalRatingLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoParentalRatingLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoParentalRatingLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.videoParentalRatingLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoParentalRatingLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoParentalRatingLabel.Name = "videoParentalRatingLabel";
-            ((MediaManager.GUI.SNLabel)(this.videoParentalRatingLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoParentalRatingLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoParentalRatingLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.videoParentalRatingLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.videoParentalRatingLabel)).WordWrap = false;
             // 
             // videoLengthLabel
             // 
             resources.ApplyResources(this.videoLengthLabel, "videoLengthLabel");
-            ((MediaManager.GUI.SNLabel)(this.videoLengthLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoLengthLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoLengthLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoLengthLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoLengthLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoLengthLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.videoLengthLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoLengthLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoLengthLabel.Name = "videoLengthLabel";
-            ((MediaManager.GUI.SNLabel)(this.videoLengthLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoLengthLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoLengthLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.videoLengthLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.videoLengthLabel)).WordWrap = false;
             // 
             // videoBitRateLabel
             // 
             resources.ApplyResources(this.videoBitRateLabel, "videoBitRateLabel");
-            ((MediaManager.GUI.SNLabel)(this.videoBitRateLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoBitRateLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoBitRateLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoBitRateLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoBitRateLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoBitRateLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.videoBitRateLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoBitRateLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoBitRateLabel.Name = "videoBitRateLabel";
-            ((MediaManager.GUI.SNLabel)(this.videoBitRateLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoBitRateLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoBitRateLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.videoBitRateLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.videoBitRateLabel)).WordWrap = false;
             // 
             // videoDimensionsLabel
             // 
             resources.ApplyResources(this.videoDimensionsLabel, "videoDimensionsLabel");
-            ((MediaManager.GUI.SNLabel)(this.videoDimensionsLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoDimensionsLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoDimensionsLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoDimensionsLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoDimensionsLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoDimensionsLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.videoDimensionsLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoDimensionsLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoDimensionsLabel.Name = "videoDimensionsLabel";
-            ((MediaManager.GUI.SNLabel)(this.videoDimensionsLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoDimensionsLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoDimensionsLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.videoDimensionsLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.videoDimensionsLabel)).WordWrap = false;
             // 
             // videoFileTypeLabel
             // 
             resources.ApplyResources(this.videoFileTypeLabel, "videoFileTypeLabel");
-            ((MediaManager.GUI.SNLabel)(this.videoFileTypeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoFileTypeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoFileTypeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoFileTypeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoFileTypeLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoFileTypeLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.videoFileTypeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoFileTypeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoFileTypeLabel.Name = "videoFileTypeLabel";
-            ((MediaManager.GUI.SNLabel)(this.videoFileTypeLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoFileTypeLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoFileTypeLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.videoFileTypeLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.videoFileTypeLabel)).WordWrap = false;
             // 
             // videoFileSizeLabel
             // 
             resources.ApplyResources(this.videoFileSizeLabel, "videoFileSizeLabel");
-            ((MediaManager.GUI.SNLabel)(this.videoFileSizeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoFileSizeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoFileSizeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoFileSizeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.m_buttonExtender.SetDefaultBackdrop(this.videoFileSizeLabel, false);
             this.buttonExtender.SetDefaultBackdrop(this.videoFileSizeLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.videoFileSizeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoFileSizeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoFileSizeLabel.Name = "videoFileSizeLabel";
-            ((MediaManager.GUI.SNLabel)(this.videoFileSizeLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoFileSizeLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoFileSizeLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.videoFileSizeLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.videoFileSizeLabel)).WordWrap = false;
             // 
             // videoDateLabel
             // 
             resources.ApplyResources(this.videoDateLabel, "videoDateLabel");
-            ((MediaManager.GUI.SNLabel)(this.videoDateLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoDateLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoDateLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoDateLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoDateLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoDateLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.videoDateLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoDateLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoDateLabel.Name = "videoDateLabel";
-            ((MediaManager.GUI.SNLabel)(this.videoDateLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoDateLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoDateLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.videoDateLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.videoDateLabel)).WordWrap = false;
             // 
             // videoFileNameLabel
             // 
             resources.ApplyResources(this.videoFileNameLabel, "videoFileNameLabel");
-            ((MediaManager.GUI.SNLabel)(this.videoFileNameLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoFileNameLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoFileNameLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoFileNameLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoFileNameLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoFileNameLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.videoFileNameLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoFileNameLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoFileNameLabel.Name = "videoFileNameLabel";
-            ((MediaManager.GUI.SNLabel)(this.videoFileNameLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoFileNameLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoFileNameLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.videoFileNameLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.videoFileNameLabel)).WordWrap = false;
             // 
             // videoFolderLabel
             // 
             resources.ApplyResources(this.videoFolderLabel, "videoFolderLabel");
-            ((MediaManager.GUI.SNLabel)(this.videoFolderLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoFolderLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoFolderLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoFolderLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoFolderLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoFolderLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.videoFolderLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoFolderLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoFolderLabel.Name = "videoFolderLabel";
-            ((MediaManager.GUI.SNLabel)(this.videoFolderLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoFolderLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoFolderLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.videoFolderLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.videoFolderLabel)).WordWrap = false;
             // 
             // videoTitleValue
             // 
             resources.ApplyResources(this.videoTitleValue, "videoTitleValue");
-            ((MediaManager.GUI.SNLabel)(this.videoTitleValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoTitleValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoTitleValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoTitleValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoTitleValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoTitleValue, false);
-            ((MediaManager.GUI.SNLabel)(this.videoTitleValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoTitleValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoTitleValue.Name = "videoTitleValue";
             this.videoTitleValue.Tag = "Title";
-            ((MediaManager.GUI.SNLabel)(this.videoTitleValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoTitleValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoTitleValue.TextColors")))};
             // 
             // videoSeriesTitleValue
             // 
             resources.ApplyResources(this.videoSeriesTitleValue, "videoSeriesTitleValue");
-            ((MediaManager.GUI.SNLabel)(this.videoSeriesTitleValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoSeriesTitleValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoSeriesTitleValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoSeriesTitleValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoSeriesTitleValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoSeriesTitleValue, false);
-            ((MediaManager.GUI.SNLabel)(this.videoSeriesTitleValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoSeriesTitleValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoSeriesTitleValue.Name = "videoSeriesTitleValue";
             this.videoSeriesTitleValue.Tag = "SeriesTitle";
-            ((MediaManager.GUI.SNLabel)(this.videoSeriesTitleValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoSeriesTitleValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoSeriesTitleValue.TextColors")))};
             // 
             // videoEpisodeTitleValue
             // 
             resources.ApplyResources(this.videoEpisodeTitleValue, "videoEpisodeTitleValue");
-            ((MediaManager.GUI.SNLabel)(this.videoEpisodeTitleValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoEpisodeTitleValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoEpisodeTitleValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoEpisodeTitleValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoEpisodeTitleValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoEpisodeTitleValue, false);
-            ((MediaManager.GUI.SNLabel)(this.videoEpisodeTitleValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoEpisodeTitleValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoEpisodeTitleValue.Name = "videoEpisodeTitleValue";
             this.videoEpisodeTitleValue.Tag = "Title";
-            ((MediaManager.GUI.SNLabel)(this.videoEpisodeTitleValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoEpisodeTitleValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoEpisodeTitleValue.TextColors")))};
             // 
             // videoEpisodeNumberValue
             // 
             resources.ApplyResources(this.videoEpisodeNumberValue, "videoEpisodeNumberValue");
-            ((MediaManager.GUI.SNLabel)(this.videoEpisodeNumberValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoEpisodeNumberValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoEpisodeNumberValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoEpisodeNumberValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoEpisodeNumberValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoEpisodeNumberValue, false);
-            ((MediaManager.GUI.SNLabel)(this.videoEpisodeNumberValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoEpisodeNumberValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoEpisodeNumberValue.Name = "videoEpisodeNumberValue";
             this.videoEpisodeNumberValue.Tag = "EpisodeNumberString";
-            ((MediaManager.GUI.SNLabel)(this.videoEpisodeNumberValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoEpisodeNumberValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoEpisodeNumberValue.TextColors")))};
             // 
             // videoDescriptionValue
             // 
             resources.ApplyResources(this.videoDescriptionValue, "videoDescriptionValue");
-            ((MediaManager.GUI.SNLabel)(this.videoDescriptionValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoDescriptionValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoDescriptionValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoDescriptionValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoDescriptionValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoDescriptionValue, false);
-            ((MediaManager.GUI.SNLabel)(this.videoDescriptionValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoDescriptionValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoDescriptionValue.Name = "videoDescriptionValue";
             this.videoDescriptionValue.Tag = "Description";
-            ((MediaManager.GUI.SNLabel)(this.videoDescriptionValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoDescriptionValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoDescriptionValue.TextColors")))};
             // 
             // videoParentalRatingValue
             // 
             resources.ApplyResources(this.videoParentalRatingValue, "videoParentalRatingValue");
-            ((MediaManager.GUI.SNLabel)(this.videoParentalRatingValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoParentalRatingValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoParentalRatingValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoParentalRatingValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoParentalRatingValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoParentalRatingValue, false);
-            ((MediaManager.GUI.SNLabel)(this.videoParentalRatingValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoParentalRatingValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoParentalRatingValue.Name = "videoParentalRatingValue";
             this.videoParentalRatingValue.Tag = "ParentalRatingString";
-            ((MediaManager.GUI.SNLabel)(this.videoParentalRatingValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoParentalRatingValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoParentalRatingValue.TextColors")))};
             // 
             // videoLengthValue
             // 
             resources.ApplyResources(this.videoLengthValue, "videoLengthValue");
-            ((MediaManager.GUI.SNLabel)(this.videoLengthValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoLengthValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoLengthValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoLengthValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoLengthValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoLengthValue, false);
-            ((MediaManager.GUI.SNLabel)(this.videoLengthValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoLengthValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoLengthValue.Name = "videoLengthValue";
             this.videoLengthValue.Tag = "RuntimeString";
-            ((MediaManager.GUI.SNLabel)(this.videoLengthValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoLengthValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoLengthValue.TextColors")))};
             // 
             // videoBitRateValue
             // 
             resources.ApplyResources(this.videoBitRateValue, "videoBitRateValue");
-            ((MediaManager.GUI.SNLabel)(this.videoBitRateValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoBitRateValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoBitRateValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoBitRateValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoBitRateValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoBitRateValue, false);
-            ((MediaManager.GUI.SNLabel)(this.videoBitRateValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoBitRateValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoBitRateValue.Name = "videoBitRateValue";
             this.videoBitRateValue.Tag = "BitrateString";
-            ((MediaManager.GUI.SNLabel)(this.videoBitRateValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoBitRateValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoBitRateValue.TextColors")))};
             // 
             // videoDimensionsValue
             // 
             resources.ApplyResources(this.videoDimensionsValue, "videoDimensionsValue");
-            ((MediaManager.GUI.SNLabel)(this.videoDimensionsValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoDimensionsValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoDimensionsValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoDimensionsValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoDimensionsValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoDimensionsValue, false);
-            ((MediaManager.GUI.SNLabel)(this.videoDimensionsValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoDimensionsValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoDimensionsValue.Name = "videoDimensionsValue";
             this.videoDimensionsValue.Tag = "DimensionsString";
-            ((MediaManager.GUI.SNLabel)(this.videoDimensionsValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoDimensionsValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoDimensionsValue.TextColors")))};
             // 
             // videoFileTypeValue
             // 
             resources.ApplyResources(this.videoFileTypeValue, "videoFileTypeValue");
-            ((MediaManager.GUI.SNLabel)(this.videoFileTypeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoFileTypeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoFileTypeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoFileTypeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoFileTypeValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoFileTypeValue, false);
-            ((MediaManager.GUI.SNLabel)(this.videoFileTypeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoFileTypeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoFileTypeValue.Name = "videoFileTypeValue";
             this.videoFileTypeValue.Tag = "SrcFileType";
-            ((MediaManager.GUI.SNLabel)(this.videoFileTypeValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoFileTypeValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoFileTypeValue.TextColors")))};
             // 
             // videoFileSizeValue
             // 
             resources.ApplyResources(this.videoFileSizeValue, "videoFileSizeValue");
-            ((MediaManager.GUI.SNLabel)(this.videoFileSizeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoFileSizeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoFileSizeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoFileSizeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoFileSizeValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoFileSizeValue, false);
-            ((MediaManager.GUI.SNLabel)(this.videoFileSizeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoFileSizeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoFileSizeValue.Name = "videoFileSizeValue";
             this.videoFileSizeValue.Tag = "SrcFileSizeString";
-            ((MediaManager.GUI.SNLabel)(this.videoFileSizeValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoFileSizeValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoFileSizeValue.TextColors")))};
             // 
             // videoDateValue
             // 
             resources.ApplyResources(this.videoDateValue, "videoDateValue");
-            ((MediaManager.GUI.SNLabel)(this.videoDateValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoDateValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoDateValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoDateValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoDateValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoDateValue, false);
-            ((MediaManager.GUI.SNLabel)(this.videoDateValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoDateValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoDateValue.Name = "videoDateValue";
             this.videoDateValue.Tag = "LastModifyDateString";
-            ((MediaManager.GUI.SNLabel)(this.videoDateValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoDateValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoDateValue.TextColors")))};
             // 
             // videoFileNameValue
             // 
             resources.ApplyResources(this.videoFileNameValue, "videoFileNameValue");
-            ((MediaManager.GUI.SNLabel)(this.videoFileNameValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoFileNameValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoFileNameValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoFileNameValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoFileNameValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoFileNameValue, false);
-            ((MediaManager.GUI.SNLabel)(this.videoFileNameValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoFileNameValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoFileNameValue.Name = "videoFileNameValue";
             this.videoFileNameValue.Tag = "SrcFileName";
-            ((MediaManager.GUI.SNLabel)(this.videoFileNameValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoFileNameValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoFileNameValue.TextColors")))};
             // 
             // videoFolderValue
             // 
             resources.ApplyResources(this.videoFolderValue, "videoFolderValue");
-            ((MediaManager.GUI.SNLabel)(this.videoFolderValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.videoFolderValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.videoFolderValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.videoFolderValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.videoFolderValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.videoFolderValue, false);
-            ((MediaManager.GUI.SNLabel)(this.videoFolderValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.videoFolderValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.videoFolderValue.Name = "videoFolderValue";
             this.videoFolderValue.Tag = "SrcFileFolder";
-            ((MediaManager.GUI.SNLabel)(this.videoFolderValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.videoFolderValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("videoFolderValue.TextColors")))};
             // 
             // unknownLayoutPanel
@@ -1425,144 +1425,144 @@ namespace MediaManager {
             // unknownTitleLabel
             // 
             resources.ApplyResources(this.unknownTitleLabel, "unknownTitleLabel");
-            ((MediaManager.GUI.SNLabel)(this.unknownTitleLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.unknownTitleLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownTitleLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.unknownTitleLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.unknownTitleLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.unknownTitleLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.unknownTitleLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownTitleLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.unknownTitleLabel.Name = "unknownTitleLabel";
-            ((MediaManager.GUI.SNLabel)(this.unknownTitleLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.unknownTitleLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("unknownTitleLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.unknownTitleLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.unknownTitleLabel)).WordWrap = false;
             // 
             // unknownFileTypeLabel
             // 
             resources.ApplyResources(this.unknownFileTypeLabel, "unknownFileTypeLabel");
-            ((MediaManager.GUI.SNLabel)(this.unknownFileTypeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.unknownFileTypeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownFileTypeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.unknownFileTypeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.unknownFileTypeLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.unknownFileTypeLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.unknownFileTypeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownFileTypeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.unknownFileTypeLabel.Name = "unknownFileTypeLabel";
-            ((MediaManager.GUI.SNLabel)(this.unknownFileTypeLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.unknownFileTypeLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("unknownFileTypeLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.unknownFileTypeLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.unknownFileTypeLabel)).WordWrap = false;
             // 
             // unknownFileSizeLabel
             // 
             resources.ApplyResources(this.unknownFileSizeLabel, "unknownFileSizeLabel");
-            ((MediaManager.GUI.SNLabel)(this.unknownFileSizeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.unknownFileSizeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownFileSizeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.unknownFileSizeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.unknownFileSizeLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.unknownFileSizeLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.unknownFileSizeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownFileSizeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.unknownFileSizeLabel.Name = "unknownFileSizeLabel";
-            ((MediaManager.GUI.SNLabel)(this.unknownFileSizeLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.unknownFileSizeLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("unknownFileSizeLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.unknownFileSizeLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.unknownFileSizeLabel)).WordWrap = false;
             // 
             // unknownDateLabel
             // 
             resources.ApplyResources(this.unknownDateLabel, "unknownDateLabel");
-            ((MediaManager.GUI.SNLabel)(this.unknownDateLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.unknownDateLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownDateLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.unknownDateLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.m_buttonExtender.SetDefaultBackdrop(this.unknownDateLabel, false);
             this.buttonExtender.SetDefaultBackdrop(this.unknownDateLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.unknownDateLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownDateLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.unknownDateLabel.Name = "unknownDateLabel";
-            ((MediaManager.GUI.SNLabel)(this.unknownDateLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.unknownDateLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("unknownDateLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.unknownDateLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.unknownDateLabel)).WordWrap = false;
             // 
             // unknownFileNameLabel
             // 
             resources.ApplyResources(this.unknownFileNameLabel, "unknownFileNameLabel");
-            ((MediaManager.GUI.SNLabel)(this.unknownFileNameLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.unknownFileNameLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownFileNameLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.unknownFileNameLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.unknownFileNameLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.unknownFileNameLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.unknownFileNameLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownFileNameLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.unknownFileNameLabel.Name = "unknownFileNameLabel";
-            ((MediaManager.GUI.SNLabel)(this.unknownFileNameLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.unknownFileNameLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("unknownFileNameLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.unknownFileNameLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.unknownFileNameLabel)).WordWrap = false;
             // 
             // unknownFolderLabel
             // 
             resources.ApplyResources(this.unknownFolderLabel, "unknownFolderLabel");
-            ((MediaManager.GUI.SNLabel)(this.unknownFolderLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.unknownFolderLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownFolderLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.unknownFolderLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.unknownFolderLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.unknownFolderLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.unknownFolderLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownFolderLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.unknownFolderLabel.Name = "unknownFolderLabel";
-            ((MediaManager.GUI.SNLabel)(this.unknownFolderLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.unknownFolderLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("unknownFolderLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.unknownFolderLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.unknownFolderLabel)).WordWrap = false;
             // 
             // unknownTitleValue
             // 
             resources.ApplyResources(this.unknownTitleValue, "unknownTitleValue");
-            ((MediaManager.GUI.SNLabel)(this.unknownTitleValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.unknownTitleValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownTitleValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.unknownTitleValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.unknownTitleValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.unknownTitleValue, false);
-            ((MediaManager.GUI.SNLabel)(this.unknownTitleValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownTitleValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.unknownTitleValue.Name = "unknownTitleValue";
             this.unknownTitleValue.Tag = "Title";
-            ((MediaManager.GUI.SNLabel)(this.unknownTitleValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.unknownTitleValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("unknownTitleValue.TextColors")))};
             // 
             // unknownFileTypeValue
             // 
             resources.ApplyResources(this.unknownFileTypeValue, "unknownFileTypeValue");
-            ((MediaManager.GUI.SNLabel)(this.unknownFileTypeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.unknownFileTypeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownFileTypeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.unknownFileTypeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.unknownFileTypeValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.unknownFileTypeValue, false);
-            ((MediaManager.GUI.SNLabel)(this.unknownFileTypeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownFileTypeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.unknownFileTypeValue.Name = "unknownFileTypeValue";
             this.unknownFileTypeValue.Tag = "SrcFileType";
-            ((MediaManager.GUI.SNLabel)(this.unknownFileTypeValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.unknownFileTypeValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("unknownFileTypeValue.TextColors")))};
             // 
             // unknownFileSizeValue
             // 
             resources.ApplyResources(this.unknownFileSizeValue, "unknownFileSizeValue");
-            ((MediaManager.GUI.SNLabel)(this.unknownFileSizeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.unknownFileSizeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownFileSizeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.unknownFileSizeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.unknownFileSizeValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.unknownFileSizeValue, false);
-            ((MediaManager.GUI.SNLabel)(this.unknownFileSizeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownFileSizeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.unknownFileSizeValue.Name = "unknownFileSizeValue";
             this.unknownFileSizeValue.Tag = "SrcFileSizeString";
-            ((MediaManager.GUI.SNLabel)(this.unknownFileSizeValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.unknownFileSizeValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("unknownFileSizeValue.TextColors")))};
             // 
             // unknownFileNameValue
             // 
             resources.ApplyResources(this.unknownFileNameValue, "unknownFileNameValue");
-            ((MediaManager.GUI.SNLabel)(this.unknownFileNameValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.unknownFileNameValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownFileNameValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.unknownFileNameValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.m_buttonExtender.SetDefaultBackdrop(this.unknownFileNameValue, false);
             this.buttonExtender.SetDefaultBackdrop(this.unknownFileNameValue, false);
-            ((MediaManager.GUI.SNLabel)(this.unknownFileNameValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownFileNameValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.unknownFileNameValue.Name = "unknownFileNameValue";
             this.unknownFileNameValue.Tag = "SrcFileName";
-            ((MediaManager.GUI.SNLabel)(this.unknownFileNameValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.unknownFileNameValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("unknownFileNameValue.TextColors")))};
             // 
             // unknownFolderValue
             // 
             resources.ApplyResources(this.unknownFolderValue, "unknownFolderValue");
-            ((MediaManager.GUI.SNLabel)(this.unknownFolderValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.unknownFolderValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownFolderValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.unknownFolderValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.unknownFolderValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.unknownFolderValue, false);
-            ((MediaManager.GUI.SNLabel)(this.unknownFolderValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.unknownFolderValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.unknownFolderValue.Name = "unknownFolderValue";
             this.unknownFolderValue.Tag = "SrcFileFolder";
-            ((MediaManager.GUI.SNLabel)(this.unknownFolderValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.unknownFolderValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("unknownFolderValue.TextColors")))};
             // 
             // bookmarkLayoutPanel
@@ -1580,79 +1580,79 @@ namespace MediaManager {
             // bookmarkTitleLabel
             // 
             resources.ApplyResources(this.bookmarkTitleLabel, "bookmarkTitleLabel");
-            ((MediaManager.GUI.SNLabel)(this.bookmarkTitleLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.bookmarkTitleLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.bookmarkTitleLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.bookmarkTitleLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.bookmarkTitleLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.bookmarkTitleLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.bookmarkTitleLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.bookmarkTitleLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.bookmarkTitleLabel.Name = "bookmarkTitleLabel";
-            ((MediaManager.GUI.SNLabel)(this.bookmarkTitleLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.bookmarkTitleLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("bookmarkTitleLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.bookmarkTitleLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.bookmarkTitleLabel)).WordWrap = false;
             // 
             // bookmarkDateLabel
             // 
             resources.ApplyResources(this.bookmarkDateLabel, "bookmarkDateLabel");
-            ((MediaManager.GUI.SNLabel)(this.bookmarkDateLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.bookmarkDateLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.bookmarkDateLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.bookmarkDateLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.bookmarkDateLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.bookmarkDateLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.bookmarkDateLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.bookmarkDateLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.bookmarkDateLabel.Name = "bookmarkDateLabel";
-            ((MediaManager.GUI.SNLabel)(this.bookmarkDateLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.bookmarkDateLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("bookmarkDateLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.bookmarkDateLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.bookmarkDateLabel)).WordWrap = false;
             // 
             // bookmarkURLLabel
             // 
             resources.ApplyResources(this.bookmarkURLLabel, "bookmarkURLLabel");
-            ((MediaManager.GUI.SNLabel)(this.bookmarkURLLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.bookmarkURLLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.bookmarkURLLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.bookmarkURLLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.bookmarkURLLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.bookmarkURLLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.bookmarkURLLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.bookmarkURLLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.bookmarkURLLabel.Name = "bookmarkURLLabel";
-            ((MediaManager.GUI.SNLabel)(this.bookmarkURLLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.bookmarkURLLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("bookmarkURLLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.bookmarkURLLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.bookmarkURLLabel)).WordWrap = false;
             // 
             // bookmarkTitleValue
             // 
             resources.ApplyResources(this.bookmarkTitleValue, "bookmarkTitleValue");
-            ((MediaManager.GUI.SNLabel)(this.bookmarkTitleValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.bookmarkTitleValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.bookmarkTitleValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.bookmarkTitleValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.bookmarkTitleValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.bookmarkTitleValue, false);
-            ((MediaManager.GUI.SNLabel)(this.bookmarkTitleValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.bookmarkTitleValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.bookmarkTitleValue.Name = "bookmarkTitleValue";
             this.bookmarkTitleValue.Tag = "Title";
-            ((MediaManager.GUI.SNLabel)(this.bookmarkTitleValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.bookmarkTitleValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("bookmarkTitleValue.TextColors")))};
             // 
             // bookmarkDateValue
             // 
             resources.ApplyResources(this.bookmarkDateValue, "bookmarkDateValue");
-            ((MediaManager.GUI.SNLabel)(this.bookmarkDateValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.bookmarkDateValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.bookmarkDateValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.bookmarkDateValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.bookmarkDateValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.bookmarkDateValue, false);
-            ((MediaManager.GUI.SNLabel)(this.bookmarkDateValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.bookmarkDateValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.bookmarkDateValue.Name = "bookmarkDateValue";
             this.bookmarkDateValue.Tag = "LastModifyDateString";
-            ((MediaManager.GUI.SNLabel)(this.bookmarkDateValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.bookmarkDateValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("bookmarkDateValue.TextColors")))};
             // 
             // bookmarkURLValue
             // 
             resources.ApplyResources(this.bookmarkURLValue, "bookmarkURLValue");
-            ((MediaManager.GUI.SNLabel)(this.bookmarkURLValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.bookmarkURLValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.bookmarkURLValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.bookmarkURLValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.bookmarkURLValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.bookmarkURLValue, false);
-            ((MediaManager.GUI.SNLabel)(this.bookmarkURLValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.bookmarkURLValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.bookmarkURLValue.Name = "bookmarkURLValue";
             this.bookmarkURLValue.Tag = "URL";
-            ((MediaManager.GUI.SNLabel)(this.bookmarkURLValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.bookmarkURLValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("bookmarkURLValue.TextColors")))};
             // 
             // gameLayoutPanel
@@ -1672,105 +1672,105 @@ namespace MediaManager {
             // gameTitleLabel
             // 
             resources.ApplyResources(this.gameTitleLabel, "gameTitleLabel");
-            ((MediaManager.GUI.SNLabel)(this.gameTitleLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.gameTitleLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.gameTitleLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.gameTitleLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.gameTitleLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.gameTitleLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.gameTitleLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.gameTitleLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.gameTitleLabel.Name = "gameTitleLabel";
-            ((MediaManager.GUI.SNLabel)(this.gameTitleLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.gameTitleLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("gameTitleLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.gameTitleLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.gameTitleLabel)).WordWrap = false;
             // 
             // gameParentalControlLabel
             // 
             resources.ApplyResources(this.gameParentalControlLabel, "gameParentalControlLabel");
-            ((MediaManager.GUI.SNLabel)(this.gameParentalControlLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.gameParentalControlLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.gameParentalControlLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.gameParentalControlLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.gameParentalControlLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.gameParentalControlLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.gameParentalControlLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.gameParentalControlLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.gameParentalControlLabel.Name = "gameParentalControlLabel";
-            ((MediaManager.GUI.SNLabel)(this.gameParentalControlLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.gameParentalControlLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("gameParentalControlLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.gameParentalControlLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.gameParentalControlLabel)).WordWrap = false;
             // 
             // gameUpdatedLabel
             // 
             resources.ApplyResources(this.gameUpdatedLabel, "gameUpdatedLabel");
-            ((MediaManager.GUI.SNLabel)(this.gameUpdatedLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.gameUpdatedLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.gameUpdatedLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.gameUpdatedLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.gameUpdatedLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.gameUpdatedLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.gameUpdatedLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.gameUpdatedLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.gameUpdatedLabel.Name = "gameUpdatedLabel";
-            ((MediaManager.GUI.SNLabel)(this.gameUpdatedLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.gameUpdatedLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("gameUpdatedLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.gameUpdatedLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.gameUpdatedLabel)).WordWrap = false;
             // 
             // gameSizeLabel
             // 
             resources.ApplyResources(this.gameSizeLabel, "gameSizeLabel");
-            ((MediaManager.GUI.SNLabel)(this.gameSizeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.gameSizeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSizeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.gameSizeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.gameSizeLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.gameSizeLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.gameSizeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSizeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.gameSizeLabel.Name = "gameSizeLabel";
-            ((MediaManager.GUI.SNLabel)(this.gameSizeLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.gameSizeLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("gameSizeLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.gameSizeLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.gameSizeLabel)).WordWrap = false;
             // 
             // gameTitleValue
             // 
             resources.ApplyResources(this.gameTitleValue, "gameTitleValue");
-            ((MediaManager.GUI.SNLabel)(this.gameTitleValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.gameTitleValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.gameTitleValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.gameTitleValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.gameTitleValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.gameTitleValue, false);
-            ((MediaManager.GUI.SNLabel)(this.gameTitleValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.gameTitleValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.gameTitleValue.Name = "gameTitleValue";
             this.gameTitleValue.Tag = "Title";
-            ((MediaManager.GUI.SNLabel)(this.gameTitleValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.gameTitleValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("gameTitleValue.TextColors")))};
             // 
             // gameParentalControlValue
             // 
             resources.ApplyResources(this.gameParentalControlValue, "gameParentalControlValue");
-            ((MediaManager.GUI.SNLabel)(this.gameParentalControlValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.gameParentalControlValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.gameParentalControlValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.gameParentalControlValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.gameParentalControlValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.gameParentalControlValue, false);
-            ((MediaManager.GUI.SNLabel)(this.gameParentalControlValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.gameParentalControlValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.gameParentalControlValue.Name = "gameParentalControlValue";
             this.gameParentalControlValue.Tag = "ParentalControlString";
-            ((MediaManager.GUI.SNLabel)(this.gameParentalControlValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.gameParentalControlValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("gameParentalControlValue.TextColors")))};
             // 
             // gameUpdatedValue
             // 
             resources.ApplyResources(this.gameUpdatedValue, "gameUpdatedValue");
-            ((MediaManager.GUI.SNLabel)(this.gameUpdatedValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.gameUpdatedValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.gameUpdatedValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.gameUpdatedValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.gameUpdatedValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.gameUpdatedValue, false);
-            ((MediaManager.GUI.SNLabel)(this.gameUpdatedValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.gameUpdatedValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.gameUpdatedValue.Name = "gameUpdatedValue";
             this.gameUpdatedValue.Tag = "LastModifyDateString";
-            ((MediaManager.GUI.SNLabel)(this.gameUpdatedValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.gameUpdatedValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("gameUpdatedValue.TextColors")))};
             // 
             // gameSizeValue
             // 
             resources.ApplyResources(this.gameSizeValue, "gameSizeValue");
-            ((MediaManager.GUI.SNLabel)(this.gameSizeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.gameSizeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSizeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.gameSizeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.gameSizeValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.gameSizeValue, false);
-            ((MediaManager.GUI.SNLabel)(this.gameSizeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.gameSizeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.gameSizeValue.Name = "gameSizeValue";
             this.gameSizeValue.Tag = "SrcFileSizeString";
-            ((MediaManager.GUI.SNLabel)(this.gameSizeValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.gameSizeValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("gameSizeValue.TextColors")))};
             // 
             // photoLayoutPanel
@@ -1808,339 +1808,339 @@ namespace MediaManager {
             // photoDimensionsLabel
             // 
             resources.ApplyResources(this.photoDimensionsLabel, "photoDimensionsLabel");
-            ((MediaManager.GUI.SNLabel)(this.photoDimensionsLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoDimensionsLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoDimensionsLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoDimensionsLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoDimensionsLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoDimensionsLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.photoDimensionsLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoDimensionsLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoDimensionsLabel.Name = "photoDimensionsLabel";
-            ((MediaManager.GUI.SNLabel)(this.photoDimensionsLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoDimensionsLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoDimensionsLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.photoDimensionsLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.photoDimensionsLabel)).WordWrap = false;
             // 
             // photoFileTypeLabel
             // 
             resources.ApplyResources(this.photoFileTypeLabel, "photoFileTypeLabel");
-            ((MediaManager.GUI.SNLabel)(this.photoFileTypeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoFileTypeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFileTypeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoFileTypeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoFileTypeLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoFileTypeLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.photoFileTypeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFileTypeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoFileTypeLabel.Name = "photoFileTypeLabel";
-            ((MediaManager.GUI.SNLabel)(this.photoFileTypeLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoFileTypeLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoFileTypeLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.photoFileTypeLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.photoFileTypeLabel)).WordWrap = false;
             // 
             // photoFileSizeLabel
             // 
             resources.ApplyResources(this.photoFileSizeLabel, "photoFileSizeLabel");
-            ((MediaManager.GUI.SNLabel)(this.photoFileSizeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoFileSizeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFileSizeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoFileSizeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoFileSizeLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoFileSizeLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.photoFileSizeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFileSizeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoFileSizeLabel.Name = "photoFileSizeLabel";
-            ((MediaManager.GUI.SNLabel)(this.photoFileSizeLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoFileSizeLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoFileSizeLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.photoFileSizeLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.photoFileSizeLabel)).WordWrap = false;
             // 
             // photoDateLabel
             // 
             resources.ApplyResources(this.photoDateLabel, "photoDateLabel");
-            ((MediaManager.GUI.SNLabel)(this.photoDateLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoDateLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoDateLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoDateLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.m_buttonExtender.SetDefaultBackdrop(this.photoDateLabel, false);
             this.buttonExtender.SetDefaultBackdrop(this.photoDateLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.photoDateLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoDateLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoDateLabel.Name = "photoDateLabel";
-            ((MediaManager.GUI.SNLabel)(this.photoDateLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoDateLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoDateLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.photoDateLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.photoDateLabel)).WordWrap = false;
             // 
             // photoDateTakenLabel
             // 
             resources.ApplyResources(this.photoDateTakenLabel, "photoDateTakenLabel");
-            ((MediaManager.GUI.SNLabel)(this.photoDateTakenLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoDateTakenLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoDateTakenLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoDateTakenLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoDateTakenLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoDateTakenLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.photoDateTakenLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoDateTakenLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoDateTakenLabel.Name = "photoDateTakenLabel";
-            ((MediaManager.GUI.SNLabel)(this.photoDateTakenLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoDateTakenLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoDateTakenLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.photoDateTakenLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.photoDateTakenLabel)).WordWrap = false;
             // 
             // photoFNumberLabel
             // 
             resources.ApplyResources(this.photoFNumberLabel, "photoFNumberLabel");
-            ((MediaManager.GUI.SNLabel)(this.photoFNumberLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoFNumberLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFNumberLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoFNumberLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoFNumberLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoFNumberLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.photoFNumberLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFNumberLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoFNumberLabel.Name = "photoFNumberLabel";
-            ((MediaManager.GUI.SNLabel)(this.photoFNumberLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoFNumberLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoFNumberLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.photoFNumberLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.photoFNumberLabel)).WordWrap = false;
             // 
             // photoISOValueLabel
             // 
             resources.ApplyResources(this.photoISOValueLabel, "photoISOValueLabel");
-            ((MediaManager.GUI.SNLabel)(this.photoISOValueLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoISOValueLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoISOValueLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoISOValueLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoISOValueLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoISOValueLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.photoISOValueLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoISOValueLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoISOValueLabel.Name = "photoISOValueLabel";
-            ((MediaManager.GUI.SNLabel)(this.photoISOValueLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoISOValueLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoISOValueLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.photoISOValueLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.photoISOValueLabel)).WordWrap = false;
             // 
             // photoExposureTimeLabel
             // 
             resources.ApplyResources(this.photoExposureTimeLabel, "photoExposureTimeLabel");
-            ((MediaManager.GUI.SNLabel)(this.photoExposureTimeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoExposureTimeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoExposureTimeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoExposureTimeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoExposureTimeLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoExposureTimeLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.photoExposureTimeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoExposureTimeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoExposureTimeLabel.Name = "photoExposureTimeLabel";
-            ((MediaManager.GUI.SNLabel)(this.photoExposureTimeLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoExposureTimeLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoExposureTimeLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.photoExposureTimeLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.photoExposureTimeLabel)).WordWrap = false;
             // 
             // photoExposureModeLabel
             // 
             resources.ApplyResources(this.photoExposureModeLabel, "photoExposureModeLabel");
-            ((MediaManager.GUI.SNLabel)(this.photoExposureModeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoExposureModeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoExposureModeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoExposureModeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoExposureModeLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoExposureModeLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.photoExposureModeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoExposureModeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoExposureModeLabel.Name = "photoExposureModeLabel";
-            ((MediaManager.GUI.SNLabel)(this.photoExposureModeLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoExposureModeLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoExposureModeLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.photoExposureModeLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.photoExposureModeLabel)).WordWrap = false;
             // 
             // photoFlashModeLabel
             // 
             resources.ApplyResources(this.photoFlashModeLabel, "photoFlashModeLabel");
-            ((MediaManager.GUI.SNLabel)(this.photoFlashModeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoFlashModeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFlashModeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoFlashModeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoFlashModeLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoFlashModeLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.photoFlashModeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFlashModeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoFlashModeLabel.Name = "photoFlashModeLabel";
-            ((MediaManager.GUI.SNLabel)(this.photoFlashModeLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoFlashModeLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoFlashModeLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.photoFlashModeLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.photoFlashModeLabel)).WordWrap = false;
             // 
             // photoExposureCompensationLabel
             // 
             resources.ApplyResources(this.photoExposureCompensationLabel, "photoExposureCompensationLabel");
-            ((MediaManager.GUI.SNLabel)(this.photoExposureCompensationLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoExposureCompensationLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoExposureCompensationLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoExposureCompensationLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoExposureCompensationLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoExposureCompensationLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.photoExposureCompensationLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoExposureCompensationLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoExposureCompensationLabel.Name = "photoExposureCompensationLabel";
-            ((MediaManager.GUI.SNLabel)(this.photoExposureCompensationLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoExposureCompensationLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoExposureCompensationLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.photoExposureCompensationLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.photoExposureCompensationLabel)).WordWrap = false;
             // 
             // photoFileNameLabel
             // 
             resources.ApplyResources(this.photoFileNameLabel, "photoFileNameLabel");
-            ((MediaManager.GUI.SNLabel)(this.photoFileNameLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoFileNameLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFileNameLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoFileNameLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoFileNameLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoFileNameLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.photoFileNameLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFileNameLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoFileNameLabel.Name = "photoFileNameLabel";
-            ((MediaManager.GUI.SNLabel)(this.photoFileNameLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoFileNameLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoFileNameLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.photoFileNameLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.photoFileNameLabel)).WordWrap = false;
             // 
             // photoFolderLabel
             // 
             resources.ApplyResources(this.photoFolderLabel, "photoFolderLabel");
-            ((MediaManager.GUI.SNLabel)(this.photoFolderLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoFolderLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFolderLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoFolderLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoFolderLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoFolderLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.photoFolderLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFolderLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoFolderLabel.Name = "photoFolderLabel";
-            ((MediaManager.GUI.SNLabel)(this.photoFolderLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoFolderLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoFolderLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.photoFolderLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.photoFolderLabel)).WordWrap = false;
             // 
             // photoDimensionsValue
             // 
             resources.ApplyResources(this.photoDimensionsValue, "photoDimensionsValue");
-            ((MediaManager.GUI.SNLabel)(this.photoDimensionsValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoDimensionsValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoDimensionsValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoDimensionsValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoDimensionsValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoDimensionsValue, false);
-            ((MediaManager.GUI.SNLabel)(this.photoDimensionsValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoDimensionsValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoDimensionsValue.Name = "photoDimensionsValue";
             this.photoDimensionsValue.Tag = "FrameSizeString";
-            ((MediaManager.GUI.SNLabel)(this.photoDimensionsValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoDimensionsValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoDimensionsValue.TextColors")))};
             // 
             // photoFileTypeValue
             // 
             resources.ApplyResources(this.photoFileTypeValue, "photoFileTypeValue");
-            ((MediaManager.GUI.SNLabel)(this.photoFileTypeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoFileTypeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFileTypeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoFileTypeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoFileTypeValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoFileTypeValue, false);
-            ((MediaManager.GUI.SNLabel)(this.photoFileTypeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFileTypeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoFileTypeValue.Name = "photoFileTypeValue";
             this.photoFileTypeValue.Tag = "SrcFileType";
-            ((MediaManager.GUI.SNLabel)(this.photoFileTypeValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoFileTypeValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoFileTypeValue.TextColors")))};
             // 
             // photoFileSizeValue
             // 
             resources.ApplyResources(this.photoFileSizeValue, "photoFileSizeValue");
-            ((MediaManager.GUI.SNLabel)(this.photoFileSizeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoFileSizeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFileSizeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoFileSizeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoFileSizeValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoFileSizeValue, false);
-            ((MediaManager.GUI.SNLabel)(this.photoFileSizeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFileSizeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoFileSizeValue.Name = "photoFileSizeValue";
             this.photoFileSizeValue.Tag = "SrcFileSizeString";
-            ((MediaManager.GUI.SNLabel)(this.photoFileSizeValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoFileSizeValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoFileSizeValue.TextColors")))};
             // 
             // photoDateValue
             // 
             resources.ApplyResources(this.photoDateValue, "photoDateValue");
-            ((MediaManager.GUI.SNLabel)(this.photoDateValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoDateValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoDateValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoDateValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoDateValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoDateValue, false);
-            ((MediaManager.GUI.SNLabel)(this.photoDateValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoDateValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoDateValue.Name = "photoDateValue";
             this.photoDateValue.Tag = "LastModifyDateString";
-            ((MediaManager.GUI.SNLabel)(this.photoDateValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoDateValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoDateValue.TextColors")))};
             // 
             // photoDateTakenValue
             // 
             resources.ApplyResources(this.photoDateTakenValue, "photoDateTakenValue");
-            ((MediaManager.GUI.SNLabel)(this.photoDateTakenValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoDateTakenValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoDateTakenValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoDateTakenValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoDateTakenValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoDateTakenValue, false);
-            ((MediaManager.GUI.SNLabel)(this.photoDateTakenValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoDateTakenValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoDateTakenValue.Name = "photoDateTakenValue";
             this.photoDateTakenValue.Tag = "ExifDateTaken";
-            ((MediaManager.GUI.SNLabel)(this.photoDateTakenValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoDateTakenValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoDateTakenValue.TextColors")))};
             // 
             // photoFNumberValue
             // 
             resources.ApplyResources(this.photoFNumberValue, "photoFNumberValue");
-            ((MediaManager.GUI.SNLabel)(this.photoFNumberValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoFNumberValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFNumberValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoFNumberValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoFNumberValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoFNumberValue, false);
-            ((MediaManager.GUI.SNLabel)(this.photoFNumberValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFNumberValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoFNumberValue.Name = "photoFNumberValue";
             this.photoFNumberValue.Tag = "ExifFNumber";
-            ((MediaManager.GUI.SNLabel)(this.photoFNumberValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoFNumberValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoFNumberValue.TextColors")))};
             // 
             // photoISOValueValue
             // 
             resources.ApplyResources(this.photoISOValueValue, "photoISOValueValue");
-            ((MediaManager.GUI.SNLabel)(this.photoISOValueValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoISOValueValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoISOValueValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoISOValueValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoISOValueValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoISOValueValue, false);
-            ((MediaManager.GUI.SNLabel)(this.photoISOValueValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoISOValueValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoISOValueValue.Name = "photoISOValueValue";
             this.photoISOValueValue.Tag = "ExifISOSpeed";
-            ((MediaManager.GUI.SNLabel)(this.photoISOValueValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoISOValueValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoISOValueValue.TextColors")))};
             // 
             // photoExposureTimeValue
             // 
             resources.ApplyResources(this.photoExposureTimeValue, "photoExposureTimeValue");
-            ((MediaManager.GUI.SNLabel)(this.photoExposureTimeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoExposureTimeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoExposureTimeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoExposureTimeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoExposureTimeValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoExposureTimeValue, false);
-            ((MediaManager.GUI.SNLabel)(this.photoExposureTimeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoExposureTimeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoExposureTimeValue.Name = "photoExposureTimeValue";
             this.photoExposureTimeValue.Tag = "ExifExposureTime";
-            ((MediaManager.GUI.SNLabel)(this.photoExposureTimeValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoExposureTimeValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoExposureTimeValue.TextColors")))};
             // 
             // photoExposureModeValue
             // 
             resources.ApplyResources(this.photoExposureModeValue, "photoExposureModeValue");
-            ((MediaManager.GUI.SNLabel)(this.photoExposureModeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoExposureModeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoExposureModeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoExposureModeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoExposureModeValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoExposureModeValue, false);
-            ((MediaManager.GUI.SNLabel)(this.photoExposureModeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoExposureModeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoExposureModeValue.Name = "photoExposureModeValue";
             this.photoExposureModeValue.Tag = "ExifExposureMode";
-            ((MediaManager.GUI.SNLabel)(this.photoExposureModeValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoExposureModeValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoExposureModeValue.TextColors")))};
             // 
             // photoFlashModeValue
             // 
             resources.ApplyResources(this.photoFlashModeValue, "photoFlashModeValue");
-            ((MediaManager.GUI.SNLabel)(this.photoFlashModeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoFlashModeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFlashModeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoFlashModeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoFlashModeValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoFlashModeValue, false);
-            ((MediaManager.GUI.SNLabel)(this.photoFlashModeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFlashModeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoFlashModeValue.Name = "photoFlashModeValue";
             this.photoFlashModeValue.Tag = "ExifFlashMode";
-            ((MediaManager.GUI.SNLabel)(this.photoFlashModeValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoFlashModeValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoFlashModeValue.TextColors")))};
             // 
             // photoExposureCompensationValue
             // 
             resources.ApplyResources(this.photoExposureCompensationValue, "photoExposureCompensationValue");
-            ((MediaManager.GUI.SNLabel)(this.photoExposureCompensationValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoExposureCompensationValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoExposureCompensationValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoExposureCompensationValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoExposureCompensationValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoExposureCompensationValue, false);
-            ((MediaManager.GUI.SNLabel)(this.photoExposureCompensationValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoExposureCompensationValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoExposureCompensationValue.Name = "photoExposureCompensationValue";
             this.photoExposureCompensationValue.Tag = "ExifExposureCompensation";
-            ((MediaManager.GUI.SNLabel)(this.photoExposureCompensationValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoExposureCompensationValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoExposureCompensationValue.TextColors")))};
             // 
             // photoFileNameValue
             // 
             resources.ApplyResources(this.photoFileNameValue, "photoFileNameValue");
-            ((MediaManager.GUI.SNLabel)(this.photoFileNameValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoFileNameValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFileNameValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoFileNameValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoFileNameValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoFileNameValue, false);
-            ((MediaManager.GUI.SNLabel)(this.photoFileNameValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFileNameValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoFileNameValue.Name = "photoFileNameValue";
             this.photoFileNameValue.Tag = "SrcFileName";
-            ((MediaManager.GUI.SNLabel)(this.photoFileNameValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoFileNameValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoFileNameValue.TextColors")))};
             // 
             // photoFolderValue
             // 
             resources.ApplyResources(this.photoFolderValue, "photoFolderValue");
-            ((MediaManager.GUI.SNLabel)(this.photoFolderValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.photoFolderValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFolderValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.photoFolderValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.photoFolderValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.photoFolderValue, false);
-            ((MediaManager.GUI.SNLabel)(this.photoFolderValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.photoFolderValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.photoFolderValue.Name = "photoFolderValue";
             this.photoFolderValue.Tag = "SrcFileFolder";
-            ((MediaManager.GUI.SNLabel)(this.photoFolderValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.photoFolderValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("photoFolderValue.TextColors")))};
             // 
             // textLayoutPanel
@@ -2164,157 +2164,157 @@ namespace MediaManager {
             // textTitleLabel
             // 
             resources.ApplyResources(this.textTitleLabel, "textTitleLabel");
-            ((MediaManager.GUI.SNLabel)(this.textTitleLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.textTitleLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.textTitleLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.textTitleLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.textTitleLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.textTitleLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.textTitleLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.textTitleLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.textTitleLabel.Name = "textTitleLabel";
-            ((MediaManager.GUI.SNLabel)(this.textTitleLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.textTitleLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("textTitleLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.textTitleLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.textTitleLabel)).WordWrap = false;
             // 
             // textFileTypeLabel
             // 
             resources.ApplyResources(this.textFileTypeLabel, "textFileTypeLabel");
-            ((MediaManager.GUI.SNLabel)(this.textFileTypeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.textFileTypeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.textFileTypeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.textFileTypeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.textFileTypeLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.textFileTypeLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.textFileTypeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.textFileTypeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.textFileTypeLabel.Name = "textFileTypeLabel";
-            ((MediaManager.GUI.SNLabel)(this.textFileTypeLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.textFileTypeLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("textFileTypeLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.textFileTypeLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.textFileTypeLabel)).WordWrap = false;
             // 
             // textFileSizeLabel
             // 
             resources.ApplyResources(this.textFileSizeLabel, "textFileSizeLabel");
-            ((MediaManager.GUI.SNLabel)(this.textFileSizeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.textFileSizeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.textFileSizeLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.textFileSizeLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.textFileSizeLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.textFileSizeLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.textFileSizeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.textFileSizeLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.textFileSizeLabel.Name = "textFileSizeLabel";
-            ((MediaManager.GUI.SNLabel)(this.textFileSizeLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.textFileSizeLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("textFileSizeLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.textFileSizeLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.textFileSizeLabel)).WordWrap = false;
             // 
             // textDateLabel
             // 
             resources.ApplyResources(this.textDateLabel, "textDateLabel");
-            ((MediaManager.GUI.SNLabel)(this.textDateLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.textDateLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.textDateLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.textDateLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.textDateLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.textDateLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.textDateLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.textDateLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.textDateLabel.Name = "textDateLabel";
-            ((MediaManager.GUI.SNLabel)(this.textDateLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.textDateLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("textDateLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.textDateLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.textDateLabel)).WordWrap = false;
             // 
             // textFileNameLabel
             // 
             resources.ApplyResources(this.textFileNameLabel, "textFileNameLabel");
-            ((MediaManager.GUI.SNLabel)(this.textFileNameLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.textFileNameLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.textFileNameLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.textFileNameLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.textFileNameLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.textFileNameLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.textFileNameLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.textFileNameLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.textFileNameLabel.Name = "textFileNameLabel";
-            ((MediaManager.GUI.SNLabel)(this.textFileNameLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.textFileNameLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("textFileNameLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.textFileNameLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.textFileNameLabel)).WordWrap = false;
             // 
             // textFolderLabel
             // 
             resources.ApplyResources(this.textFolderLabel, "textFolderLabel");
-            ((MediaManager.GUI.SNLabel)(this.textFolderLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.textFolderLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.textFolderLabel)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.textFolderLabel)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.textFolderLabel, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.textFolderLabel, false);
-            ((MediaManager.GUI.SNLabel)(this.textFolderLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.textFolderLabel)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.textFolderLabel.Name = "textFolderLabel";
-            ((MediaManager.GUI.SNLabel)(this.textFolderLabel)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.textFolderLabel)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("textFolderLabel.TextColors")))};
-            ((MediaManager.GUI.SNLabel)(this.textFolderLabel)).WordWrap = false;
+            ((MediaManager.GUI.SNButton)(this.textFolderLabel)).WordWrap = false;
             // 
             // textTitleValue
             // 
             resources.ApplyResources(this.textTitleValue, "textTitleValue");
-            ((MediaManager.GUI.SNLabel)(this.textTitleValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.textTitleValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.textTitleValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.textTitleValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.textTitleValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.textTitleValue, false);
-            ((MediaManager.GUI.SNLabel)(this.textTitleValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.textTitleValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.textTitleValue.Name = "textTitleValue";
             this.textTitleValue.Tag = "Title";
-            ((MediaManager.GUI.SNLabel)(this.textTitleValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.textTitleValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("textTitleValue.TextColors")))};
             // 
             // textFileTypeValue
             // 
             resources.ApplyResources(this.textFileTypeValue, "textFileTypeValue");
-            ((MediaManager.GUI.SNLabel)(this.textFileTypeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.textFileTypeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.textFileTypeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.textFileTypeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.textFileTypeValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.textFileTypeValue, false);
-            ((MediaManager.GUI.SNLabel)(this.textFileTypeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.textFileTypeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.textFileTypeValue.Name = "textFileTypeValue";
             this.textFileTypeValue.Tag = "SrcFileType";
-            ((MediaManager.GUI.SNLabel)(this.textFileTypeValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.textFileTypeValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("textFileTypeValue.TextColors")))};
             // 
             // textFileSizeValue
             // 
             resources.ApplyResources(this.textFileSizeValue, "textFileSizeValue");
-            ((MediaManager.GUI.SNLabel)(this.textFileSizeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.textFileSizeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.textFileSizeValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.textFileSizeValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.textFileSizeValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.textFileSizeValue, false);
-            ((MediaManager.GUI.SNLabel)(this.textFileSizeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.textFileSizeValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.textFileSizeValue.Name = "textFileSizeValue";
             this.textFileSizeValue.Tag = "SrcFileSizeString";
-            ((MediaManager.GUI.SNLabel)(this.textFileSizeValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.textFileSizeValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("textFileSizeValue.TextColors")))};
             // 
             // textDateValue
             // 
             resources.ApplyResources(this.textDateValue, "textDateValue");
-            ((MediaManager.GUI.SNLabel)(this.textDateValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.textDateValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.textDateValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.textDateValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.m_buttonExtender.SetDefaultBackdrop(this.textDateValue, false);
             this.buttonExtender.SetDefaultBackdrop(this.textDateValue, false);
-            ((MediaManager.GUI.SNLabel)(this.textDateValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.textDateValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.textDateValue.Name = "textDateValue";
             this.textDateValue.Tag = "LastModifyDateString";
-            ((MediaManager.GUI.SNLabel)(this.textDateValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.textDateValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("textDateValue.TextColors")))};
             // 
             // textFileNameValue
             // 
             resources.ApplyResources(this.textFileNameValue, "textFileNameValue");
-            ((MediaManager.GUI.SNLabel)(this.textFileNameValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.textFileNameValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.textFileNameValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.textFileNameValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.textFileNameValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.textFileNameValue, false);
-            ((MediaManager.GUI.SNLabel)(this.textFileNameValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.textFileNameValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.textFileNameValue.Name = "textFileNameValue";
             this.textFileNameValue.Tag = "SrcFileName";
-            ((MediaManager.GUI.SNLabel)(this.textFileNameValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.textFileNameValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("textFileNameValue.TextColors")))};
             // 
             // textFolderValue
             // 
             resources.ApplyResources(this.textFolderValue, "textFolderValue");
-            ((MediaManager.GUI.SNLabel)(this.textFolderValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
-            ((MediaManager.GUI.SNLabel)(this.textFolderValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
+            ((MediaManager.GUI.SNButton)(this.textFolderValue)).CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
+            ((MediaManager.GUI.SNButton)(this.textFolderValue)).CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.Default;
             this.buttonExtender.SetDefaultBackdrop(this.textFolderValue, false);
             this.m_buttonExtender.SetDefaultBackdrop(this.textFolderValue, false);
-            ((MediaManager.GUI.SNLabel)(this.textFolderValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
+            ((MediaManager.GUI.SNButton)(this.textFolderValue)).InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Default;
             this.textFolderValue.Name = "textFolderValue";
             this.textFolderValue.Tag = "SrcFileFolder";
-            ((MediaManager.GUI.SNLabel)(this.textFolderValue)).TextColors = new System.Drawing.Color[] {
+            ((MediaManager.GUI.SNButton)(this.textFolderValue)).TextColors = new System.Drawing.Color[] {
         ((System.Drawing.Color)(resources.GetObject("textFolderValue.TextColors")))};
             // 
             // buttonExtender
