@@ -47,6 +47,9 @@ static char *utf8(const WCHAR *w)
     s = malloc(n * 3 + 1);
     for (i = 0; i < n; i++) {
         uint32_t c = w[i];
+        /* Every string this engine is given is a path, and the program builds device paths with Windows
+           separators (MONO_IOMAP maps them for its own file calls, not for ffmpeg's). */
+        if (c == '\\') c = '/';
         if (c >= 0xD800 && c < 0xDC00 && i + 1 < n) { c = 0x10000 + ((c - 0xD800) << 10) + (w[i + 1] - 0xDC00); i++; }
         if (c < 0x80) s[o++] = (char)c;
         else if (c < 0x800) { s[o++] = 0xC0 | (c >> 6); s[o++] = 0x80 | (c & 0x3F); }
@@ -149,9 +152,6 @@ static HRESULT ffmpeg_convert(const WCHAR *src, const WCHAR *dst, char *const co
     int cancelled = 0;
     pid_t pid;
 
-    /* The program builds device paths with Windows separators (MONO_IOMAP maps them for its own file calls). */
-    for (i = 0; in[i]; i++) if (in[i] == '\\') in[i] = '/';
-    for (i = 0; out[i]; i++) if (out[i] == '\\') out[i] = '/';
     /* A CD track (TrackNN.cda in the CD drive's folder) has its audio in TrackNN.wav beside it. */
     if (ext && !strcasecmp(ext, ".cda")) strcpy(ext, ".wav");
     total = media_seconds(in);
