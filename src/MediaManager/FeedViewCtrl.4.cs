@@ -561,8 +561,10 @@ namespace MediaManager
 			// When nothing could be restored, the first root is selected and expanded.
 			if (string.IsNullOrEmpty(TreeNodePath) && treeView.SelectedNode == null && treeView.Nodes.Count > 0)
 			{
-				treeView.SelectedNode = treeView.Nodes[0];
-			    treeView.SelectedNode.Expand();
+				// The node is kept: AfterSelect's handler may move the selection on before it is expanded.
+				TreeNode first = treeView.Nodes[0];
+				treeView.SelectedNode = first;
+			    first.Expand();
 			}
 
 			treeView.EndUpdate();

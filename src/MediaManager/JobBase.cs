@@ -643,28 +643,31 @@ namespace MediaManager
         {
             if (null == m_thread || !m_thread.IsAlive)
             {
-                m_thread = new Thread(new ThreadStart(this.Process));
-                if (null != m_thread)
+                // A short job can end and be disposed (m_thread = null) before Start returns,
+                // so the new thread is held in a local.
+                Thread thread = new Thread(new ThreadStart(this.Process));
+                m_thread = thread;
+                if (null != thread)
                 {
-                    m_thread.Name = this.GetType().Name + " " + this.Name;
-                    m_thread.CurrentCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
-                    m_thread.CurrentUICulture = System.Threading.Thread.CurrentThread.CurrentUICulture;
-                    m_thread.IsBackground = true;
+                    thread.Name = this.GetType().Name + " " + this.Name;
+                    thread.CurrentCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                    thread.CurrentUICulture = System.Threading.Thread.CurrentThread.CurrentUICulture;
+                    thread.IsBackground = true;
 
-                    m_thread.SetApartmentState(m_apartmentState);
+                    thread.SetApartmentState(m_apartmentState);
 
                     // Up to three start attempts; a ThreadStateException is waited out for 50 ms
                     // between tries.
                     int nTries = 0;
-                    while (!m_thread.IsAlive)
+                    while (!thread.IsAlive)
                     {
                         try
                         {
                             ++nTries;
                             if (nTries > 3)
                                 break;
-                            m_thread.Start();
-                            m_thread.Priority = this.Priority;
+                            thread.Start();
+                            thread.Priority = this.Priority;
                         }
                         catch (ThreadStateException state)
                         {
