@@ -219,10 +219,12 @@ namespace MediaManager
 						this.Refresh();
 						if (m_updateFeedJob != null)
 						{
-							m_updateFeedJob.RequestHalt();
+							// DoEvents can reselect a feed, which halts and drops m_updateFeedJob itself.
+							UpdateFeedJob updateFeedJob = m_updateFeedJob;
+							updateFeedJob.RequestHalt();
 							Application.DoEvents();
-							m_updateFeedJob.WaitForCompletion();
-							m_updateFeedJob.Dispose();
+							updateFeedJob.WaitForCompletion();
+							updateFeedJob.Dispose();
 							m_updateFeedJob = null;
 						}
 						if (m_updateOpmlTreeViewWorker != null)

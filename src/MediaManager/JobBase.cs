@@ -655,6 +655,8 @@ namespace MediaManager
                     thread.IsBackground = true;
 
                     thread.SetApartmentState(m_apartmentState);
+                    // Set before Start: a short job's thread may already be gone after it.
+                    thread.Priority = this.Priority;
 
                     // Up to three start attempts; a ThreadStateException is waited out for 50 ms
                     // between tries.
@@ -667,7 +669,6 @@ namespace MediaManager
                             if (nTries > 3)
                                 break;
                             thread.Start();
-                            thread.Priority = this.Priority;
                         }
                         catch (ThreadStateException state)
                         {

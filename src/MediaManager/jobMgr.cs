@@ -411,11 +411,13 @@ namespace MediaManager
       {
         if (Items[j].Status == EJobStatus.NotStarted || Items[j].Status == EJobStatus.Paused)
         {
-          if (m_log.IsInfoEnabled) m_log.Info(String.Format("Start Job {0}-{1}", Items[j].ID, Items[j].Name));
+          // A job that ends at once leaves the list from its own thread, so it is held here.
+          IJob job = Items[j];
+          if (m_log.IsInfoEnabled) m_log.Info(String.Format("Start Job {0}-{1}", job.ID, job.Name));
           // Each job runs on its own thread, not the pool.
-          Items[j].UseThreadPool = false;
-          Items[j].Start();
-          OnJobMgrChanged(new JobEventArgs(Items[j]));
+          job.UseThreadPool = false;
+          job.Start();
+          OnJobMgrChanged(new JobEventArgs(job));
           if (++activeCount >= MaxActiveJobs)
             return;
         }
