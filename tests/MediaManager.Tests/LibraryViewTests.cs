@@ -126,7 +126,8 @@ namespace MediaManager.Tests
         {
             Mp3("moon.mp3", "Blue Moon", "Anna Lark", true);
             MusicViewCtrl view = ShowView<MusicViewCtrl>("musicTabButton");
-            ViewTests.Pump(() => view.ListView.Items.Count == 1 && view.ListView.Items[0].SubItems.Cast<SNSubItem>().Any(s => s.Text == "Anna Lark"));
+            ViewTests.Pump(() => view.ListView.Items.Count == 1 && view.ListView.Items[0].SubItems.Cast<SNSubItem>().Any(s => s.Text == "Anna Lark")
+                && Listed(view).Single().ThumbImageLarge != null);
 
             MediaItemMusic item = Assert.IsType<MediaItemMusic>(Listed(view).Single());
             Assert.Equal("Blue Moon", item.Title);
