@@ -282,7 +282,7 @@ namespace MediaManager.Playback
         private void StartSound()
         {
             m_startTime = DateTime.Now;
-            if (m_mute || m_volume <= 0)
+            if (m_mute || m_volume <= 0 || !HasSoundCard)
                 return;
             int offset = (int)(m_pausedTime.TotalSeconds * m_bytesPerSecond);
             offset = Math.Min(offset - offset % m_blockAlign, m_samples.Length);
@@ -302,6 +302,15 @@ namespace MediaManager.Playback
                 // no sound output here: playback keeps time silently
                 m_log.Warn("Sound output failed: " + ex.Message);
             }
+        }
+
+        /// <summary>
+        /// Mono's SoundPlayer spins without end on a machine with no sound card, so such a machine
+        /// keeps time silently.
+        /// </summary>
+        private static bool HasSoundCard
+        {
+            get { return Environment.OSVersion.Platform != PlatformID.Unix || (Directory.Exists("/proc/asound") && Directory.GetDirectories("/proc/asound", "card*").Length > 0); }
         }
 
         private void StopSound()
