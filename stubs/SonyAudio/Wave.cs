@@ -12,10 +12,13 @@ namespace Sony.MediaSoftware.Audio
     public static class Wave
     {
         /// <summary>
-        /// Plays a system sound event by its name (".Default", "SystemExclaimation", ...).
+        /// Plays a system sound event by its name (".Default", "SystemExclaimation", ...), where there is a
+        /// sound card.
         /// </summary>
         public static void PlaySoundEvent(string soundEvent)
         {
+            if (!MediaManager.Playback.InternalPlayer.HasSoundCard)
+                return;
             if (soundEvent.IndexOf("Exclam", StringComparison.OrdinalIgnoreCase) >= 0)
                 SystemSounds.Exclamation.Play();
             else

@@ -306,9 +306,9 @@ namespace MediaManager.Playback
 
         /// <summary>
         /// Mono's SoundPlayer spins without end on a machine with no sound card, so such a machine
-        /// keeps time silently.
+        /// keeps time silently (and plays no system sounds).
         /// </summary>
-        private static bool HasSoundCard
+        internal static bool HasSoundCard
         {
             get { return Environment.OSVersion.Platform != PlatformID.Unix || (Directory.Exists("/proc/asound") && Directory.GetDirectories("/proc/asound", "card*").Length > 0); }
         }
