@@ -227,11 +227,22 @@ namespace MediaManager.Tests
             Invoke(view, typeof(ViewCtrl), "UpdateSelectedStatus");
 
             Invoke(view, typeof(PhotoViewCtrl), "rotateRightButton_Click");
+            ViewTests.Pump(() => photos.All(Portrait));
 
             foreach (string photo in photos)
+                Assert.True(Portrait(photo), photo);
+        }
+
+        private static bool Portrait(string photo)
+        {
+            try
             {
                 using (Image img = Image.FromFile(photo))
-                    Assert.True(img.Height > img.Width, photo);
+                    return img.Height > img.Width;
+            }
+            catch (Exception)
+            {
+                return false; // still being written
             }
         }
 

@@ -142,7 +142,8 @@ namespace MediaManager.Tests
         {
             typeof(ViewCtrl).GetMethod("listView_ColumnClickedEvent", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(m_view, new object[] { m_view.ListView, new ClickEventArgs(column, -1) });
-            Pump(() => true);
+            // The sorted list is filled again by the view's worker.
+            Pump(() => m_view.ListView.Items.Count == 3);
         }
 
         private void Invoke(string handler)
