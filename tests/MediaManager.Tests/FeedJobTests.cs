@@ -45,6 +45,7 @@ namespace MediaManager.Tests
             new Random(1).NextBytes(m_mp3);
 
             MainForm.LoadAppState(null);
+            AppState.State.FirstRun = false;
             AppState.State.NetworkDetected = true;
             AppState.State.FeedsRoot = m_feedsRoot;
             m_form = new ProductMainForm(string.Empty);

@@ -31,6 +31,7 @@ namespace MediaManager.Tests
             new Thread(Serve) { IsBackground = true }.Start();
 
             MainForm.LoadAppState(null);
+            AppState.State.FirstRun = false;
             AppState.State.NetworkDetected = true;
             m_form = new ProductMainForm(string.Empty);
             m_form.Show();
@@ -93,7 +94,8 @@ namespace MediaManager.Tests
             // they end: select the feed once they are done and the view follows it
             FieldInfo worker = typeof(FeedViewCtrl).GetField("m_updateOpmlTreeViewWorker", BindingFlags.Instance | BindingFlags.NonPublic);
             FieldInfo current = typeof(FeedViewCtrl).GetField("m_currentOutline", BindingFlags.Instance | BindingFlags.NonPublic);
-            TreeView tree = node.TreeView;
+            // the workers may have rebuilt the tree already, leaving node outside it
+            TreeView tree = (TreeView)typeof(FeedViewCtrl).GetField("treeView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_view);
             ViewTests.Pump(() =>
             {
                 JobBase job = (JobBase)worker.GetValue(m_view);

@@ -28,6 +28,7 @@ namespace MediaManager.Tests
             m_dir = Path.Combine(Path.GetTempPath(), "mmplay-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(m_dir);
             MainForm.LoadAppState(null);
+            AppState.State.FirstRun = false;
             m_form = new ProductMainForm(string.Empty);
             m_form.Show();
             ViewTests.Pump(() => true);

@@ -37,6 +37,7 @@ namespace MediaManager.Tests
             m_drives = Environment.GetEnvironmentVariable("MM_CD_DRIVES");
             Environment.SetEnvironmentVariable("MM_CD_DRIVES", m_disc);
             MainForm.LoadAppState(null);
+            AppState.State.FirstRun = false;
             m_ripRoot = AppState.State.RipMusicRoot;
             AppState.State.RipMusicRoot = m_music;
         }

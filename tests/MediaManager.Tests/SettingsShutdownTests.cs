@@ -37,6 +37,7 @@ namespace MediaManager.Tests
         private static ProductMainForm Open()
         {
             MainForm.LoadAppState(null);
+            AppState.State.FirstRun = false;
             ProductMainForm form = new ProductMainForm(string.Empty);
             form.Show();
             Application.DoEvents();

@@ -26,6 +26,7 @@ namespace MediaManager.Tests
         public void MainFormOpensWithEveryTabsViewAndSavesOnClose()
         {
             MainForm.LoadAppState(null);
+            AppState.State.FirstRun = false;
 
             ProductMainForm form = new ProductMainForm(string.Empty);
             try

@@ -31,6 +31,7 @@ namespace MediaManager.Tests
             File.WriteAllText(Path.Combine(m_root, "c.txt"), "ccc");
 
             MainForm.LoadAppState(null);
+            AppState.State.FirstRun = false;
             m_form = new ProductMainForm(string.Empty);
             m_form.Show();
             Pump(() => true);
