@@ -175,6 +175,8 @@ namespace MediaManager.Tests
         public void RemovingFeedsDropsThemAndDeletesTheirFilesOnlyWhenAsked()
         {
             Subscribe(m_root + "feedKeep.xml");
+            // the new feed is selected, which halts the job of the one before: let each download first
+            ViewTests.Pump(() => Episodes().Length == 1);
             Subscribe(m_root + "feedDrop.xml");
             ViewTests.Pump(() => Episodes().Length == 2);
             Assert.Equal(new[] { "feedDrop.xml-ep3.mp3", "feedKeep.xml-ep3.mp3" }, Episodes());

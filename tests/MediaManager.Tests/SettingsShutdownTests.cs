@@ -169,7 +169,7 @@ namespace MediaManager.Tests
 
                 Ui.WhenShown<SNMessageBoxForm>(box => ((Button)Ui.Find(box, "btnYes")).PerformClick());
                 form.Close();
-                Application.DoEvents();
+                Pump(() => !form.Visible, 20);
                 Assert.False(form.Visible);
                 Assert.False(File.Exists(Path.Combine(dir, "out", "a.bin")));
             }

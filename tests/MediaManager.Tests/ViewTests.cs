@@ -128,7 +128,9 @@ namespace MediaManager.Tests
         private void ListRoot()
         {
             Assert.True(m_view.SelectTreeNodeFromPath(m_root));
-            Pump(() => m_view.ListView.Items.Count == 3);
+            // the view's workers fill the list again when they end
+            PropertyInfo running = typeof(ViewCtrl).GetProperty("WorkerRunning", BindingFlags.Instance | BindingFlags.NonPublic);
+            Pump(() => m_view.ListView.Items.Count == 3 && !(bool)running.GetValue(m_view));
         }
 
         private string[] ListedNames()
