@@ -221,7 +221,7 @@ namespace MediaManager.Tests
         {
             string[] photos = { Jpeg("a.jpg", 60, 40), Jpeg("b.jpg", 90, 30), Jpeg("c.jpg", 50, 20) };
             PhotoViewCtrl view = ShowView<PhotoViewCtrl>("photoTabButton");
-            ViewTests.Pump(() => Listed(view).Length == 3);
+            ViewTests.Pump(() => Listed(view).Length == 3 && ViewTests.WorkersDone(view));
             foreach (SNItem item in view.ListView.Items)
                 item.Selected = true;
             Invoke(view, typeof(ViewCtrl), "UpdateSelectedStatus");

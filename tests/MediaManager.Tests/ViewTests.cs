@@ -128,9 +128,13 @@ namespace MediaManager.Tests
         private void ListRoot()
         {
             Assert.True(m_view.SelectTreeNodeFromPath(m_root));
-            // the view's workers fill the list again when they end
-            PropertyInfo running = typeof(ViewCtrl).GetProperty("WorkerRunning", BindingFlags.Instance | BindingFlags.NonPublic);
-            Pump(() => m_view.ListView.Items.Count == 3 && !(bool)running.GetValue(m_view));
+            Pump(() => m_view.ListView.Items.Count == 3 && WorkersDone(m_view));
+        }
+
+        /// <summary>The view's workers fill its list again when they end.</summary>
+        internal static bool WorkersDone(ViewCtrl view)
+        {
+            return !(bool)typeof(ViewCtrl).GetProperty("WorkerRunning", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
         }
 
         private string[] ListedNames()
