@@ -221,7 +221,7 @@ namespace MediaManager.Tests
         {
             string[] photos = { Jpeg("a.jpg", 60, 40), Jpeg("b.jpg", 90, 30), Jpeg("c.jpg", 50, 20) };
             PhotoViewCtrl view = ShowView<PhotoViewCtrl>("photoTabButton");
-            ViewTests.Pump(() => Listed(view).Length == 3 && ViewTests.WorkersDone(view));
+            ViewTests.Pump(() => Listed(view).Length == 3 && ViewTests.Settled(view));
             foreach (SNItem item in view.ListView.Items)
                 item.Selected = true;
             Invoke(view, typeof(ViewCtrl), "UpdateSelectedStatus");
@@ -257,7 +257,7 @@ namespace MediaManager.Tests
             File.WriteAllText(Path.Combine(lib, "kept.txt"), "stay");
             TextViewCtrl view = ShowView<TextViewCtrl>("textTabButton");
             Assert.True(view.SelectTreeNodeFromPath(lib));
-            ViewTests.Pump(() => Listed(view).Length == 2);
+            ViewTests.Pump(() => Listed(view).Length == 2 && ViewTests.Settled(view));
             view.ListView.Items.Cast<SNItem>().Single(i => ((MediaItem)i.Tag).SrcFileName == "gone.txt").Selected = true;
             Invoke(view, typeof(ViewCtrl), "UpdateSelectedStatus");
 

@@ -54,18 +54,15 @@ namespace MediaManager.Tests
         [Fact]
         public void RootFolderShowsInTreeAndListsItsFiles()
         {
-            ListRoot();
-            Assert.Equal(new[] { "a", "b", "c" }, Sorted(ListedNames()));
+            Assert.Equal(new[] { "a", "b", "c" }, Sorted(ListRoot()));
         }
 
         [Fact]
         public void ColumnClickSortsAndSecondClickReverses()
         {
             ListRoot();
-            ClickColumn(0);
-            string[] first = ListedNames();
-            ClickColumn(0);
-            string[] second = ListedNames();
+            string[] first = ClickColumn(0);
+            string[] second = ClickColumn(0);
 
             Assert.True(first.SequenceEqual(Sorted(first)) || first.SequenceEqual(Reversed(Sorted(first))));
             Assert.Equal(Reversed(first), second);
@@ -125,16 +122,22 @@ namespace MediaManager.Tests
             return s;
         }
 
-        private void ListRoot()
+        private string[] ListRoot()
         {
             Assert.True(m_view.SelectTreeNodeFromPath(m_root));
-            Pump(() => m_view.ListView.Items.Count == 3 && WorkersDone(m_view));
+            string[] names = null;
+            Pump(() => m_view.ListView.Items.Count == 3 && Settled(m_view) && (names = ListedNames()) != null);
+            return names;
         }
 
-        /// <summary>The view's workers fill its list again when they end.</summary>
-        internal static bool WorkersDone(ViewCtrl view)
+        /// <summary>
+        /// No refresh of the view is pending (its folder watchers start one when files change) and its
+        /// workers, which fill the list again when they end, are done.
+        /// </summary>
+        internal static bool Settled(ViewCtrl view)
         {
-            return !(bool)typeof(ViewCtrl).GetProperty("WorkerRunning", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+            System.Windows.Forms.Timer refresh = (System.Windows.Forms.Timer)typeof(ViewCtrl).GetField("updateTimer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+            return !refresh.Enabled && !(bool)typeof(ViewCtrl).GetProperty("WorkerRunning", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
         }
 
         private string[] ListedNames()
@@ -145,12 +148,14 @@ namespace MediaManager.Tests
             return names;
         }
 
-        private void ClickColumn(int column)
+        private string[] ClickColumn(int column)
         {
             typeof(ViewCtrl).GetMethod("listView_ColumnClickedEvent", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(m_view, new object[] { m_view.ListView, new ClickEventArgs(column, -1) });
-            // The sorted list is filled again by the view's worker.
-            Pump(() => m_view.ListView.Items.Count == 3);
+            // the names are read while the list is full: a refresh empties it and fills it again
+            string[] names = null;
+            Pump(() => m_view.ListView.Items.Count == 3 && Settled(m_view) && (names = ListedNames()) != null);
+            return names;
         }
 
         private void Invoke(string handler)
