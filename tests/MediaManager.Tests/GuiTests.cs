@@ -45,6 +45,17 @@ namespace MediaManager.Tests
             timer.Start();
         }
 
+        /// <summary>
+        /// Finalizes the windows that earlier tests closed before the next main form is built: on
+        /// Mono the finalizer thread freeing their fonts while this thread creates new ones has
+        /// corrupted libgdiplus's heap (glibc then aborts the test host).
+        /// </summary>
+        public static void Collect()
+        {
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+        }
+
         public static Control Find(Control root, string name)
         {
             return root.Controls.Find(name, true).FirstOrDefault();

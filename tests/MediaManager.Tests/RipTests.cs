@@ -27,6 +27,7 @@ namespace MediaManager.Tests
         private readonly string m_ripRoot;
         private ProductMainForm m_form;
         private RipViewCtrl m_view;
+        private Timer m_answer;
 
         public RipTests()
         {
@@ -44,6 +45,8 @@ namespace MediaManager.Tests
 
         public void Dispose()
         {
+            if (m_answer != null)
+                m_answer.Dispose();
             if (m_form != null)
             {
                 m_form.TranscodeMgr.AbortAll();
@@ -188,6 +191,7 @@ namespace MediaManager.Tests
 
         private void Open(Func<bool> done)
         {
+            Ui.Collect();
             m_form = new ProductMainForm(string.Empty);
             m_form.Show();
             ViewTests.Pump(() => true);
@@ -210,23 +214,25 @@ namespace MediaManager.Tests
             typeof(RipViewCtrl).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(m_view, new object[] { m_view, EventArgs.Empty });
         }
 
-        /// <summary>Answers the CD database's disc info dialog once it shows.</summary>
-        private static void AnswerDiscInfo(Action<Form> answer)
+        /// <summary>
+        /// Answers the CD database's disc info dialog each time it shows until the test ends (the view
+        /// may look the disc up again while the test runs).
+        /// </summary>
+        private void AnswerDiscInfo(Action<Form> answer)
         {
-            Timer timer = new Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
+            m_answer = new Timer { Interval = 100 };
+            m_answer.Tick += (s, e) =>
             {
                 foreach (Form f in Application.OpenForms)
                 {
-                    if (f.Name == "CddbDiscInfo" && f.Visible)
+                    if (f.Name == "CddbDiscInfo" && f.Visible && f.DialogResult == DialogResult.None)
                     {
-                        timer.Stop();
                         answer(f);
                         return;
                     }
                 }
             };
-            timer.Start();
+            m_answer.Start();
         }
 
         private static string Probe(string file)

@@ -28,6 +28,7 @@ namespace MediaManager.Tests
             MainForm.LoadAppState(null);
             AppState.State.FirstRun = false;
 
+            Ui.Collect();
             ProductMainForm form = new ProductMainForm(string.Empty);
             try
             {

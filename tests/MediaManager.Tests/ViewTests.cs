@@ -32,6 +32,7 @@ namespace MediaManager.Tests
 
             MainForm.LoadAppState(null);
             AppState.State.FirstRun = false;
+            Ui.Collect();
             m_form = new ProductMainForm(string.Empty);
             m_form.Show();
             Pump(() => true);
