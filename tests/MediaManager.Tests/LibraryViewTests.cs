@@ -127,10 +127,11 @@ namespace MediaManager.Tests
         {
             Mp3("moon.mp3", "Blue Moon", "Anna Lark", true);
             MusicViewCtrl view = ShowView<MusicViewCtrl>("musicTabButton");
+            MediaItem listed = null;
             ViewTests.Pump(() => view.ListView.Items.Count == 1 && view.ListView.Items[0].SubItems.Cast<SNSubItem>().Any(s => s.Text == "Anna Lark")
-                && Listed(view).Single().ThumbImageLarge != null);
+                && (listed = Listed(view).Single()).ThumbImageLarge != null);
 
-            MediaItemMusic item = Assert.IsType<MediaItemMusic>(Listed(view).Single());
+            MediaItemMusic item = Assert.IsType<MediaItemMusic>(listed);
             Assert.Equal("Blue Moon", item.Title);
             Assert.Equal("Anna Lark", item.Artist);
             Assert.Equal("Night Songs", item.Album);
