@@ -185,16 +185,23 @@ namespace MediaManager.Tests
             timer.Start();
         }
 
+        /// <summary>
+        /// Handles window messages until done holds before and after one more round of them (20 s at
+        /// most), and returns right after it is seen to hold, before a queued refresh can change it.
+        /// </summary>
         internal static void Pump(Func<bool> done)
         {
             DateTime end = DateTime.Now.AddSeconds(20);
-            do
+            bool held = false;
+            while (DateTime.Now < end)
             {
                 Application.DoEvents();
+                bool holds = done();
+                if (holds && held)
+                    return;
+                held = holds;
                 Thread.Sleep(20);
             }
-            while (!done() && DateTime.Now < end);
-            Application.DoEvents();
         }
 
         internal static T Find<T>(Control parent) where T : Control
