@@ -18,6 +18,26 @@ namespace MediaManager
 {
     public partial class ViewCtrl : System.Windows.Forms.UserControl, IPointToItemMapper
 	{
+        /// <summary>
+        /// Rebuilds the tree branch that holds the folder, on the view's thread: the watchers call
+        /// their handlers on their own.
+        /// </summary>
+        private void UpdateParentBranchSync(string originalPath)
+        {
+            try
+            {
+                Invoke(new MethodInvoker(delegate
+                {
+                    TreeNode parentTreeNode = FindTreeNodeFromPath(Path.GetDirectoryName(originalPath));
+                    if (parentTreeNode != null)
+                        PopulateTreeViewBranch(treeView, parentTreeNode, parentTreeNode.Tag as string, ShowPlaylistsInTreeView, false);
+                }));
+            }
+            catch (System.Threading.ThreadInterruptedException)
+            {
+            }
+        }
+
         // substituted with FileSystemWatcher
         // instead of polling for changes, let Windows let us know when the dir contents have changed
         protected void watcher_Renamed(object sender, System.IO.RenamedEventArgs e)
@@ -49,9 +69,7 @@ namespace MediaManager
             {
                 // A parent that is not in the tree, such as a branch never expanded, is skipped.
                 // The update that follows still runs.
-                TreeNode parentTreeNode = FindTreeNodeFromPath(Path.GetDirectoryName(originalPath));
-                if (parentTreeNode != null)
-                    PopulateTreeViewBranch(treeView, parentTreeNode, parentTreeNode.Tag as string, ShowPlaylistsInTreeView, false);
+                UpdateParentBranchSync(originalPath);
 
                 this.UpdateStateTimeoutSync(false, 2 * 1000);
                 return;
@@ -79,9 +97,7 @@ namespace MediaManager
             // so only the branch of the parent folder is updated
             if (Directory.Exists(originalPath))
             {
-                TreeNode parentTreeNode = FindTreeNodeFromPath(Path.GetDirectoryName(originalPath));
-                if (parentTreeNode != null)
-                    PopulateTreeViewBranch(treeView, parentTreeNode, parentTreeNode.Tag as string, ShowPlaylistsInTreeView, false);
+                UpdateParentBranchSync(originalPath);
 
                 this.UpdateStateTimeoutSync(false, 2 * 1000);
                 return;
@@ -121,9 +137,7 @@ namespace MediaManager
             // If it is a folder creation, find its parent treenode and update only its branch.
             if (Directory.Exists(originalPath))
             {
-                TreeNode parentTreeNode = FindTreeNodeFromPath(Path.GetDirectoryName(originalPath));
-                if (parentTreeNode != null)
-                    PopulateTreeViewBranch(treeView, parentTreeNode, parentTreeNode.Tag as string, ShowPlaylistsInTreeView, false);
+                UpdateParentBranchSync(originalPath);
 
                 this.UpdateStateTimeoutSync(false, 2 * 1000);
                 return;
@@ -157,9 +171,7 @@ namespace MediaManager
             // If it is a folder deleted, find its parent treenode and update only its branch.
             if (SelectTreeNodeFromPathSync(originalPath))
             {
-                TreeNode parentTreeNode = FindTreeNodeFromPath(Path.GetDirectoryName(originalPath));
-                if (parentTreeNode != null)
-                    PopulateTreeViewBranch(treeView, parentTreeNode, parentTreeNode.Tag as string, ShowPlaylistsInTreeView, false);
+                UpdateParentBranchSync(originalPath);
 
                 this.UpdateStateTimeoutSync(false, 2 * 1000);
                 return;

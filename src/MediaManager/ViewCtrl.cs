@@ -593,8 +593,6 @@ namespace MediaManager
                 // changes are reported, not timestamp or attribute changes.
                 watch.NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName | NotifyFilters.Size;
                 watch.IncludeSubdirectories = true;
-                // The handlers update the tree, so they run on this control's thread.
-                watch.SynchronizingObject = this;
                 watch.Changed += this.watcher_Changed;
                 watch.Created += this.watcher_Created;
                 watch.Deleted += this.watcher_Deleted;
