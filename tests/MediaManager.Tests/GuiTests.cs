@@ -48,10 +48,12 @@ namespace MediaManager.Tests
         /// <summary>
         /// Finalizes the windows that earlier tests closed before the next main form is built: on
         /// Mono the finalizer thread freeing their fonts while this thread creates new ones has
-        /// corrupted libgdiplus's heap (glibc then aborts the test host).
+        /// corrupted libgdiplus's heap (glibc then aborts the test host). MainForm.Current would keep
+        /// the last closed form until the next one replaces it.
         /// </summary>
         public static void Collect()
         {
+            MainForm.Current = null;
             GC.Collect();
             GC.WaitForPendingFinalizers();
         }
