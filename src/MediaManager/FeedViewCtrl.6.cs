@@ -734,12 +734,12 @@ namespace MediaManager
 
 		private void UpdateOpmlTreeView(System.Windows.Forms.TreeView tv, System.Windows.Forms.TreeNode treeNode, bool updateRss, bool download, bool expandAllNodes)
 		{
-			// Each call replaces the stored worker without stopping a previous one, so only the
-			// latest is aborted by delete or remove.
 			// The worker hands its tree work and completion to this control's thread, which takes a
 			// window handle: without one they would run on the worker and give the tree its windows there.
 			if (!IsHandleCreated)
 				CreateHandle();
+			// Each call replaces the stored worker without stopping a previous one, so only the
+			// latest is aborted by delete or remove.
 			m_updateOpmlTreeViewWorker = new UpdateOPMLTreeViewWorker(this, tv, treeNode, updateRss, download, expandAllNodes);
 			m_updateOpmlTreeViewWorker.DelegateContext = this;
 			m_updateOpmlTreeViewWorker.CompleteHandler +=new JobCompleteHandler(UpdateOPMLTreeViewWorker_Completed);
