@@ -32,7 +32,6 @@ namespace MediaManager.Tests
 
             MainForm.LoadAppState(null);
             AppState.State.FirstRun = false;
-            Ui.Collect();
             m_form = new ProductMainForm(string.Empty);
             m_form.Show();
             Pump(() => true);
@@ -126,6 +125,15 @@ namespace MediaManager.Tests
         private string[] ListRoot()
         {
             Assert.True(m_view.SelectTreeNodeFromPath(m_root));
+            return SettledNames();
+        }
+
+        /// <summary>
+        /// The names listed once the three files are listed and the view has settled, read while the list
+        /// is full: a refresh empties it and fills it again.
+        /// </summary>
+        private string[] SettledNames()
+        {
             string[] names = null;
             Pump(() => m_view.ListView.Items.Count == 3 && Settled(m_view) && (names = ListedNames()) != null);
             return names;
@@ -153,10 +161,7 @@ namespace MediaManager.Tests
         {
             typeof(ViewCtrl).GetMethod("listView_ColumnClickedEvent", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(m_view, new object[] { m_view.ListView, new ClickEventArgs(column, -1) });
-            // the names are read while the list is full: a refresh empties it and fills it again
-            string[] names = null;
-            Pump(() => m_view.ListView.Items.Count == 3 && Settled(m_view) && (names = ListedNames()) != null);
-            return names;
+            return SettledNames();
         }
 
         private void Invoke(string handler)
