@@ -55,7 +55,6 @@ namespace MediaManager.Tests
             AppState.State.SyncOnConnect = true; // a plugged-in drive is looked up again only then
             AppState.State.EnableWPD_MTP = mtp; // on in the profile of the products that take MTP devices
             ViewTests.Answer<RequestStringDlg>(dlg => dlg.DialogResult = DialogResult.OK);
-            Ui.Collect();
             m_form = new ProductMainForm(string.Empty);
             m_form.Show();
             ViewTests.Pump(() => Device.IsConnected);

@@ -48,7 +48,6 @@ namespace MediaManager.Tests
             AppState.State.FirstRun = false;
             AppState.State.NetworkDetected = true;
             AppState.State.FeedsRoot = m_feedsRoot;
-            Ui.Collect();
             m_form = new ProductMainForm(string.Empty);
             m_form.Show();
             object tab = typeof(MainForm).GetField("feedsTabButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_form);

@@ -33,7 +33,6 @@ namespace MediaManager.Tests
             MainForm.LoadAppState(null);
             AppState.State.FirstRun = false;
             AppState.State.NetworkDetected = true;
-            Ui.Collect();
             m_form = new ProductMainForm(string.Empty);
             m_form.Show();
             object tab = typeof(MainForm).GetField("feedsTabButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_form);

@@ -45,19 +45,6 @@ namespace MediaManager.Tests
             timer.Start();
         }
 
-        /// <summary>
-        /// Finalizes the windows that earlier tests closed before the next main form is built: on
-        /// Mono the finalizer thread freeing their fonts while this thread creates new ones has
-        /// corrupted libgdiplus's heap (glibc then aborts the test host). MainForm.Current would keep
-        /// the last closed form until the next one replaces it.
-        /// </summary>
-        public static void Collect()
-        {
-            MainForm.Current = null;
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
-        }
-
         public static Control Find(Control root, string name)
         {
             return root.Controls.Find(name, true).FirstOrDefault();

@@ -41,7 +41,6 @@ namespace MediaManager.Tests
             AppState.State.FirstRun = false;
             // and no index rebuild in the background while a test indexes its own files
             AppState.State.LastSearchIndexRun = DateTime.Now;
-            Ui.Collect();
             m_form = new ProductMainForm(string.Empty);
             m_form.Show();
             ViewTests.Pump(() => true);

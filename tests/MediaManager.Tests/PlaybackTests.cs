@@ -29,7 +29,6 @@ namespace MediaManager.Tests
             Directory.CreateDirectory(m_dir);
             MainForm.LoadAppState(null);
             AppState.State.FirstRun = false;
-            Ui.Collect();
             m_form = new ProductMainForm(string.Empty);
             m_form.Show();
             ViewTests.Pump(() => true);

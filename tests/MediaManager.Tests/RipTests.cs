@@ -191,7 +191,6 @@ namespace MediaManager.Tests
 
         private void Open(Func<bool> done)
         {
-            Ui.Collect();
             m_form = new ProductMainForm(string.Empty);
             m_form.Show();
             ViewTests.Pump(() => true);

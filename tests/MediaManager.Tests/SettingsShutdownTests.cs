@@ -38,7 +38,6 @@ namespace MediaManager.Tests
         {
             MainForm.LoadAppState(null);
             AppState.State.FirstRun = false;
-            Ui.Collect();
             ProductMainForm form = new ProductMainForm(string.Empty);
             form.Show();
             Application.DoEvents();
