@@ -154,6 +154,9 @@ namespace MediaManager.Tests
         {
             string game = Write(Path.Combine("GAME", "EBOOT.PBP"), BootPackage("Space Race"));
             Assert.NotNull(MediaItem.Import(game, true));
+            // a folder item whose DRM state a view has read holds licence rights, stored with it
+            string folder = Path.GetDirectoryName(game);
+            Assert.False(MediaItem.Import(folder, true).IsDRMProtected);
             m_db.Commit();
             m_db.Close();
 
@@ -162,7 +165,8 @@ namespace MediaManager.Tests
             MediaItem found = m_db.Library.FindBySrcFilePath(game);
             Assert.IsType<MediaItemGame>(found);
             Assert.Equal("Space Race", found.Title);
-            Assert.Single(m_db.Library.Cast<MediaItem>());
+            Assert.IsType<MediaItemFolder>(m_db.Library.FindBySrcFilePath(folder));
+            Assert.Equal(2, m_db.Library.Cast<MediaItem>().Count());
         }
 
         [Fact]
