@@ -122,9 +122,9 @@ namespace H2.DataBase.Dba
 
         // Oracle's to_date(text, format): the numbers of the text are read in the order of the format's
         // fields (YYYY, MM, DD, HH24, MI, SS) whatever the separators; the date comes back as
-        // 'yyyy-MM-dd HH:mm:ss' text. A date that does not exist is an error, as on Oracle.
+        // 'yyyy-MM-dd HH:mm:ss' text. A date that does not exist is an error, as on Oracle. stubs/SqlServer registers it too.
         [SqliteFunction(Name = "to_date", Arguments = 2, FuncType = FunctionType.Scalar)]
-        private class ToDateFunction : SqliteFunction
+        public class ToDateFunction : SqliteFunction
         {
             public override object Invoke(object[] args)
             {
