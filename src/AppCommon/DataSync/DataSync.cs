@@ -93,7 +93,7 @@ namespace AppCommon.DataSync
             
             // The server clock is read before the copy, so rows the server changes during the copy
             // fall inside the next incremental window.
-            string serverTime = GlobalInfo.GetServerTime().ToString();//服务器时间
+            string serverTime = GlobalInfo.GetServerTime().ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);//服务器时间
 
             string updateTabTimeSQL = string.Format("update sys_tab_sync set sync_time='{0}' where lower(table_name)=lower('{1}')"
                 , serverTime, tabName);
@@ -140,7 +140,7 @@ namespace AppCommon.DataSync
             //Load Assembly
             string curDirFullName = AppDomain.CurrentDomain.BaseDirectory;
 
-            Assembly asm = Assembly.LoadFile(curDirFullName + "Data.Models.dll");
+            Assembly asm = Assembly.LoadFile(System.IO.Path.Combine(curDirFullName, "Data.Models.dll"));
             if (asm == null)
             {
                 error = "加载实体程序集Data.Models.dll失败";
@@ -222,7 +222,7 @@ namespace AppCommon.DataSync
             string lastCfgTime = lastTimeResultObj.ToString();
 
             //服务端cfg
-            string serverTime = GlobalInfo.GetServerTime().ToString();
+            string serverTime = GlobalInfo.GetServerTime().ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 
             //select sql
             string selSQL = string.Format("select * from {0} where update_time >= to_date('{1}','YYYY-MM-DD HH24:MI:SS')"
@@ -237,7 +237,7 @@ namespace AppCommon.DataSync
 
             //生成相应对象
             string curDirFullName = AppDomain.CurrentDomain.BaseDirectory;
-            Assembly asm = Assembly.LoadFile(curDirFullName + "Data.Models.dll");
+            Assembly asm = Assembly.LoadFile(System.IO.Path.Combine(curDirFullName, "Data.Models.dll"));
             if (asm == null)
             {
                 error = "加载实体程序集Data.Models.dll失败";
