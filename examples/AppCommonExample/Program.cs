@@ -1,35 +1,21 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using AppCommon;
 using AppCommon.DataBase;
+using AppCommon.DataSync;
 using AppCommon.Dev;
 using AppCommon.Tools;
+using Data.Models;
 using DevExpress.XtraEditors;
 using H2.DataBase.Dba;
 
 namespace AppCommonExample
 {
-    // One row of the employee table, as the host program's model classes hold it.
-    class employee : ModelBase
-    {
-        public employee()
-        {
-            _dt = new DataTable("employee");
-            _dt.Columns.Add("emp_id", typeof(int));
-            _dt.Columns.Add("emp_name", typeof(string));
-            _dt.Columns.Add("hire_date", typeof(DateTime));
-            _dt.Columns.Add("dept", typeof(string));
-            _dt.PrimaryKey = new DataColumn[] { _dt.Columns["emp_id"] };
-            _dr = _dt.NewRow();
-        }
-
-        public object this[string column]
-        {
-            set { _dr[column] = value; }
-        }
-    }
-
     static class Program
     {
         static void Main()
@@ -44,6 +30,8 @@ namespace AppCommonExample
             Run("insert into dict_type values('sex'), ('dept')");
             Run("insert into DICT_TABLE values('sex', 1, 'M', 1, '男', 'male', 1), ('sex', 2, 'F', 2, '女', 'female', 1), ('sex', 3, 'X', 3, '未知', 'retired', 2), ('dept', 1, 'D1', 1, '生产部', 'production', 1)");
             Run("insert into sys_system_cfg values('file_url', 'ftp://localhost/files'), ('ftp_user', 'mes'), ('ftp_pwd', 'secret')");
+            Run("create table stock(item_code text primary key, qty integer, update_time text)");
+            Run("insert into stock values('P-100', 10, '2024-01-02 09:00:00'), ('P-200', 4, '2024-01-02 09:00:00')");
 
             Console.WriteLine("A1 SQLBuilder");
             employee emp = new employee();
@@ -58,6 +46,73 @@ namespace AppCommonExample
             Run(insert);
             DataTable employees = DbaShort.Select("select * from employee").dataset.Tables[0];
             Console.WriteLine("  stored: {0} {1} {2}", employees.Rows[0]["emp_id"], employees.Rows[0]["emp_name"], employees.Rows[0]["hire_date"]);
+
+            // The local SQL Server: the stand-in beside the exe, on a free port, with its own SQLite file.
+            string localDb = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "local.db");
+            File.Delete(localDb);
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Process server = Process.Start(new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SqlServer.exe"),
+                port + " \"" + localDb + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
+            Console.WriteLine("  " + server.StandardOutput.ReadLine());
+            string link = "Data Source=127.0.0.1," + port + ";User ID=app;Password=app";
+            try
+            {
+                Console.WriteLine("A2 SQLHelper");
+                SQLHelper helper = new SQLHelper(link);
+                helper.Open();
+                helper.ExecuteNonQuery("create table visit(id integer primary key, who text, amount real)");
+                helper.ExecuteNonQuery("create table employee(emp_id integer primary key, emp_name text, hire_date text, dept text)");
+                helper.ExecuteNonQuery("create table stock(item_code text primary key, qty integer, update_time text)");
+                helper.ExecuteNonQuery("create table sys_tab_sync(table_name text, sync_time text)");
+                helper.BeginTran();
+                Console.WriteLine("  insert: {0} rows", helper.ExecuteNonQuery("insert into visit values(1, 'Ann', 12.5), (2, 'Bo', 3)"));
+                Console.WriteLine("  count: {0}", helper.ExecuteScalar("select count(*) from visit"));
+                foreach (DataRow row in helper.ExecuteDataTable("select * from visit").Rows)
+                {
+                    Console.WriteLine("  row: {0} {1} {2}", row["id"], row["who"], row["amount"]);
+                }
+                Console.WriteLine("  failing insert: {0} rows, Last_error: {1}", helper.ExecuteNonQuery("insert into no_such_table values(1)"),
+                    helper.Last_error.Replace("\n", " / "));
+                helper.Rollback();
+                Console.WriteLine("  after rollback: {0} rows", helper.ExecuteScalar("select count(*) from visit"));
+                helper.BeginTran();
+                helper.ExecuteNonQuery("insert into visit values(3, 'Cy', 7.25)");
+                helper.Commit();
+                helper.Close();
+
+                Console.WriteLine("A3 DataSync");
+                string error;
+                Console.WriteLine("  InitData(employee, stock): {0} {1}",
+                    AppCommon.DataSync.DataSync.InitData(new List<string> { "employee", "stock" }, link, out error), error);
+                Run("insert into employee values(8, 'Chen', '2024-05-06 00:00:00', 'D1')");
+                Run("update stock set qty = 6, update_time = sysdate where item_code = 'P-100'");
+                List<SyncTableInfo> tables = new List<SyncTableInfo>
+                {
+                    new SyncTableInfo { TableName = "employee" },
+                    new SyncTableInfo { TableName = "stock", IsSyncFully = false }
+                };
+                Console.WriteLine("  FromServer(employee full, stock since the last sync): {0} {1}",
+                    AppCommon.DataSync.DataSync.FromServer(tables, link, out error), error);
+
+                Console.WriteLine("  the local database holds:");
+                helper = new SQLHelper(link);
+                helper.Open();
+                foreach (string table in new string[] { "visit", "employee", "stock", "sys_tab_sync" })
+                {
+                    foreach (DataRow row in helper.ExecuteDataTable("select * from " + table).Rows)
+                    {
+                        Console.WriteLine("  {0}: {1}", table, string.Join(" | ", row.ItemArray));
+                    }
+                }
+                helper.Close();
+            }
+            finally
+            {
+                server.Kill();
+            }
 
             Console.WriteLine("A4 Dicts");
             Dicts dicts = new Dicts();

@@ -13,6 +13,11 @@ namespace AppCommon.Tests
         public static void Create(params string[] sqls)
         {
             File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "test-main.db"));
+            Run(sqls);
+        }
+
+        public static void Run(params string[] sqls)
+        {
             foreach (string sql in sqls)
             {
                 DataResult result = DbaShort.NoneQuery(sql);
