@@ -122,11 +122,12 @@ namespace MediaManager
         }
 
         /// <summary>
-        /// Asks the engine's licence check for the feature set; only an accepted licence changes
-        /// it, so a refused check leaves the program in its lite set.
+        /// Asks the engine's licence check for the feature set on every start: the set the check
+        /// accepts, else (refused or failed) the lite set, whatever the saved state held.
         /// </summary>
         private static void CheckLicence()
         {
+            AppState.State.SpikeFeatureSet = AppConsts.LiteFeatureSet;
             try
             {
                 int daysLeft = 0;

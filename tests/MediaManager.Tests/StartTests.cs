@@ -57,5 +57,24 @@ namespace MediaManager.Tests
                 form.Dispose();
             }
         }
+
+        [Fact]
+        public void SavedFullFeatureSetStartsLiteAndIsNotSavedBack()
+        {
+            MainForm.LoadAppState(null);
+            AppState.State.FirstRun = false;
+            AppState.State.SpikeFeatureSet = AppConsts.FullFeatureSet; // an older or copied state file
+            Sony.MediaSoftware.Kernel.IConfigMgr config = Sony.MediaSoftware.Kernel.ConfigMgrFactory.GetInstance(AppConsts.ConfigRepositoryID);
+            AppState.State.Save(config);
+            config.PushToPermanentStorage();
+
+            bool full = true;
+            ViewTests.Answer<ProductMainForm>(form => { full = AppState.State.IsFullFeatureSet; form.Close(); });
+            ProductMainForm.Run(new string[0]);
+
+            Assert.False(full);
+            MainForm.LoadAppState(null);
+            Assert.True(AppState.State.IsLiteFeatureSet);
+        }
     }
 }
