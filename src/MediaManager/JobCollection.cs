@@ -80,6 +80,7 @@ namespace MediaManager
 					if (idx<0 || idx>=List.Count)
 						throw new IndexOutOfRangeException("JobCollection - index out of range.");
 					List[idx] = value;
+					uniqueIDToIndex[value.ID] = idx;
 				}
 			}
 		}

@@ -587,8 +587,9 @@ namespace MediaManager
           // resume it.
           if (Items[idx].Status == EJobStatus.Inprogress)
             Items[idx].Pause();
-          Items.RemoveAt(idx);
-          Items.Insert(idx - 1, job);
+          // the two jobs change places in the list: taken out, a job would be disposed (cancelled)
+          Items[idx] = Items[idx - 1];
+          Items[idx - 1] = job;
           OnJobMgrChanged(new JobEventArgs(job));
         }
         return true;
@@ -607,8 +608,8 @@ namespace MediaManager
           IJob job = Items[idx];
           if (Items[idx].Status == EJobStatus.Inprogress)
             Items[idx].Pause();
-          Items.RemoveAt(idx);
-          Items.Insert(idx + 1, job);
+          Items[idx] = Items[idx + 1];
+          Items[idx + 1] = job;
           OnJobMgrChanged(new JobEventArgs(job));
         }
         return true;

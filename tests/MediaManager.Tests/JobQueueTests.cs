@@ -136,6 +136,32 @@ namespace MediaManager.Tests
             }
         }
 
+        [Fact]
+        public void JobMovedDownKeepsItsStateAndRuns()
+        {
+            string moved = Path.Combine(m_dir, "out", "g.bin");
+            m_mgr.Pause();
+            m_mgr.Add("first", Source("g.bin", 1000), moved);
+            m_mgr.Add("second", Source("h.bin", 1000), Path.Combine(m_dir, "out", "h.bin"));
+            using (Form form = new Form())
+            {
+                JobQueueCtrl queue = new JobQueueCtrl();
+                form.Controls.Add(queue);
+                form.Show();
+                queue.TransferMgr = m_mgr;
+                Application.DoEvents();
+
+                ((ListView)Field(queue, "jobListView")).Items[0].Selected = true;
+                ((Button)Field(queue, "downButton")).PerformClick();
+                Assert.Equal("first", m_mgr.Items[1].ID);
+                Assert.Equal(EJobStatus.NotStarted, m_mgr.Items[1].Status);
+
+                ((Button)Field(queue, "resumeButton")).PerformClick();
+                WaitFor(() => m_mgr.Items.Count == 0);
+                Assert.Equal(1000, new FileInfo(moved).Length);
+            }
+        }
+
         private static object Field(object target, string name)
         {
             return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
