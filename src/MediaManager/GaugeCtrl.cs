@@ -1362,19 +1362,21 @@ namespace MediaManager
         {
             if (Device.IsSetup && Directory.Exists(Device.ShadowPath))
             {
+                string shadowPath = Device.ShadowPath;
+                // Forgetting the device returns the control to the "no device" state; SetPath saves
+                // the device's state into its shadow folder first, so the folder is deleted after.
+                SetPath(null);
                 try
                 {
                     // The file system directory does not have a file called state which fails
                     // for some reason.  This is a simple fix to catch the exception, cleanup
                     // what we can of the directory.
-                    FileSystemUtils.DeleteDirectoryAndContents(Device.ShadowPath);
+                    FileSystemUtils.DeleteDirectoryAndContents(shadowPath);
                 }
                 catch (Exception ex)
                 {
                     if (m_log.IsWarnEnabled) { m_log.Warn(ex.Message); }
                 }
-                // Forgetting the device returns the control to the "no device" state.
-                SetPath(null);
             }
         }
     }

@@ -238,5 +238,16 @@ namespace MediaManager.Tests
             Assert.NotEqual(oldShadow, Device.ShadowPath);
             Assert.True(Directory.Exists(Device.ShadowPath));
         }
+
+        [Fact]
+        public void ForgottenDeviceLeavesNoStateToLoadWhenPickedAgain()
+        {
+            Start(false);
+            string shadow = Device.ShadowPath;
+            typeof(GaugeCtrl).GetMethod("removeDeviceMenuItem_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(m_form.GaugeCtrl, new object[] { m_form.GaugeCtrl, EventArgs.Empty });
+
+            Assert.False(Directory.Exists(shadow));
+        }
     }
 }
