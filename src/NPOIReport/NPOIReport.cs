@@ -127,10 +127,14 @@ namespace NPOIReport
                     #region 设置CELL背景色
 
                     // Colouring is applied only to variables whose key appears in FillStyles. The
-                    // cell's existing style object is changed in place.
+                    // cell gets a style of its own, cloned from its own, so the cells that shared
+                    // that style keep theirs.
                     if (FillStyles.ContainsKey(var.Value))
                     {
                         FillStyle fs = (FillStyle)FillStyles[var.Value];
+                        ICellStyle ownStyle = _workbook.CreateCellStyle();
+                        ownStyle.CloneStyleFrom(cellTemp.CellStyle);
+                        cellTemp.CellStyle = ownStyle;
                         cellTemp.CellStyle.FillForegroundColor = (short)fs.ForeColor;
                         cellTemp.CellStyle.FillPattern = (NPOI.SS.UserModel.FillPattern)((short)fs.FillPattern);
                         cellTemp.CellStyle.FillBackgroundColor = (short)fs.BgColor;

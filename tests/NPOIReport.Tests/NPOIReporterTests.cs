@@ -118,6 +118,8 @@ namespace NPOIReport.Tests
             ICellStyle style = sheet.GetRow(3).GetCell(2).CellStyle;
             Assert.Equal(FillPattern.SolidForeground, style.FillPattern);
             Assert.Equal(10, style.FillForegroundColor);
+            // A1 shared C4's style in the template: only C4 is coloured.
+            Assert.Equal(FillPattern.NoFill, sheet.GetRow(0).GetCell(0).CellStyle.FillPattern);
         }
 
         [Fact]
