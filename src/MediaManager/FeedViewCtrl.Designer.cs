@@ -1732,7 +1732,9 @@ namespace MediaManager
             resources.ApplyResources(this.addFeedMenuStrip, "addFeedMenuStrip");
             this.addFeedMenuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.addFeedMenuItem,
-            this.addFlickrFeedMenuItem});
+            this.addFlickrFeedMenuItem,
+            this.addGoogleVideoFeedMenuItem,
+            this.addImageStationFeedMenuItem});
             this.addFeedMenuStrip.Name = "addFeedMenuStrip";
             this.addFeedMenuStrip.ShowImageMargin = false;
             // 

@@ -5,6 +5,7 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using MediaManager;
+using MediaManager.Dialogs;
 using RSS;
 using Xunit;
 
@@ -121,6 +122,20 @@ namespace MediaManager.Tests
             Assert.Equal("Test Feed " + m_url + " ed@example.org", shown);
             Assert.Equal(5, outline.MaxItemsToKeep);
             Assert.Equal("Renamed", outline.Text);
+        }
+
+        [Fact]
+        public void AddMenuOpensTheGoogleVideoAndImageStationDialogs()
+        {
+            ContextMenuStrip menu = (ContextMenuStrip)typeof(FeedViewCtrl).GetField("addFeedMenuStrip", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_view);
+            bool google = false, imageStation = false;
+            ViewTests.Answer<GoogleVideoRssFeedDlg>(dlg => { google = true; dlg.DialogResult = DialogResult.Cancel; });
+            menu.Items["addGoogleVideoFeedMenuItem"].PerformClick();
+            ViewTests.Answer<ImageStationRssFeedDlg>(dlg => { imageStation = true; dlg.DialogResult = DialogResult.Cancel; });
+            menu.Items["addImageStationFeedMenuItem"].PerformClick();
+
+            Assert.True(google);
+            Assert.True(imageStation);
         }
 
         private void Invoke(string handler)
