@@ -26,6 +26,16 @@ namespace MediaManager
             exitMenuItem.Click += new EventHandler(exitMenuItem_Click);
             notifyIcon.DoubleClick += new EventHandler(openMenuItem_Click);
             notifyIcon.Icon = Icon;
+            modeTabHeader.SelectedTabChanged += new EventHandler(modeTabHeader_GoProSelected);
+        }
+
+        /// <summary>
+        /// The Go Pro tab shows the upgrade store; unpaid, the program keeps its feature set.
+        /// </summary>
+        private void modeTabHeader_GoProSelected(object sender, EventArgs e)
+        {
+            if (modeTabHeader.SelectedTab == goProTabButton && !ShowUpsellMiniStore(Handle))
+                log4net.LogManager.GetLogger(typeof(ProductMainForm)).Info("Go Pro: the upgrade store ended unpaid");
         }
 
         /// <summary>

@@ -295,5 +295,25 @@ namespace MediaManager.Tests
                 form.Dispose();
             }
         }
+
+        [Fact]
+        public void GoProTabShowsTheUpgradeStoreWhichAnswersUnpaid()
+        {
+            log4net.Appender.MemoryAppender log = new log4net.Appender.MemoryAppender();
+            log4net.Config.BasicConfigurator.Configure(log);
+            ProductMainForm form = Open();
+            try
+            {
+                SelectTab(form, "goProTabButton");
+                Assert.Contains(log.GetEvents(), e => e.RenderedMessage == "Go Pro: the upgrade store ended unpaid");
+                Assert.True(AppState.State.IsLiteFeatureSet);
+            }
+            finally
+            {
+                log4net.LogManager.GetRepository().ResetConfiguration();
+                form.Close();
+                form.Dispose();
+            }
+        }
     }
 }
