@@ -26,6 +26,16 @@ namespace MediaManager
             exitMenuItem.Click += new EventHandler(exitMenuItem_Click);
             notifyIcon.DoubleClick += new EventHandler(openMenuItem_Click);
             notifyIcon.Icon = Icon;
+            modeTabHeader.SelectedTabChanged += new EventHandler(modeTabHeader_GoProSelected);
+        }
+
+        /// <summary>
+        /// The Go Pro tab shows the upgrade store; unpaid, the program keeps its feature set.
+        /// </summary>
+        private void modeTabHeader_GoProSelected(object sender, EventArgs e)
+        {
+            if (modeTabHeader.SelectedTab == goProTabButton && !ShowUpsellMiniStore(Handle))
+                log4net.LogManager.GetLogger(typeof(ProductMainForm)).Info("Go Pro: the upgrade store ended unpaid");
         }
 
         /// <summary>
@@ -122,11 +132,12 @@ namespace MediaManager
         }
 
         /// <summary>
-        /// Asks the engine's licence check for the feature set; only an accepted licence changes
-        /// it, so a refused check leaves the program in its lite set.
+        /// Asks the engine's licence check for the feature set on every start: the set the check
+        /// accepts, else (refused or failed) the lite set, whatever the saved state held.
         /// </summary>
         private static void CheckLicence()
         {
+            AppState.State.SpikeFeatureSet = AppConsts.LiteFeatureSet;
             try
             {
                 int daysLeft = 0;
