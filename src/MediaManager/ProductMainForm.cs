@@ -1,6 +1,10 @@
 using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Windows.Forms;
 using MediaManager.GUI;
+using Sony.MediaSoftware.Tools;
 
 namespace MediaManager
 {
@@ -79,7 +83,9 @@ namespace MediaManager
 
         /// <summary>
         /// Command line: /uninstall and /update clean up and end; /reset starts with a reset
-        /// configuration; any other argument is a feed file to subscribe to.
+        /// configuration; any other argument is a feed file to subscribe to. With the program
+        /// running already, the running window takes the feed file (or only comes forward) and
+        /// this start ends.
         /// </summary>
         public static int Run(string[] args)
         {
@@ -103,6 +109,16 @@ namespace MediaManager
                     rssFile = arg;
             }
 
+            IntPtr running = NativeWin32.FindWindow(typeof(ProductMainForm).FullName, null);
+            if (running != IntPtr.Zero)
+            {
+                if (rssFile.Length == 0)
+                    NativeWin32.SendMessage(running, NativeWin32.WM_SHOW, IntPtr.Zero, IntPtr.Zero);
+                else
+                    SendRssFile(running, Path.GetFullPath(rssFile));
+                return 0;
+            }
+
             do
             {
                 RestartApp = false;
@@ -119,6 +135,32 @@ namespace MediaManager
             }
             while (RestartApp);
             return 0;
+        }
+
+        /// <summary>
+        /// Hands a feed file to the running window as WM_COPYDATA: the path null-terminated, in the
+        /// characters the receiver's Marshal.PtrToStringAuto reads. The window may go on to ask the
+        /// user whether to subscribe; this start doesn't wait for that answer.
+        /// </summary>
+        private static void SendRssFile(IntPtr hWnd, string rssFile)
+        {
+            byte[] data = (Marshal.SystemDefaultCharSize == 2 ? Encoding.Unicode : Encoding.UTF8).GetBytes(rssFile + "\0");
+            NativeWin32.COPYDATASTRUCT cds = new NativeWin32.COPYDATASTRUCT();
+            cds.cbData = data.Length;
+            cds.lpData = Marshal.AllocHGlobal(data.Length);
+            IntPtr lParam = Marshal.AllocHGlobal(Marshal.SizeOf(cds));
+            try
+            {
+                Marshal.Copy(data, 0, cds.lpData, data.Length);
+                Marshal.StructureToPtr(cds, lParam, false);
+                IntPtr result;
+                NativeWin32.SendMessageTimeout(hWnd, NativeWin32.WM_COPYDATA, IntPtr.Zero, lParam, NativeWin32.SMTO_NORMAL, 3000, out result);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(lParam);
+                Marshal.FreeHGlobal(cds.lpData);
+            }
         }
 
         /// <summary>

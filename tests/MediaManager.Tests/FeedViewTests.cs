@@ -1,10 +1,12 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using MediaManager;
+using MediaManager.Dialogs;
 using RSS;
 using Xunit;
 
@@ -12,7 +14,7 @@ namespace MediaManager.Tests
 {
     /// <summary>
     /// The feed view's jobs through the started main form: subscribing to a feed by its address
-    /// (served on 127.0.0.1) and changing its options.
+    /// (served on 127.0.0.1) or by a feed file a second start hands over, and changing its options.
     /// </summary>
     [Collection("GUI")]
     public class FeedViewTests : IDisposable
@@ -35,10 +37,15 @@ namespace MediaManager.Tests
             AppState.State.NetworkDetected = true;
             m_form = new ProductMainForm(string.Empty);
             m_form.Show();
-            object tab = typeof(MainForm).GetField("feedsTabButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_form);
-            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tab, new object[] { EventArgs.Empty });
+            ShowTab("feedsTabButton");
             m_view = ViewTests.Find<FeedViewCtrl>(m_form);
             ViewTests.Pump(() => m_view.Visible);
+        }
+
+        private void ShowTab(string button)
+        {
+            object tab = typeof(MainForm).GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_form);
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tab, new object[] { EventArgs.Empty });
         }
 
         public void Dispose()
@@ -121,6 +128,30 @@ namespace MediaManager.Tests
             Assert.Equal("Test Feed " + m_url + " ed@example.org", shown);
             Assert.Equal(5, outline.MaxItemsToKeep);
             Assert.Equal("Renamed", outline.Text);
+        }
+
+        [Fact]
+        public void ASecondStartHandsItsFeedFileToTheRunningWindow()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "FeedViewTests-" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(file, "<?xml version=\"1.0\"?><rss version=\"2.0\" xmlns:atom=\"http://www.w3.org/2005/Atom\"><channel>" +
+                "<title>Test Feed</title><atom:link rel=\"self\" href=\"" + m_url + "\"/></channel></rss>");
+            ShowTab("musicTabButton");
+            ViewTests.Pump(() => !m_view.Visible);
+            ViewTests.Answer<SNMessageBoxForm>(box => ((IButtonControl)box.AcceptButton).PerformClick()); // subscribe? yes
+
+            // the second start, as another process would make it: it hands over and ends
+            int code = -1;
+            Thread start = new Thread(() => code = ProductMainForm.Run(new[] { file })) { IsBackground = true };
+            start.Start();
+            TreeView tree = (TreeView)typeof(FeedViewCtrl).GetField("treeView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_view);
+            TreeNode node = null;
+            ViewTests.Pump(() => !start.IsAlive && (node = FindNode(tree.Nodes, m_url)) != null);
+            File.Delete(file);
+
+            Assert.Equal(0, code);
+            Assert.True(m_view.Visible);
+            Assert.NotNull(node);
         }
 
         private void Invoke(string handler)
