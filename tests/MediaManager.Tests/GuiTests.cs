@@ -1,6 +1,9 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Linq;
+using System.Resources;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using MediaManager;
@@ -152,6 +155,22 @@ namespace MediaManager.Tests
                     Assert.Empty(lv.SelectedItems);
                 }
             });
+        }
+    }
+
+    public class StringTableTests
+    {
+        [Fact]
+        public void EveryKeyLookedUpByALiteral_IsInTheStringTable()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(dir, "src", "MediaManager")))
+                dir = Path.GetDirectoryName(dir);
+            ResourceManager table = new ResourceManager("MediaManager.GUI.Strings", typeof(ResourceMgr).Assembly);
+            string[] missing = Directory.GetFiles(Path.Combine(dir, "src"), "*.cs", SearchOption.AllDirectories)
+                .SelectMany(f => Regex.Matches(File.ReadAllText(f), @"Localized\(\s*""([^""]*)""\s*\)").Cast<Match>())
+                .Select(m => m.Groups[1].Value).Where(key => table.GetString(key) == null).Distinct().ToArray();
+            Assert.Empty(missing);
         }
     }
 }
