@@ -161,7 +161,7 @@ namespace MediaManager.Tests
     public class StringTableTests
     {
         [Fact]
-        public void EveryKeyLookedUpByALiteral_IsInTheStringTable()
+        public void EveryKeyLookedUpByALiteralIsInTheStringTable()
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             while (!Directory.Exists(Path.Combine(dir, "src", "MediaManager")))
