@@ -206,8 +206,10 @@ namespace MediaManager
                                                     DeviceSyncQueueTransfer(source, mi.Name);
 
                                                     /* Insert a job at the top of the queue. */
-                                                    m_transferMgr.Insert(1, destination, source, destination);
-                                                    // Index 1 puts the new job right after the top job
+                                                    m_transferMgr.Insert(2, destination, source, destination);
+                                                    // The finished job still holds index 0 while its
+                                                    // listeners run, so index 2 puts the new job right
+                                                    // after the next one (a sibling still to be staged)
                                                     // instead of behind the rest of the queue.
                                                     m_transferMgr.StartTopJobs();
                                                 }
@@ -391,7 +393,11 @@ namespace MediaManager
                                                 {
                                                     m_transferMgr.Insert(1, destination, source, destination);
                                                 }
-                                                m_transferMgr.StartTopJobs();
+                                                // The finished conversion is still listed while its
+                                                // listeners run; copies wait for the others, whose
+                                                // index must still find this document staged.
+                                                if (m_transcodeMgr.Items.Count < 2)
+                                                    m_transferMgr.StartTopJobs();
                                             }
                                         }
                                     }

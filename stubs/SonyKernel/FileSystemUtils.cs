@@ -113,7 +113,8 @@ namespace Sony.MediaSoftware.Kernel
         }
 
         /// <summary>
-        /// Replaces the characters a file or folder name may not hold; separators and a drive colon stay.
+        /// Replaces the characters a file or folder name may not hold; separators and a drive colon stay, a
+        /// backslash as this system's separator, so a path matches the one the system lists for the same file.
         /// </summary>
         public static string ValidateFilePath(string filePath)
         {
@@ -123,7 +124,7 @@ namespace Sony.MediaSoftware.Kernel
             {
                 char c = filePath[i];
                 bool driveColon = (c == ':' && i == 1 && char.IsLetter(filePath[0]));
-                sb.Append((c < ' ' || "<>\"|?*".IndexOf(c) >= 0 || (c == ':' && !driveColon)) ? '_' : c);
+                sb.Append((c < ' ' || "<>\"|?*".IndexOf(c) >= 0 || (c == ':' && !driveColon)) ? '_' : c == '\\' ? Path.DirectorySeparatorChar : c);
             }
             return sb.ToString();
         }

@@ -229,6 +229,109 @@ namespace MediaManager.Tests
         }
 
         [Fact]
+        public void SavesSentTogetherArriveWholeOnTheDevice()
+        {
+            Start(false);
+            string saves = Path.Combine(m_pc, "saves");
+            string[] names = { "ULUS10002SAVE01", "ULUS10002SAVE02" };
+            foreach (string name in names)
+                GameSave(Path.Combine(saves, name), name);
+            GameSaveViewCtrl view = ViewTests.Find<GameSaveViewCtrl>(m_form);
+            Send(view, "gamesaveTabButton", saves, names.Length);
+
+            foreach (string name in names)
+            {
+                string onDevice = Path.Combine(m_dev, AppState.State.GameSaveFolder, name);
+                ViewTests.Pump(() => m_form.TransferMgr.Items.Count == 0 && File.Exists(Path.Combine(onDevice, "PARAM.SFO")));
+                foreach (string file in new[] { "PARAM.SFO", "ICON0.PNG" })
+                    Assert.Equal(File.ReadAllBytes(Path.Combine(saves, name, file)), File.ReadAllBytes(Path.Combine(onDevice, file)));
+            }
+        }
+
+        [Fact]
+        public void DocumentsSentTogetherAreBothInTheDeviceIndex()
+        {
+            Start(false);
+            string docs = Path.Combine(m_pc, "docs");
+            Directory.CreateDirectory(docs);
+            File.WriteAllText(Path.Combine(docs, "first.txt"), "one");
+            File.WriteAllText(Path.Combine(docs, "second.txt"), "two");
+            TextViewCtrl view = ViewTests.Find<TextViewCtrl>(m_form);
+            Send(view, "textTabButton", docs, 2);
+
+            string folder = Path.Combine(m_dev, AppState.State.TextFolder);
+            string index = Path.Combine(folder, MediaItemText.IndexFileName);
+            ViewTests.Pump(() => m_form.TranscodeMgr.Items.Count == 0 && m_form.TransferMgr.Items.Count == 0
+                && File.Exists(Path.Combine(folder, "first.htm")) && File.Exists(Path.Combine(folder, "second.htm")));
+            Assert.True(File.Exists(Path.Combine(folder, "first.htm")));
+            Assert.True(File.Exists(Path.Combine(folder, "second.htm")));
+            string text = File.ReadAllText(index);
+            Assert.Contains("href=\"./first.htm\"", text);
+            Assert.Contains("href=\"./second.htm\"", text);
+        }
+
+        /// <summary>
+        /// Shows the library tab, lists the folder in its view, selects every item and sends them to
+        /// the device with the main form's transfer button.
+        /// </summary>
+        private void Send(ViewCtrl view, string tabButton, string folder, int count)
+        {
+            object tab = typeof(MainForm).GetField(tabButton, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_form);
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tab, new object[] { EventArgs.Empty });
+            ViewTests.Pump(() => view.Visible);
+            view.GetType().GetProperty("RootFolderPaths").SetValue(view, new string[] { folder });
+            view.UpdateState(true);
+            Assert.True(view.SelectTreeNodeFromPath(folder));
+            ViewTests.Pump(() => view.ListView.Items.Count == count && ViewTests.Settled(view));
+            Assert.Equal(count, view.ListView.Items.Count);
+            foreach (MediaManager.GUI.SNItem item in view.ListView.Items)
+                item.Selected = true;
+            m_form.xferToDeviceButton_Click(this, EventArgs.Empty);
+        }
+
+        /// <summary>A save folder: its PARAM.SFO with a title, and its ICON0.PNG.</summary>
+        private static void GameSave(string folder, string title)
+        {
+            Directory.CreateDirectory(folder);
+            string[] keys = { "TITLE", "SAVEDATA_TITLE" };
+            string[] values = { title, "Chapter" };
+            MemoryStream keyTable = new MemoryStream(), dataTable = new MemoryStream();
+            using (BinaryWriter sfo = new BinaryWriter(File.Create(Path.Combine(folder, "PARAM.SFO"))))
+            {
+                int header = 20 + 16 * keys.Length;
+                byte[][] data = new byte[keys.Length][];
+                for (int i = 0; i < keys.Length; i++)
+                {
+                    data[i] = System.Text.Encoding.UTF8.GetBytes(values[i] + "\0");
+                    keyTable.Write(System.Text.Encoding.UTF8.GetBytes(keys[i] + "\0"), 0, keys[i].Length + 1);
+                }
+                sfo.Write(new byte[] { 0, (byte)'P', (byte)'S', (byte)'F', 1, 1, 0, 0 });
+                sfo.Write((uint)header);
+                sfo.Write((uint)(header + keyTable.Length));
+                sfo.Write((uint)keys.Length);
+                int keyOffset = 0;
+                for (int i = 0; i < keys.Length; i++)
+                {
+                    sfo.Write((ushort)keyOffset);
+                    sfo.Write((byte)4);
+                    sfo.Write((byte)2);
+                    sfo.Write((uint)data[i].Length);
+                    sfo.Write((uint)64);
+                    sfo.Write((uint)(64 * i));
+                    keyOffset += keys[i].Length + 1;
+                }
+                sfo.Write(keyTable.ToArray());
+                for (int i = 0; i < keys.Length; i++)
+                {
+                    sfo.Write(data[i]);
+                    sfo.Write(new byte[64 - data[i].Length]);
+                }
+            }
+            using (System.Drawing.Bitmap icon = new System.Drawing.Bitmap(144, 80))
+                icon.Save(Path.Combine(folder, "ICON0.PNG"), System.Drawing.Imaging.ImageFormat.Png);
+        }
+
+        [Fact]
         public void RenamedDriveKeepsItsStateUnderTheNewName()
         {
             Start(false);
