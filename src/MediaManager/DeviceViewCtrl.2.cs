@@ -182,8 +182,8 @@ namespace MediaManager
                                         bypass = (bypass > 3) ? bypass + 1 : bypass;
 
                                         // Walks the media files backwards. Each job is inserted at
-                                        // index 1, so later files are queued ahead of earlier
-                                        // ones.
+                                        // the same place, so earlier files are queued ahead of
+                                        // later ones.
                                         for (int x = mi.MediaFiles.Count - 1; x >= 0; x--)
                                         {
                                             MediaFile mf = mi.MediaFiles[x];
@@ -205,12 +205,17 @@ namespace MediaManager
                                                     // work.
                                                     DeviceSyncQueueTransfer(source, mi.Name);
 
-                                                    /* Insert a job at the top of the queue. */
-                                                    m_transferMgr.Insert(2, destination, source, destination);
-                                                    // The finished job still holds index 0 while its
-                                                    // listeners run, so index 2 puts the new job right
-                                                    // after the next one (a sibling still to be staged)
-                                                    // instead of behind the rest of the queue.
+                                                    /* Insert a job behind the files still to be staged. */
+                                                    int at = m_transferMgr.Items.Count;
+                                                    while (at > 0 && !m_transferMgr.GetItem(at - 1).DestinationFilePath.StartsWith(MainForm.Current.ShadowPath, StringComparison.OrdinalIgnoreCase))
+                                                        at--;
+                                                    m_transferMgr.Insert(at, destination, source, destination);
+                                                    // The new job goes right after the last job that
+                                                    // stages into the shadow folder (at least the
+                                                    // finished one, still listed while its listeners
+                                                    // run), so a staged file leaves the shadow folder
+                                                    // only once its siblings are staged, yet ahead of
+                                                    // the rest of the queue.
                                                     m_transferMgr.StartTopJobs();
                                                 }
                                             }

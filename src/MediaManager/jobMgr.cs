@@ -421,7 +421,9 @@ namespace MediaManager
           if (++activeCount >= MaxActiveJobs)
             return;
         }
-        else if (Items[j].Status == EJobStatus.Inprogress)
+        // A completed job still listed has not had its completion handled yet (the listeners
+        // run first), so it keeps its place among the active ones until it leaves the list.
+        else if (Items[j].Status == EJobStatus.Inprogress || Items[j].Status == EJobStatus.Completed)
         {
           if (++activeCount >= MaxActiveJobs)
             return;

@@ -243,7 +243,7 @@ namespace MediaManager.Tests
             {
                 string onDevice = Path.Combine(m_dev, AppState.State.GameSaveFolder, name);
                 ViewTests.Pump(() => m_form.TransferMgr.Items.Count == 0 && File.Exists(Path.Combine(onDevice, "PARAM.SFO")));
-                foreach (string file in new[] { "PARAM.SFO", "ICON0.PNG" })
+                foreach (string file in new[] { "PARAM.SFO", "ICON0.PNG", "DATA.BIN" })
                     Assert.Equal(File.ReadAllBytes(Path.Combine(saves, name, file)), File.ReadAllBytes(Path.Combine(onDevice, file)));
             }
         }
@@ -289,7 +289,7 @@ namespace MediaManager.Tests
             m_form.xferToDeviceButton_Click(this, EventArgs.Empty);
         }
 
-        /// <summary>A save folder: its PARAM.SFO with a title, and its ICON0.PNG.</summary>
+        /// <summary>A save folder: its PARAM.SFO with a title, its ICON0.PNG and its DATA.BIN.</summary>
         private static void GameSave(string folder, string title)
         {
             Directory.CreateDirectory(folder);
@@ -329,6 +329,7 @@ namespace MediaManager.Tests
             }
             using (System.Drawing.Bitmap icon = new System.Drawing.Bitmap(144, 80))
                 icon.Save(Path.Combine(folder, "ICON0.PNG"), System.Drawing.Imaging.ImageFormat.Png);
+            File.WriteAllBytes(Path.Combine(folder, "DATA.BIN"), System.Text.Encoding.UTF8.GetBytes(title));
         }
 
         [Fact]
