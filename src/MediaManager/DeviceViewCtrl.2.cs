@@ -182,8 +182,8 @@ namespace MediaManager
                                         bypass = (bypass > 3) ? bypass + 1 : bypass;
 
                                         // Walks the media files backwards. Each job is inserted at
-                                        // index 1, so later files are queued ahead of earlier
-                                        // ones.
+                                        // the same place, so earlier files are queued ahead of
+                                        // later ones.
                                         for (int x = mi.MediaFiles.Count - 1; x >= 0; x--)
                                         {
                                             MediaFile mf = mi.MediaFiles[x];
@@ -205,10 +205,17 @@ namespace MediaManager
                                                     // work.
                                                     DeviceSyncQueueTransfer(source, mi.Name);
 
-                                                    /* Insert a job at the top of the queue. */
-                                                    m_transferMgr.Insert(1, destination, source, destination);
-                                                    // Index 1 puts the new job right after the top job
-                                                    // instead of behind the rest of the queue.
+                                                    /* Insert a job behind the files still to be staged. */
+                                                    int at = m_transferMgr.Items.Count;
+                                                    while (at > 0 && !m_transferMgr.GetItem(at - 1).DestinationFilePath.StartsWith(MainForm.Current.ShadowPath, StringComparison.OrdinalIgnoreCase))
+                                                        at--;
+                                                    m_transferMgr.Insert(at, destination, source, destination);
+                                                    // The new job goes right after the last job that
+                                                    // stages into the shadow folder (at least the
+                                                    // finished one, still listed while its listeners
+                                                    // run), so a staged file leaves the shadow folder
+                                                    // only once its siblings are staged, yet ahead of
+                                                    // the rest of the queue.
                                                     m_transferMgr.StartTopJobs();
                                                 }
                                             }
@@ -391,7 +398,11 @@ namespace MediaManager
                                                 {
                                                     m_transferMgr.Insert(1, destination, source, destination);
                                                 }
-                                                m_transferMgr.StartTopJobs();
+                                                // The finished conversion is still listed while its
+                                                // listeners run; copies wait for the others, whose
+                                                // index must still find this document staged.
+                                                if (m_transcodeMgr.Items.Count < 2)
+                                                    m_transferMgr.StartTopJobs();
                                             }
                                         }
                                     }
