@@ -236,8 +236,7 @@ namespace MediaManager.Tests
             string[] names = { "ULUS10002SAVE01", "ULUS10002SAVE02" };
             foreach (string name in names)
                 GameSave(Path.Combine(saves, name), name);
-            GameSaveViewCtrl view = ViewTests.Find<GameSaveViewCtrl>(m_form);
-            Send(view, "gamesaveTabButton", saves, names.Length);
+            Send<GameSaveViewCtrl>("gamesaveTabButton", saves, names.Length);
 
             foreach (string name in names)
             {
@@ -256,8 +255,7 @@ namespace MediaManager.Tests
             Directory.CreateDirectory(docs);
             File.WriteAllText(Path.Combine(docs, "first.txt"), "one");
             File.WriteAllText(Path.Combine(docs, "second.txt"), "two");
-            TextViewCtrl view = ViewTests.Find<TextViewCtrl>(m_form);
-            Send(view, "textTabButton", docs, 2);
+            Send<TextViewCtrl>("textTabButton", docs, 2);
 
             string folder = Path.Combine(m_dev, AppState.State.TextFolder);
             string index = Path.Combine(folder, MediaItemText.IndexFileName);
@@ -274,14 +272,9 @@ namespace MediaManager.Tests
         /// Shows the library tab, lists the folder in its view, selects every item and sends them to
         /// the device with the main form's transfer button.
         /// </summary>
-        private void Send(ViewCtrl view, string tabButton, string folder, int count)
+        private void Send<T>(string tabButton, string folder, int count) where T : ViewCtrl
         {
-            object tab = typeof(MainForm).GetField(tabButton, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_form);
-            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tab, new object[] { EventArgs.Empty });
-            ViewTests.Pump(() => view.Visible);
-            view.GetType().GetProperty("RootFolderPaths").SetValue(view, new string[] { folder });
-            view.UpdateState(true);
-            Assert.True(view.SelectTreeNodeFromPath(folder));
+            T view = ViewTests.ShowView<T>(m_form, tabButton, folder);
             ViewTests.Pump(() => view.ListView.Items.Count == count && ViewTests.Settled(view));
             Assert.Equal(count, view.ListView.Items.Count);
             foreach (MediaManager.GUI.SNItem item in view.ListView.Items)

@@ -50,8 +50,7 @@ namespace MediaManager.Tests
             AppState.State.FeedsRoot = m_feedsRoot;
             m_form = new ProductMainForm(string.Empty);
             m_form.Show();
-            object tab = typeof(MainForm).GetField("feedsTabButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_form);
-            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tab, new object[] { EventArgs.Empty });
+            ViewTests.ClickTab(m_form, "feedsTabButton");
             m_view = ViewTests.Find<FeedViewCtrl>(m_form);
             ViewTests.Pump(() => m_view.Visible);
         }

@@ -37,15 +37,9 @@ namespace MediaManager.Tests
             AppState.State.NetworkDetected = true;
             m_form = new ProductMainForm(string.Empty);
             m_form.Show();
-            ShowTab("feedsTabButton");
+            ViewTests.ClickTab(m_form, "feedsTabButton");
             m_view = ViewTests.Find<FeedViewCtrl>(m_form);
             ViewTests.Pump(() => m_view.Visible);
-        }
-
-        private void ShowTab(string button)
-        {
-            object tab = typeof(MainForm).GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_form);
-            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tab, new object[] { EventArgs.Empty });
         }
 
         public void Dispose()
@@ -74,11 +68,16 @@ namespace MediaManager.Tests
             }
         }
 
+        private TreeView Tree
+        {
+            get { return (TreeView)typeof(FeedViewCtrl).GetField("treeView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_view); }
+        }
+
         private TreeNode Subscribe()
         {
             ViewTests.Answer<AddFeedDlg>(dlg => { dlg.TextInput = m_url; dlg.DialogResult = DialogResult.OK; });
             Invoke("addFeedMenuItem_Click");
-            TreeView tree = (TreeView)typeof(FeedViewCtrl).GetField("treeView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_view);
+            TreeView tree = Tree;
             TreeNode node = null;
             ViewTests.Pump(() => (node = FindNode(tree.Nodes, m_url)) != null);
             return node;
@@ -102,7 +101,7 @@ namespace MediaManager.Tests
             FieldInfo worker = typeof(FeedViewCtrl).GetField("m_updateOpmlTreeViewWorker", BindingFlags.Instance | BindingFlags.NonPublic);
             FieldInfo current = typeof(FeedViewCtrl).GetField("m_currentOutline", BindingFlags.Instance | BindingFlags.NonPublic);
             // the workers may have rebuilt the tree already, leaving node outside it
-            TreeView tree = (TreeView)typeof(FeedViewCtrl).GetField("treeView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_view);
+            TreeView tree = Tree;
             ViewTests.Pump(() =>
             {
                 JobBase job = (JobBase)worker.GetValue(m_view);
@@ -150,7 +149,7 @@ namespace MediaManager.Tests
             string file = Path.Combine(Path.GetTempPath(), "FeedViewTests-" + Guid.NewGuid().ToString("N") + ".xml");
             File.WriteAllText(file, "<?xml version=\"1.0\"?><rss version=\"2.0\" xmlns:atom=\"http://www.w3.org/2005/Atom\"><channel>" +
                 "<title>Test Feed</title><atom:link rel=\"self\" href=\"" + m_url + "\"/></channel></rss>");
-            ShowTab("musicTabButton");
+            ViewTests.ClickTab(m_form, "musicTabButton");
             ViewTests.Pump(() => !m_view.Visible);
             ViewTests.Answer<SNMessageBoxForm>(box => ((IButtonControl)box.AcceptButton).PerformClick()); // subscribe? yes
 
@@ -158,7 +157,7 @@ namespace MediaManager.Tests
             int code = -1;
             Thread start = new Thread(() => code = ProductMainForm.Run(new[] { file })) { IsBackground = true };
             start.Start();
-            TreeView tree = (TreeView)typeof(FeedViewCtrl).GetField("treeView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_view);
+            TreeView tree = Tree;
             TreeNode node = null;
             ViewTests.Pump(() => !start.IsAlive && (node = FindNode(tree.Nodes, m_url)) != null);
             File.Delete(file);

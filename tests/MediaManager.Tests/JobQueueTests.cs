@@ -112,11 +112,7 @@ namespace MediaManager.Tests
             m_mgr.Add("second", Source("f.bin", 1000), Path.Combine(m_dir, "out", "f.bin"));
             using (Form form = new Form())
             {
-                JobQueueCtrl queue = new JobQueueCtrl();
-                form.Controls.Add(queue);
-                form.Show();
-                queue.TransferMgr = m_mgr;
-                Application.DoEvents();
+                JobQueueCtrl queue = ShowQueue(form);
 
                 Assert.Equal(2, queue.JobCount);
                 Assert.True(queue.BackgroundJobsExist);
@@ -145,11 +141,7 @@ namespace MediaManager.Tests
             m_mgr.Add("second", Source("h.bin", 1000), Path.Combine(m_dir, "out", "h.bin"));
             using (Form form = new Form())
             {
-                JobQueueCtrl queue = new JobQueueCtrl();
-                form.Controls.Add(queue);
-                form.Show();
-                queue.TransferMgr = m_mgr;
-                Application.DoEvents();
+                JobQueueCtrl queue = ShowQueue(form);
 
                 ((ListView)Field(queue, "jobListView")).Items[0].Selected = true;
                 ((Button)Field(queue, "downButton")).PerformClick();
@@ -160,6 +152,17 @@ namespace MediaManager.Tests
                 WaitFor(() => m_mgr.Items.Count == 0);
                 Assert.Equal(1000, new FileInfo(moved).Length);
             }
+        }
+
+        /// <summary>The queue control on a shown form, listing the transfer manager's jobs.</summary>
+        private JobQueueCtrl ShowQueue(Form form)
+        {
+            JobQueueCtrl queue = new JobQueueCtrl();
+            form.Controls.Add(queue);
+            form.Show();
+            queue.TransferMgr = m_mgr;
+            Application.DoEvents();
+            return queue;
         }
 
         private static object Field(object target, string name)

@@ -99,14 +99,7 @@ namespace MediaManager.Tests
 
         private T ShowView<T>(string tabField) where T : ViewCtrl
         {
-            T view = ViewTests.Find<T>(m_form);
-            object tab = typeof(MainForm).GetField(tabField, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_form);
-            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tab, new object[] { EventArgs.Empty });
-            ViewTests.Pump(() => view.Visible);
-            typeof(T).GetProperty("RootFolderPaths").SetValue(view, new string[] { m_root });
-            view.UpdateState(true);
-            Assert.True(view.SelectTreeNodeFromPath(m_root));
-            return view;
+            return ViewTests.ShowView<T>(m_form, tabField, m_root);
         }
 
         private static MediaItem[] Listed(ViewCtrl view)

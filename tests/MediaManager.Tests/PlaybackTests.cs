@@ -116,8 +116,7 @@ namespace MediaManager.Tests
         public void TextViewLeavesOutWordAndExcelFilesWithoutOffice()
         {
             TextViewCtrl view = ViewTests.Find<TextViewCtrl>(m_form);
-            object tab = typeof(MainForm).GetField("textTabButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_form);
-            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tab, new object[] { EventArgs.Empty });
+            ViewTests.ClickTab(m_form, "textTabButton");
             ViewTests.Pump(() => view.Visible);
 
             Assert.Contains(".txt", view.FileExtensions);

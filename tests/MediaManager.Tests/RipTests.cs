@@ -195,8 +195,7 @@ namespace MediaManager.Tests
             m_form.Show();
             ViewTests.Pump(() => true);
             m_view = ViewTests.Find<RipViewCtrl>(m_form);
-            object tab = typeof(MainForm).GetField("cdripTabButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_form);
-            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tab, new object[] { EventArgs.Empty });
+            ViewTests.ClickTab(m_form, "cdripTabButton");
             ViewTests.Pump(done);
         }
 

@@ -36,8 +36,7 @@ namespace MediaManager.Tests
             m_form.Show();
             Pump(() => true);
             m_view = Find<TextViewCtrl>(m_form);
-            object tab = typeof(MainForm).GetField("textTabButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_form);
-            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tab, new object[] { EventArgs.Empty });
+            ClickTab(m_form, "textTabButton");
             Pump(() => m_view.Visible);
             m_view.RootFolderPaths = new string[] { m_root };
             m_view.UpdateState(true);
@@ -218,6 +217,25 @@ namespace MediaManager.Tests
                     return found;
             }
             return null;
+        }
+
+        /// <summary>Chooses a tab of the main form, as a click on its button does.</summary>
+        internal static void ClickTab(MainForm form, string tabButton)
+        {
+            object tab = typeof(MainForm).GetField(tabButton, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tab, new object[] { EventArgs.Empty });
+        }
+
+        /// <summary>Shows a library view's tab and lists the folder in the view.</summary>
+        internal static T ShowView<T>(MainForm form, string tabButton, string folder) where T : ViewCtrl
+        {
+            T view = Find<T>(form);
+            ClickTab(form, tabButton);
+            Pump(() => view.Visible);
+            typeof(T).GetProperty("RootFolderPaths").SetValue(view, new string[] { folder });
+            view.UpdateState(true);
+            Assert.True(view.SelectTreeNodeFromPath(folder));
+            return view;
         }
 
         private static string[] Sorted(string[] a)
