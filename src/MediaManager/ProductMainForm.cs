@@ -137,10 +137,8 @@ namespace MediaManager
                 LoadAppState(null);
                 CheckLicence();
 
-                using (ProductMainForm form = new ProductMainForm(rssFile))
-                {
-                    Application.Run(form);
-                }
+                // closing the main form disposes it
+                Application.Run(new ProductMainForm(rssFile));
                 rssFile = String.Empty;
             }
             while (RestartApp);

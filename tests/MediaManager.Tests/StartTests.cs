@@ -1,8 +1,11 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using MediaManager;
+using MediaManager.Dialogs;
+using MediaManager.Playback;
 using Xunit;
 
 namespace MediaManager.Tests
@@ -75,6 +78,40 @@ namespace MediaManager.Tests
             Assert.False(full);
             MainForm.LoadAppState(null);
             Assert.True(AppState.State.IsLiteFeatureSet);
+        }
+
+        [Fact]
+        public void ResetAfterPlaybackClosesCleanlyAndStartsAgainFresh()
+        {
+            MainForm.LoadAppState(null);
+            AppState.State.FirstRun = false;
+            Sony.MediaSoftware.Kernel.IConfigMgr config = Sony.MediaSoftware.Kernel.ConfigMgrFactory.GetInstance(AppConsts.ConfigRepositoryID);
+            AppState.State.Save(config);
+            config.PushToPermanentStorage();
+            string song = Path.Combine(Path.GetTempPath(), "mmstart-" + Guid.NewGuid().ToString("N") + ".mp3");
+            Process.Start(new ProcessStartInfo("ffmpeg", "-loglevel error -f lavfi -i sine=duration=5 \"" + song + "\"") { UseShellExecute = false }).WaitForExit();
+
+            IPlayer player = null;
+            bool fresh = false;
+            ViewTests.Answer<ProductMainForm>(form =>
+            {
+                form.PlayMediaItems(new MediaItemCollection { MediaItem.Import(song) }, false);
+                player = PlaybackMgr.Playback.Player;
+                ViewTests.Answer<SNMessageBoxForm>(box => box.AcceptButton.PerformClick()); // Yes
+                typeof(SettingsCtrl).GetMethod("resetButton_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(form.SettingsCtrl, new object[] { form.SettingsCtrl, EventArgs.Empty });
+                // the fresh start's first-run notice, then its main window
+                ViewTests.Answer<SNMessageBoxForm>(box =>
+                {
+                    box.DialogResult = DialogResult.OK;
+                    ViewTests.Answer<ProductMainForm>(second => { fresh = AppState.State.FirstRun; second.Close(); });
+                });
+            });
+            ProductMainForm.Run(new string[0]);
+            File.Delete(song);
+
+            Assert.IsType<WMPlayerCtrl>(player);
+            Assert.True(fresh);
         }
     }
 }
