@@ -50,9 +50,9 @@ namespace MediaManager.Tests
             return items;
         }
 
-        private string Song(string name, int hz)
+        internal static string Song(string dir, string name, int hz)
         {
-            string path = Path.Combine(m_dir, name);
+            string path = Path.Combine(dir, name);
             Process p = Process.Start(new ProcessStartInfo("ffmpeg", "-loglevel error -y -f lavfi -i sine=frequency=" + hz + ":duration=5 \"" + path + "\"") { UseShellExecute = false });
             p.WaitForExit();
             return path;
@@ -88,7 +88,7 @@ namespace MediaManager.Tests
         [Fact]
         public void PreviewPlaysSongsAndThePlayerControlsDriveThePlayer()
         {
-            Assert.True(m_form.PlayMediaItems(Items(Song("one.wav", 440), Song("two.wav", 660)), false));
+            Assert.True(m_form.PlayMediaItems(Items(Song(m_dir, "one.wav", 440), Song(m_dir, "two.wav", 660)), false));
             PlaybackMgr mgr = PlaybackMgr.Playback;
             IPlayer player = mgr.Player;
             Assert.IsType<InternalPlayer>(player);

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -61,15 +60,21 @@ namespace MediaManager.Tests
             }
         }
 
+        /// <summary>Saves AppState where the next start loads it from.</summary>
+        private static void SaveState()
+        {
+            Sony.MediaSoftware.Kernel.IConfigMgr config = Sony.MediaSoftware.Kernel.ConfigMgrFactory.GetInstance(AppConsts.ConfigRepositoryID);
+            AppState.State.Save(config);
+            config.PushToPermanentStorage();
+        }
+
         [Fact]
         public void SavedFullFeatureSetStartsLiteAndIsNotSavedBack()
         {
             MainForm.LoadAppState(null);
             AppState.State.FirstRun = false;
             AppState.State.SpikeFeatureSet = AppConsts.FullFeatureSet; // an older or copied state file
-            Sony.MediaSoftware.Kernel.IConfigMgr config = Sony.MediaSoftware.Kernel.ConfigMgrFactory.GetInstance(AppConsts.ConfigRepositoryID);
-            AppState.State.Save(config);
-            config.PushToPermanentStorage();
+            SaveState();
 
             bool full = true;
             ViewTests.Answer<ProductMainForm>(form => { full = AppState.State.IsFullFeatureSet; form.Close(); });
@@ -85,11 +90,8 @@ namespace MediaManager.Tests
         {
             MainForm.LoadAppState(null);
             AppState.State.FirstRun = false;
-            Sony.MediaSoftware.Kernel.IConfigMgr config = Sony.MediaSoftware.Kernel.ConfigMgrFactory.GetInstance(AppConsts.ConfigRepositoryID);
-            AppState.State.Save(config);
-            config.PushToPermanentStorage();
-            string song = Path.Combine(Path.GetTempPath(), "mmstart-" + Guid.NewGuid().ToString("N") + ".mp3");
-            Process.Start(new ProcessStartInfo("ffmpeg", "-loglevel error -f lavfi -i sine=duration=5 \"" + song + "\"") { UseShellExecute = false }).WaitForExit();
+            SaveState();
+            string song = PlaybackTests.Song(Path.GetTempPath(), "mmstart-" + Guid.NewGuid().ToString("N") + ".mp3", 440);
 
             IPlayer player = null;
             bool fresh = false;
