@@ -900,7 +900,9 @@ namespace MediaManager
 
         protected void updateTimer_Tick(object sender, EventArgs e)
         {
-            if (!Created || IsDisposed || !Visible)
+            // While a modal dialog is up its owner form reads as disabled, and so does the tree,
+            // whose reselection below would then only empty the list; the tick waits for the dialog.
+            if (!Created || IsDisposed || !Visible || !TopLevelControl.Enabled)
             {
                 return;
             }

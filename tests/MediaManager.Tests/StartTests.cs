@@ -86,6 +86,45 @@ namespace MediaManager.Tests
         }
 
         [Fact]
+        public void FirstStartListsTheMusicFolderOnceTheFirstRunNoticeIsAnswered()
+        {
+            MainForm.LoadAppState(null);
+            Sony.MediaSoftware.Kernel.ConfigMgrFactory.GetInstance(AppConsts.ConfigRepositoryID)
+                .DeleteConfigurationIncludingPermanentStorage(Sony.MediaSoftware.Kernel.ConfigAffinity.USER);
+            string music = Environment.GetFolderPath(Environment.SpecialFolder.MyMusic);
+            Directory.CreateDirectory(music);
+            string[] songs = { PlaybackTests.Song(music, "mmfirst-a.mp3", 440), PlaybackTests.Song(music, "mmfirst-b.mp3", 660) };
+
+            int listed = 0;
+            // the first-run notice, answered once the views' pending updates have come due behind it
+            ViewTests.Answer<SNMessageBoxForm>(box =>
+            {
+                DateTime due = DateTime.Now.AddSeconds(1);
+                ViewTests.Pump(() => DateTime.Now > due);
+                box.DialogResult = DialogResult.OK;
+                ViewTests.Answer<ProductMainForm>(form =>
+                {
+                    MusicViewCtrl view = ViewTests.Find<MusicViewCtrl>(form);
+                    Func<int> listedSongs = () =>
+                    {
+                        int n = 0;
+                        foreach (MediaManager.GUI.SNItem item in view.ListView.Items)
+                            n += Path.GetFileName(((MediaItem)item.Tag).SrcFilePath).StartsWith("mmfirst-", StringComparison.OrdinalIgnoreCase) ? 1 : 0;
+                        return n;
+                    };
+                    ViewTests.Pump(() => listedSongs() == songs.Length);
+                    listed = listedSongs();
+                    form.Close();
+                });
+            });
+            ProductMainForm.Run(new string[0]);
+            foreach (string song in songs)
+                File.Delete(song);
+
+            Assert.Equal(songs.Length, listed);
+        }
+
+        [Fact]
         public void ResetAfterPlaybackClosesCleanlyAndStartsAgainFresh()
         {
             MainForm.LoadAppState(null);
