@@ -105,13 +105,8 @@ namespace MediaManager.Tests
                 ViewTests.Answer<ProductMainForm>(form =>
                 {
                     MusicViewCtrl view = ViewTests.Find<MusicViewCtrl>(form);
-                    Func<int> listedSongs = () =>
-                    {
-                        int n = 0;
-                        foreach (MediaManager.GUI.SNItem item in view.ListView.Items)
-                            n += Path.GetFileName(((MediaItem)item.Tag).SrcFilePath).StartsWith("mmfirst-", StringComparison.OrdinalIgnoreCase) ? 1 : 0;
-                        return n;
-                    };
+                    Func<int> listedSongs = () => Array.FindAll(ViewTests.ListedNames(view),
+                        name => name.StartsWith("mmfirst-", StringComparison.OrdinalIgnoreCase)).Length;
                     ViewTests.Pump(() => listedSongs() == songs.Length);
                     listed = listedSongs();
                     form.Close();

@@ -134,7 +134,7 @@ namespace MediaManager.Tests
         private string[] SettledNames()
         {
             string[] names = null;
-            Pump(() => m_view.ListView.Items.Count == 3 && Settled(m_view) && (names = ListedNames()) != null);
+            Pump(() => m_view.ListView.Items.Count == 3 && Settled(m_view) && (names = ListedNames(m_view)) != null);
             return names;
         }
 
@@ -148,11 +148,12 @@ namespace MediaManager.Tests
             return !refresh.Enabled && !(bool)typeof(ViewCtrl).GetProperty("WorkerRunning", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
         }
 
-        private string[] ListedNames()
+        /// <summary>The listed items' file names, without extension, in list order.</summary>
+        internal static string[] ListedNames(ViewCtrl view)
         {
-            string[] names = new string[m_view.ListView.Items.Count];
+            string[] names = new string[view.ListView.Items.Count];
             for (int i = 0; i < names.Length; i++)
-                names[i] = Path.GetFileNameWithoutExtension(((MediaItem)m_view.ListView.Items[i].Tag).SrcFilePath);
+                names[i] = Path.GetFileNameWithoutExtension(((MediaItem)view.ListView.Items[i].Tag).SrcFilePath);
             return names;
         }
 
