@@ -278,8 +278,8 @@ namespace AppCommon.DataSync
             // rolls it back only because this method then returns false.
             helper.ExecuteNonQuery(updateTabTimeSQL);
 
-            // Zero changed rows counts as failure, which rolls back the whole batch in FromServer.
-            if (totalCount > 0 && totalCount == successCount)
+            // Zero changed rows counts as success; any failed row rolls back the whole batch in FromServer.
+            if (totalCount == successCount)
             {
                 return true;
             }
