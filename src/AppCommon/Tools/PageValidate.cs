@@ -48,7 +48,7 @@ namespace AppCommon.Tools
             BaseEdit b = sender as BaseEdit;
             int maxLength= Convert.ToInt32(m_data_list.GetData(b.Name));
 
-            if(IsLongerMaxLength(e.NewValue.ToString(),maxLength))
+            if(IsLongerMaxLength(Convert.ToString(e.NewValue),maxLength))
             {
                 // Cancelling the change keeps the editor's previous value.
                 e.Cancel = true;
