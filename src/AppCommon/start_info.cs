@@ -34,6 +34,7 @@ namespace AppCommon
         static private void setSartInfo(start_info info)
         {
             ConfigReader conf = new ConfigReader("start_info.txt");
+            conf.FromFile();
             if (info.cur_zt != string.Empty)
             {
                 conf.datas.SetString("cur_zt", info.cur_zt);
