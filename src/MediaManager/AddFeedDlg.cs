@@ -492,13 +492,21 @@ namespace MediaManager
                 // its state does not change.
                 try
                 {
+                    if (!url.ToLower().StartsWith("http"))
+                    {
+                        url = "http://" + url;
+                    }
+                    Uri u = new Uri(url);
                     // open the url with an external program
-                    ShellHelper.ShellExecute(
-                        IntPtr.Zero,
-                        ShellHelper.ShellVerb.Open,
-                        url,
-                        "",
-                        ""); 
+                    if (u.Scheme == Uri.UriSchemeHttp || u.Scheme == Uri.UriSchemeHttps)
+                    {
+                        ShellHelper.ShellExecute(
+                            IntPtr.Zero,
+                            ShellHelper.ShellVerb.Open,
+                            u.AbsoluteUri,
+                            "",
+                            "");
+                    }
                 }
                 catch (Exception ex)
                 {
