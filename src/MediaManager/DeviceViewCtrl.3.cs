@@ -864,17 +864,17 @@ namespace MediaManager
                   {
                     PlaylistItem playlistItemXML = playlistXML[j];
 
-                    if (!isMusicPlaylist)
-                    {
-                      MediaItem playlistItem = MediaItem.Library.FindBySrcFilePath(playlistItemXML.FilePath);
-                      if (playlistItem != null)
-                        isMusicPlaylist = playlistItem is MediaItemMusic;
-                    }
-
                     // Relative playlist entries resolve against the playlist's own folder.
                     srcMusicFiles[j] = Path.IsPathRooted(playlistItemXML.FilePath)
                       ? playlistItemXML.FilePath
                       : Path.GetFullPath(Path.Combine(srcRootPath, playlistItemXML.FilePath));
+
+                    if (!isMusicPlaylist)
+                    {
+                      MediaItem playlistItem = MediaItem.Library.FindBySrcFilePath(srcMusicFiles[j]);
+                      if (playlistItem != null)
+                        isMusicPlaylist = playlistItem is MediaItemMusic;
+                    }
                   }
 
 
@@ -885,10 +885,13 @@ namespace MediaManager
 
                   if (isMusicPlaylist)
                   {
-                    string dstRootPath = Path.Combine(this.SourcePath, AppState.State.MusicFolder);
+                    string dstRootPath = (String.IsNullOrEmpty(AppState.State.MusicFolderAlt) || !Directory.Exists(Path.Combine(SourcePath, AppState.State.MusicFolderAlt)))
+                      ? Path.Combine(this.SourcePath, AppState.State.MusicFolder)
+                      : Path.Combine(this.SourcePath, AppState.State.MusicFolderAlt);
                     Playlist autoPlaylistXML = new Playlist();
                     for (int j = 0; j < dstFiles.Length; j++)
-                      autoPlaylistXML.Add(new PlaylistItem(@".\" + dstFiles[j].Substring(dstRootPath.Length + 1)));
+                      if (dstFiles[j].StartsWith(dstRootPath + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+                        autoPlaylistXML.Add(new PlaylistItem(@".\" + dstFiles[j].Substring(dstRootPath.Length + 1)));
 
                     dstFilePath = Path.Combine(dstRootPath, Path.GetFileName(srcFilePath));
                     dstFilePath = Path.ChangeExtension(dstFilePath, ".m3u");
