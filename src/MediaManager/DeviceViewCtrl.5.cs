@@ -958,7 +958,8 @@ namespace MediaManager
 			{
 				string strReqString = m_requestStrDlg.TextInput;
 				// add the http header if it's missing
-				if (strReqString.IndexOf("http://", 0, StringComparison.OrdinalIgnoreCase) < 0)
+				if (strReqString.IndexOf("http://", 0, StringComparison.OrdinalIgnoreCase) < 0 &&
+					strReqString.IndexOf("https://", 0, StringComparison.OrdinalIgnoreCase) < 0)
 				{
 					strReqString = "http://" + strReqString;
 				}
@@ -976,7 +977,8 @@ namespace MediaManager
 			{
 				string strReqString = m_requestStrDlg.TextInput;
 				// add the http header if it's missing
-				if (strReqString.IndexOf("http://", 0, StringComparison.OrdinalIgnoreCase) < 0)
+				if (strReqString.IndexOf("http://", 0, StringComparison.OrdinalIgnoreCase) < 0 &&
+					strReqString.IndexOf("https://", 0, StringComparison.OrdinalIgnoreCase) < 0)
 				{
 					strReqString = "http://" + strReqString;
 				}
