@@ -191,7 +191,7 @@ namespace MediaManager.Dialogs
         {
             this.m_typeDropDown.MenuStrip.Items.Add(m_defaultType);
             this.m_typeDropDown.MenuStrip.Items.Add(new GoogleTypeItem(ResourceMgr.Main.Localized("GoogleVideoTypeMovie"), "movie"));
-            this.m_typeDropDown.MenuStrip.Items.Add(new GoogleTypeItem(ResourceMgr.Main.Localized("GoogleVideoTypeSports"), "movie"));
+            this.m_typeDropDown.MenuStrip.Items.Add(new GoogleTypeItem(ResourceMgr.Main.Localized("GoogleVideoTypeSports"), "sports"));
             this.m_typeDropDown.MenuStrip.Items.Add(new GoogleTypeItem(ResourceMgr.Main.Localized("GoogleVideoTypeTVShows"), "tvshow"));
             this.m_typeDropDown.MenuStrip.Items.Add(new GoogleTypeItem(ResourceMgr.Main.Localized("GoogleVideoTypeGooglePick"), "gpick"));
             this.m_typeDropDown.MenuStrip.Items.Add(new GoogleTypeItem(ResourceMgr.Main.Localized("GoogleVideoTypeMusicVideo"), "music_video"));
