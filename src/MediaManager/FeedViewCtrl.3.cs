@@ -681,7 +681,7 @@ namespace MediaManager
                             mi.Rating = rating;
                         }
 
-                        if (!string.IsNullOrEmpty(thumbFile))
+                        if (!string.IsNullOrEmpty(thumbFile) && mi is MediaItemPhoto == false)
                         {
                             mi.ThumbFile = thumbFile;
                         }
@@ -905,11 +905,16 @@ namespace MediaManager
 
         /// <summary>
         /// Invoke is retried every 100 ms while the calling thread is interrupted, so a completed
-        /// feed update is not dropped. This handler does not check for a disposed control or a
-        /// missing handle.
+        /// feed update is not dropped. A disposed or handle-less control skips the update.
         /// </summary>
         protected virtual void UpdateFeedMgr_Completed(object sender, EventArgs e)
         {
+            if (IsDisposed
+                || !IsHandleCreated)
+            {
+                return;
+            }
+
             bool done = false;
             while (!done)
             {
