@@ -511,8 +511,8 @@ namespace MediaManager
 					{
                         // My Feeds is recognised by either its raw or its localized title. Its
                         // displayed text is localized below.
-                        if (outline.Title.Equals(MyFeedsStr, StringComparison.InvariantCultureIgnoreCase) 
-                        ||  outline.Title.Equals(ResourceMgr.Main.Localized(MyFeedsStr), StringComparison.InvariantCultureIgnoreCase))
+                        if (outline.Title != null && (outline.Title.Equals(MyFeedsStr, StringComparison.InvariantCultureIgnoreCase) 
+                        ||  outline.Title.Equals(ResourceMgr.Main.Localized(MyFeedsStr), StringComparison.InvariantCultureIgnoreCase)))
 						{
 							m_myFeedsOutline = outline;
 						}
@@ -639,12 +639,12 @@ namespace MediaManager
 			if (fullupdate)
 			{
 				directoryTreeView.AfterSelect += new TreeViewEventHandler(treeView_AfterSelect);
-				// This sets the main tree's TreeNodePath, not the directory tree's selection.
-				TreeNodePath = savedTreeNodePath;
+				// This restores the directory tree's own selection.
+				directoryTreeView.SelectedNode = SelectNodeFromPath(savedTreeNodePath, directoryTreeView.Nodes.Count > 0 ? directoryTreeView.Nodes[0] : null);
 			}
 			else
 			{
-				TreeNodePath = savedTreeNodePath;
+				directoryTreeView.SelectedNode = SelectNodeFromPath(savedTreeNodePath, directoryTreeView.Nodes.Count > 0 ? directoryTreeView.Nodes[0] : null);
 				directoryTreeView.AfterSelect += new TreeViewEventHandler(treeView_AfterSelect);
 			}
 
@@ -833,9 +833,8 @@ namespace MediaManager
 						}
 						else if (pis[j] != null)
 						{
-							// This assumes the property value is non-null. A null value would
-							// throw here.
-							si.Text = pis[j].GetValue(mi, null).ToString();
+							// A null property value is shown as empty text.
+							si.Text = Convert.ToString(pis[j].GetValue(mi, null));
 						}
 					}
 
