@@ -199,9 +199,9 @@ namespace MediaManager
                         }
                         else if (itemProps[j] != null)
                         {
-                            // This assumes the property value is not null. The catch below only
+                            // A null property value is shown as an empty cell. The catch below only
                             // guards the thumbnail step, not this one.
-                            subItem.Text = itemProps[j].GetValue(mediaItem, null).ToString();
+                            subItem.Text = Convert.ToString(itemProps[j].GetValue(mediaItem, null));
                         }
                         newItem.SubItems.Add(subItem);
                     }
@@ -440,9 +440,8 @@ namespace MediaManager
                 return;
             }
 
-            // A negative sort column passes this check and is then ignored inside
-            // `SortMediaItemArray`.
-            if (listView.Columns.Count > m_listSortColumn)
+            // A negative sort column means no sort has been chosen, so no sort is done.
+            if (m_listSortColumn >= 0 && listView.Columns.Count > m_listSortColumn)
             {
                 // When the column's last state is Ascending, the sort is reversed from the
                 // comparer's order.
@@ -568,6 +567,12 @@ namespace MediaManager
             // Holding Ctrl, or a bookmark or text item, skips the built-in player and goes
             // straight to the shell open below.
             bool success = (Control.ModifierKeys & System.Windows.Forms.Keys.Control) == 0 && !(mi is MediaItemBookmark || mi is MediaItemText);
+            // Only another file is complete: nothing is previewed, so the double-click handler
+            // downloads the default file.
+            if (success && !mi.MediaFiles.Default.Complete)
+            {
+                return false;
+            }
             if (success && mi.MediaFiles.Default.Complete)
             {
                 MediaItemCollection miCol = new MediaItemCollection();
