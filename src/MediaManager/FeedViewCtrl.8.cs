@@ -111,14 +111,14 @@ namespace MediaManager
                     option.Text = dlg.FeedTitle;
                 }
 
-                // The address is replaced only when it parses as an absolute http URI. Any other
+                // The address is replaced only when it parses as an absolute http or https URI. Any other
                 // scheme is silently ignored. A string that does not parse throws, and the error
                 // text is shown, but the limit and title changes above are already applied.
                 try
                 {
                     string newUrl = dlg.FeedUrl;
                     Uri uri = new Uri(newUrl);
-                    if (uri.Scheme == Uri.UriSchemeHttp)
+                    if (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps)
                     {
                         option.XmlUrl = dlg.FeedUrl;
                     }
