@@ -68,6 +68,8 @@ namespace MediaManager.Feeds
                 string titleAsDirectory =
                     FileSystemUtils.ValidateFilePath(chanTitle);
                 titleAsDirectory = FileSystemUtils.StripIllegalChars(titleAsDirectory);
+                if (titleAsDirectory.Trim().Length < 1)
+                    return;
 
                 // The same cleaned folder name is looked for under the music, video and photo
                 // roots. Each folder is recycled first and deleted for good only when recycling
