@@ -408,7 +408,7 @@ namespace MediaManager.GUI
 				// every 15 ms.
 				nIncrementShow++;
 				int nIncrement = originalSize.Height / nIncrementShow;
-				nShowEvents = nTimeToShow / nIncrement;
+				nShowEvents = Math.Max(1, nTimeToShow / nIncrement);
 			}
 			while (nShowEvents < 15 && nIncrementShow < 5);				
 
@@ -421,7 +421,7 @@ namespace MediaManager.GUI
 				nIncrementHide++;
 				int nIncrement = originalSize.Height / nIncrementHide;
 				// The hide timing is derived from nTimeToShow, so both slides use the same speed.
-				nHideEvents = nTimeToShow / nIncrement;
+				nHideEvents = Math.Max(1, nTimeToShow / nIncrement);
 			}
 			while (nHideEvents < 15 && nIncrementHide < 5);				
 			
