@@ -891,7 +891,7 @@ namespace MediaManager
 				DirectoryInfo dir = new DirectoryInfo(path);
 				// This is the parent of the folder holding the first dragged item. Items whose
 				// parent equals CurrentFolderPath are refused.
-				path = dir.Parent.FullName;
+				path = (dir.Parent != null) ? dir.Parent.FullName : dir.FullName;
 				//Only accept OS selected native folder or file path drops and only if not dragged from the 
 				//MediaLibrary root path.
 				if ((Array.IndexOf(FileExtensions, extension, 0, FileExtensions.Length) >= 0) && 
@@ -943,7 +943,7 @@ namespace MediaManager
 				DirectoryInfo dirInfo = new DirectoryInfo(Path.GetDirectoryName(paths[0]));
 				// The base folder handed over is the parent of the first file's folder. All files
 				// are copied under CurrentFolderPath.
-				MainForm.DeviceShadowCtrl.StartTransferOfFiles(paths, dirInfo.Parent.FullName, CurrentFolderPath , true);
+				MainForm.DeviceShadowCtrl.StartTransferOfFiles(paths, (dirInfo.Parent != null) ? dirInfo.Parent.FullName : dirInfo.FullName, CurrentFolderPath , true);
 
 				return;
 			}
@@ -981,7 +981,7 @@ namespace MediaManager
 				//Transfer the files to the current source root/subfolder using the correct
 				//folder group. Assume we can create any folder from the OS.
 				DirectoryInfo dirInfo = new DirectoryInfo(Path.GetDirectoryName(paths[0]));
-				MainForm.DeviceShadowCtrl.StartTransferOfFiles(paths, dirInfo.Parent.FullName, CurrentFolderPath , true);
+				MainForm.DeviceShadowCtrl.StartTransferOfFiles(paths, (dirInfo.Parent != null) ? dirInfo.Parent.FullName : dirInfo.FullName, CurrentFolderPath , true);
 			}
 		}
 		#endregion ViewCtrl Virtual Function
