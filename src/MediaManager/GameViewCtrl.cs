@@ -637,7 +637,7 @@ namespace MediaManager
                 string ext = Path.GetExtension(paths[0]).ToLower();
 
                 DirectoryInfo dirInfo = new DirectoryInfo(p);
-                p = dirInfo.Parent.FullName;
+                p = dirInfo.Parent != null ? dirInfo.Parent.FullName : dirInfo.FullName;
 
                 // Only allow game files to be copied here, and only if they don't already exist here.
                 if (-1 != Array.IndexOf(this.FileExtensions, ext, 0, this.FileExtensions.Length) &&
@@ -694,7 +694,7 @@ namespace MediaManager
                 // directory.
                 DirectoryInfo dirInfo = new DirectoryInfo(Path.GetDirectoryName(paths[0]));
 
-                MainForm.DeviceShadowCtrl.StartTransferOfFiles(paths, dirInfo.Parent.FullName, this.CurrentFolderPath, true);
+                MainForm.DeviceShadowCtrl.StartTransferOfFiles(paths, dirInfo.Parent != null ? dirInfo.Parent.FullName : dirInfo.FullName, this.CurrentFolderPath, true);
 
                 return;
             }
@@ -704,16 +704,15 @@ namespace MediaManager
             {
                 ArrayList filePaths = new ArrayList();
                 TreeNode[] dragTreeNodes = (TreeNode[])e.Data.GetData(typeof(TreeNode[]));
+                // The total is reset once, so every dragged node's size goes into the space
+                // check below.
+                totalSizeToCopy = 0;
                 foreach (TreeNode treeNode in dragTreeNodes)
                 {
                     // Get SrcFilePath asociated with media item
                     string srcFilePath = treeNode.Tag as string;
                     if (srcFilePath != null)
                     {
-                        // The total is reset for every dragged node, so only the last node's size
-                        // goes into the space check below.
-                        totalSizeToCopy = 0;
-
                         // Get the attributes of the folder
                         if (Directory.Exists(srcFilePath))
                             FindAllFilesInFolder(srcFilePath, ref filePaths, ref totalSizeToCopy);
@@ -736,7 +735,7 @@ namespace MediaManager
 
                 DirectoryInfo dirInfo = new DirectoryInfo(Path.GetDirectoryName(paths[0]));
 
-                MainForm.DeviceShadowCtrl.StartTransferOfFiles(paths, dirInfo.Parent.FullName, this.CurrentFolderPath, true);
+                MainForm.DeviceShadowCtrl.StartTransferOfFiles(paths, dirInfo.Parent != null ? dirInfo.Parent.FullName : dirInfo.FullName, this.CurrentFolderPath, true);
             }
         }
 
