@@ -306,6 +306,7 @@ namespace MediaManager
                 if (e is NullReferenceException)
                 {
                     // ignore null reference exception
+                    bDone = true;
                 }
                 else
                 {
@@ -359,6 +360,7 @@ namespace MediaManager
                 if (e is NullReferenceException)
                 {
                     // ignore null reference exception
+                    bDone = true;
                 }
                 else
                 {
@@ -770,8 +772,10 @@ namespace MediaManager
     /// </summary>
     public virtual void Abort()
     {
-        RequestHalt();
         ShutdownProcess();
+        RequestHalt();
+        if (null != m_running)
+            m_running.Set();
         StopThread();
     }
 
