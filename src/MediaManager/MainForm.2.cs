@@ -147,9 +147,10 @@ namespace MediaManager
             if (totalNumberOfFreeBytes < (10UL * 1024 * 1024))
             {
                 SNMessageBox.Show(this, ResourceMgr.Main.Localized("NotEnoughDiskSpaceAvailable"), Application.ProductName, SNMessageBoxButtons.OK, SNMessageBoxIcon.Error);
-                // Close() does not return from InitApp; the rest of initialization still runs
-                // after the message box.
+                // Close() does not return from InitApp by itself, so the rest of initialization
+                // is skipped explicitly after the message box.
                 Close();
+                return;
             }
 
             m_log.InfoFormat("Open Perst DB - Start {0}", DateTime.Now - m_appTimer);
