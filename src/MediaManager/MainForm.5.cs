@@ -251,7 +251,7 @@ namespace MediaManager
 
 								// If neither loop found a visible tab, activeTab keeps the last
 								// control tried and that control is still selected below.
-								if (!activeTab.Visible)
+								if (activeTab == null || !activeTab.Visible)
 								{
 									for (i = 0; i < m_restoreTabIdx; ++i)
 									{
@@ -285,9 +285,9 @@ namespace MediaManager
 			string							strDestinationDir)
 		{
 			// Full paths are compared so two spellings of the same folder don't start a move into
-			// itself. The string compare is case-sensitive, so paths that differ only in case
-			// still proceed.
-			if (Path.GetFullPath(strSourceDir) == Path.GetFullPath(strDestinationDir))
+			// itself. The string compare ignores case, so paths that differ only in case are
+			// treated as the same folder.
+			if (string.Equals(Path.GetFullPath(strSourceDir), Path.GetFullPath(strDestinationDir), StringComparison.OrdinalIgnoreCase))
 			{
 				return;
 			}
