@@ -434,9 +434,9 @@ namespace MediaManager {
                         request.CookieContainer = new CookieContainer();
                     }
                     foreach(Cookie cookie in m_cookies) {
-                        // Every cookie's Domain is overwritten with the full url before it is
-                        // added to the container.
-                        cookie.Domain = m_url;
+                        // Every cookie's Domain is overwritten with the host of the url before it
+                        // is added to the container.
+                        cookie.Domain = request.RequestUri.Host;
                         request.CookieContainer.Add(cookie);
                     }
                 }
