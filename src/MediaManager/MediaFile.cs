@@ -112,11 +112,14 @@ namespace MediaManager
             get { return m_localPath; }
             set 
             {
+                // Replacing an existing path clears m_id so the getter rebuilds it from the new path.
+                // The rebuilt value uses the name-plus-length formula, not the full-path hash that the
+                // constructor assigns.
+                if (!string.IsNullOrEmpty(m_localPath) && m_localPath != value)
+                {
+                    m_id = null;
+                }
                 m_localPath = value;
-                // Clearing m_id makes the getter rebuild it from the new path. The rebuilt value
-                // uses the name-plus-length formula, not the full-path hash that the constructor
-                // assigns.
-                m_id = null;
             }
         }
         //
