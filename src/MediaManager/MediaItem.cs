@@ -366,9 +366,9 @@ namespace MediaManager
             {
                 if (MediaFiles.Count > 0)
                 {
-                    // Substring(1) throws when the path has no extension, because GetExtension
+                    // A path with no extension gives an empty string, because GetExtension
                     // then returns an empty string.
-                    return Path.GetExtension(m_mediaFiles.Default.SrcFilePath).Substring(1).ToUpperInvariant();
+                    return Path.GetExtension(m_mediaFiles.Default.SrcFilePath).TrimStart('.').ToUpperInvariant();
                 }
                 return string.Empty;
             }
@@ -1494,8 +1494,12 @@ namespace MediaManager
             {
                 return false;
             }
-            // Compares the raw m_id fields with ordinal string equality. Two items whose ID has
-            // never been read both have a null m_id and so count as equal.
+            // Compares the raw m_id fields with ordinal string equality. An item whose ID has
+            // never been read equals only itself.
+            if (this.m_id == null)
+            {
+                return ReferenceEquals(this, other);
+            }
             return (other.m_id == this.m_id);
         }
 
