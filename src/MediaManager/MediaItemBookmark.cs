@@ -186,9 +186,9 @@ namespace MediaManager
                     string dateStr = MozillaBookmarkDateTimePrint(mediaItem.MediaFiles.Default.LastWriteDateTimeUtc);
 
                     file.WriteLine(string.Format(@"    <DT><A HREF=""{0}"" ADD_DATE=""{1}"" LAST_VISIT=""{1}"" LAST_MODIFIED=""{1}"" LAST_CHARSET=""UTF-8"">{2}</A>",
-                                                 urlStr,
+                                                 HttpUtility.HtmlEncode(urlStr),
                                                  dateStr,
-                                                 mediaItem.Name));
+                                                 HttpUtility.HtmlEncode(mediaItem.Name)));
 		}
 
                 file.WriteLine(@"</DL><p>");
@@ -242,7 +242,7 @@ namespace MediaManager
                             {
                                 lastModifyTimeUtc = MozillaBookmarkDateTimeParse(attrib.Value);
                             }
-                            string urlstr = HttpUtility.UrlDecode(aHref.Value);
+                            string urlstr = HttpUtility.HtmlDecode(aHref.Value);
                             string titlestr = HttpUtility.HtmlDecode(tagAttributes.Value);
                             if (string.IsNullOrEmpty(titlestr))
                             {
@@ -284,7 +284,12 @@ namespace MediaManager
         public bool SaveAsFavorite(string folderPath)
         {
             bool rtn = false;
-            string filePath = System.IO.Path.Combine(folderPath, Name);
+            string safeName = Name;
+            foreach (char c in System.IO.Path.GetInvalidFileNameChars())
+            {
+                safeName = safeName.Replace(c, '_');
+            }
+            string filePath = System.IO.Path.Combine(folderPath, safeName);
             filePath = System.IO.Path.ChangeExtension(filePath, ".url");
 
             IniFile favoriteFile = new IniFile(filePath);
@@ -314,7 +319,7 @@ namespace MediaManager
             try
             {
                 urlStr = favoriteFile.IniReadValue(@"InternetShortcut",
-                                                   @"URL").ToLower();
+                                                   @"URL");
                 nameStr = System.IO.Path.GetFileNameWithoutExtension(filePath);
             }
             catch (Exception e)
