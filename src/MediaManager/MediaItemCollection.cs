@@ -114,8 +114,8 @@ namespace MediaManager
          MediaItem a = (MediaItem)x; 
          MediaItem b = (MediaItem)y; 
 
-			// The bit rate is picked from the type of the first item only and is used for both
-			// items, so in a mixed list a photo and a video are sized with the same rate.
+			// Each item's bit rate is picked from its own media type, so the comparison gives the
+			// same answer whichever item comes first.
 			int encodingBitRate = 0;
 			if (a.MediaType == EMediaType.EMediaType_Music)
 			{
@@ -129,10 +129,23 @@ namespace MediaManager
 			{
 				encodingBitRate = MainForm.DeviceShadowCtrl.VideoEncodingBitRate;
 			}
+			int encodingBitRateB = 0;
+			if (b.MediaType == EMediaType.EMediaType_Music)
+			{
+				encodingBitRateB = MainForm.DeviceShadowCtrl.MusicEncodingBitRate;
+			}
+			else if (b.MediaType == EMediaType.EMediaType_Photo)
+			{
+				encodingBitRateB = MainForm.DeviceShadowCtrl.PhotoEncodingBitRate;
+			}
+			else if (b.MediaType == EMediaType.EMediaType_Video)
+			{
+				encodingBitRateB = MainForm.DeviceShadowCtrl.VideoEncodingBitRate;
+			}
 			// Both estimates come from the device settings read live from MainForm, so the order
 			// can change when those rates change.
 			long sizeA = a.EstimateEncodedSize(encodingBitRate);
-			long sizeB = b.EstimateEncodedSize(encodingBitRate);
+			long sizeB = b.EstimateEncodedSize(encodingBitRateB);
 		 int val = sizeA.CompareTo(sizeB);
 		 if (val == 0)
 		 {
@@ -679,9 +692,11 @@ namespace MediaManager
       /// <param name="index">Index where to start.</param>
       /// <param name="c">ICollection with elements to set.</param>
       public override void SetRange(int index, System.Collections.ICollection c) {
-         // SetRange bypasses Add, so replaced items' old entries stay and the new ones are written
-         // over them.
+         // SetRange bypasses Add, so both maps are cleared and rebuilt to drop replaced items'
+         // old entries.
          base.SetRange(index, c);
+         m_uniqueIDToIndex.Clear();
+         m_srcFilePathToIndex.Clear();
          this.UpdateIndex(0);
       }
 
