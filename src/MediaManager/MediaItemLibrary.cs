@@ -751,7 +751,7 @@ namespace MediaManager
               
               Uri     uri = null;
               string  urlLower = urlStr.ToLower();
-              string  common   = "file:/" + AppState.State.TextFolder.ToLower();
+              string  common   = "file:/" + (AppState.State.TextFolder ?? string.Empty).ToLower();
               MediaFile mfile;
               // URLs under the configured text folder are rewritten to the local commonFolder with
               // backslashes, while the original URL is kept as the second MediaFile argument.
