@@ -65,7 +65,7 @@ namespace MediaManager
     }
     
     /// <summary>
-    /// Purge runs after the database is closed and m_database is null; it only changes the Lucene
+    /// Purge runs before the cache is disposed and the database is closed; it only changes the Lucene
     /// index and the Perst indexes held in memory.
     /// </summary>
     public void Close()
@@ -75,6 +75,22 @@ namespace MediaManager
         m_log.Info("MediaItemLibraryDB database close.");
         try
         {
+          if ( File.Exists(m_databaseFilePath) )
+          {
+            FileInfo      fi = new FileInfo(m_databaseFilePath);
+            // Purge runs only once the file exceeds 100*1024*1024 = 104,857,600 bytes.
+            if ( fi != null && fi.Length > 100*1024*1024 )
+            {
+              Purge();       // file is growing never shrinks bug workaround
+            }
+          }
+        }
+        catch ( Exception ex )
+        {
+          m_log.Warn(ex.Message);
+        }
+        try
+        {
           m_cache.Dispose();
           m_database.Close();
         }
@@ -82,22 +98,6 @@ namespace MediaManager
       }
       m_database = null;
 
-      try
-      {
-        if ( File.Exists(m_databaseFilePath) )
-        {
-          FileInfo      fi = new FileInfo(m_databaseFilePath);
-          // Purge runs only once the file exceeds 100*1024*1024 = 104,857,600 bytes.
-          if ( fi != null && fi.Length > 100*1024*1024 )
-          {
-            Purge();       // file is growing never shrinks bug workaround
-          }
-        }
-      }
-      catch ( Exception ex )
-      {
-        m_log.Warn(ex.Message);
-      }
       m_log.Info("force garbage collection");
 
       // A collect, then waiting for finalizers, then a second collect also frees objects kept
@@ -170,7 +170,11 @@ namespace MediaManager
       try
       {
         if ( m_database != null && m_database.IsOpened() )
+        {
+          if ( m_cache != null )
+            m_cache.Dispose();
           m_database.Close();
+        }
 
         if ( m_databaseFilePath == null )
           m_databaseFilePath = Path.Combine(AppConsts.CacheFolder, MediaItemLibraryDB.databaseDefaultName);
