@@ -221,7 +221,7 @@ namespace MediaManager
 							variant.InnerPropVariant = entry;
 							string objID = variant.String;
 							string path = device.WPDevice.FindPathForObject(objID);
-							m_playlist.Add(new PlaylistItem(variant.String));
+							m_playlist.Add(new PlaylistItem(path));
 						}
 					}
 					else
@@ -240,7 +240,7 @@ namespace MediaManager
 							Title = lplaylist.Title;
 							Name = lplaylist.Name;
 							Description = lplaylist.Description;
-							m_playlist = lplaylist.m_playlist;
+							m_playlist = lplaylist.Playlist ?? m_playlist;
 
 							this.ThumbFile = lplaylist.ThumbFile;
 							// Reading both thumbnail properties forces them to load. The values
@@ -319,10 +319,10 @@ namespace MediaManager
 				}
 
 				// ArePropertiesUpToDate records whether entries were found. The method itself
-				// still returns true unless an exception is thrown.
+				// returns true whenever a playlist was set, unless an exception is thrown.
 				this.ArePropertiesUpToDate = bRet;
 
-				bRet = true;
+				bRet = m_playlist != null;
 			}
 			catch (Exception exc)
 			{
@@ -335,7 +335,7 @@ namespace MediaManager
 			{
 				try
 				{
-					// Reaching this point requires that m_playlist was set. The title falls back
+					// bRet is only true here when m_playlist was set. The title falls back
 					// to the file name when the playlist has none.
 					if (bRet)
 					{
