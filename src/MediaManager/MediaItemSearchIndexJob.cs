@@ -29,14 +29,18 @@ namespace MediaManager
       if (folderPaths != null)
       {
         // Entries that begin with another entry's text are blanked so that nested folders are not
-        // indexed twice. With "C:\Music" and "C:\Music\Pop", the second becomes empty. This is a
-        // plain string prefix test, so "C:\Music2" is dropped as well.
+        // indexed twice. With "C:\Music" and "C:\Music\Pop", the second becomes empty. The prefix
+        // must end at a path separator, so "C:\Music2" is kept.
         m_folderPaths = (string[])folderPaths.Clone();
         for (int i = 0; i < m_folderPaths.Length; i++)
         {
           foreach (string str in folderPaths)
           {
-            if (m_folderPaths[i].StartsWith(str) && !m_folderPaths[i].Equals(str))
+            if (m_folderPaths[i].StartsWith(str) && !m_folderPaths[i].Equals(str) &&
+                (str.EndsWith(Path.DirectorySeparatorChar.ToString()) ||
+                 str.EndsWith(Path.AltDirectorySeparatorChar.ToString()) ||
+                 m_folderPaths[i][str.Length] == Path.DirectorySeparatorChar ||
+                 m_folderPaths[i][str.Length] == Path.AltDirectorySeparatorChar))
             {
               m_folderPaths[i] = string.Empty;
             }
