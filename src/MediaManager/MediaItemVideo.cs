@@ -896,8 +896,8 @@ namespace MediaManager
 
                 metadataItem[0].MetadataID = MetadataEnum.Title;
                 metadataItem[0].textData = new Char[260];
-                Array.Copy(Name.ToCharArray(), metadataItem[0].textData, Name.ToCharArray().Length);
-                metadataItem[0].textCount = Name.ToCharArray().Length;
+                Array.Copy(Name.ToCharArray(), metadataItem[0].textData, Math.Min(Name.Length, metadataItem[0].textData.Length));
+                metadataItem[0].textCount = Math.Min(Name.Length, metadataItem[0].textData.Length);
 
                 metadataItem[1].MetadataID = MetadataEnum.Year;
                 metadataItem[1].textData = new Char[260];
@@ -906,25 +906,25 @@ namespace MediaManager
 
                 metadataItem[2].MetadataID = MetadataEnum.Description;
                 metadataItem[2].textData = new Char[260];
-                Array.Copy(this.Description.ToCharArray(), metadataItem[2].textData, this.Description.ToCharArray().Length);
-                metadataItem[2].textCount = this.Description.ToCharArray().Length;
+                Array.Copy(this.Description.ToCharArray(), metadataItem[2].textData, Math.Min(this.Description.Length, metadataItem[2].textData.Length));
+                metadataItem[2].textCount = Math.Min(this.Description.Length, metadataItem[2].textData.Length);
 
                 String ratingString = ResourceMgr.Main.Localized(Rating.ToString());
 
                 metadataItem[3].MetadataID = MetadataEnum.Rating;
                 metadataItem[3].textData = new Char[260];
-                Array.Copy(ratingString.ToCharArray(), metadataItem[3].textData, ratingString.ToCharArray().Length);
-                metadataItem[3].textCount = ratingString.ToCharArray().Length;
+                Array.Copy(ratingString.ToCharArray(), metadataItem[3].textData, Math.Min(ratingString.Length, metadataItem[3].textData.Length));
+                metadataItem[3].textCount = Math.Min(ratingString.Length, metadataItem[3].textData.Length);
 
                 metadataItem[4].MetadataID = MetadataEnum.Artist;
                 metadataItem[4].textData = new Char[260];
-                Array.Copy(this.Artist.ToCharArray(), metadataItem[4].textData, this.Artist.ToCharArray().Length);
-                metadataItem[4].textCount = this.Artist.ToCharArray().Length;
+                Array.Copy(this.Artist.ToCharArray(), metadataItem[4].textData, Math.Min(this.Artist.Length, metadataItem[4].textData.Length));
+                metadataItem[4].textCount = Math.Min(this.Artist.Length, metadataItem[4].textData.Length);
 
                 metadataItem[5].MetadataID = MetadataEnum.Genre;
                 metadataItem[5].textData = new Char[260];
-                Array.Copy(this.Genre.ToCharArray(), metadataItem[5].textData, this.Genre.ToCharArray().Length);
-                metadataItem[5].textCount = this.Genre.ToCharArray().Length;
+                Array.Copy(this.Genre.ToCharArray(), metadataItem[5].textData, Math.Min(this.Genre.Length, metadataItem[5].textData.Length));
+                metadataItem[5].textCount = Math.Min(this.Genre.Length, metadataItem[5].textData.Length);
 
                 metadataItem[6].MetadataID = MetadataEnum.Track;
                 metadataItem[6].numericData = EpisodeNumber;
