@@ -345,7 +345,7 @@ namespace MediaManager
         }
         public long TotalSizeOfAllFilesInFolderOnDevice(string folderPath, long blocksize)
         {
-            if (string.IsNullOrEmpty(folderPath) || !Directory.Exists(folderPath))
+            if (string.IsNullOrEmpty(folderPath) || !DirectoryExists(folderPath))
                 return 0;
 
             string[] filesInFolder = DirectoryGetFiles(folderPath);
