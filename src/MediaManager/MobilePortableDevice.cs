@@ -399,7 +399,7 @@ namespace MediaManager
                                 if (this.m_storageCount < 2)
                                 {
                                     this.m_currentStorageIdx = 0;
-                                    this.m_currentStorageName = this.m_portableDevice.StorageName[0];
+                                    this.m_currentStorageName = (this.m_storageCount > 0) ? this.m_portableDevice.StorageName[0] : string.Empty;
                                 }
                                 else
                                 {
