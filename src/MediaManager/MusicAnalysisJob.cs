@@ -161,7 +161,7 @@ namespace MediaManager
 					// A zero-byte read means the decoder reached the end. Any other exit from the
 					// loop, whether a negative return or a cancelled job, leaves analysisData
 					// null.
-					if (bytesRead == 0)
+					if (bytesRead == 0 && (job == null || job.Status == EJobStatus.Inprogress))
 					{
 						// The end of the file was reached, so get the analysis data
 						if (analysisId != 0)
