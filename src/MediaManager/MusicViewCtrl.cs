@@ -993,7 +993,8 @@ namespace MediaManager
 							// Folder items are expanded recursively and every available music file
 							// is added whatever maxTransferSize says; only single files are held
 							// to the limit.
-							string[] allFiles = Directory.GetFiles( mediaItem.SrcFilePath, "*.*", SearchOption.AllDirectories );
+							List<string> allFiles = new List<string>();
+							CollectFiles( mediaItem.SrcFilePath, allFiles );
 							foreach ( string file in allFiles )
 							{
 								if ( MediaFile.IsMusicFile( file ) )
@@ -1041,6 +1042,24 @@ namespace MediaManager
             UpdateListView();
 
             return filepaths;
+        }
+
+        private static void CollectFiles(string folderPath, List<string> files)
+        {
+            string[] dirs;
+            try
+            {
+                files.AddRange(Directory.GetFiles(folderPath));
+                dirs = Directory.GetDirectories(folderPath);
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return;
+            }
+            foreach (string dir in dirs)
+            {
+                CollectFiles(dir, files);
+            }
         }
 
         #endregion
