@@ -75,8 +75,12 @@ namespace MediaManager.Playback
 
     protected override void Dispose(bool disposing)
     {
-      if(disposing && components != null)
-        components.Dispose();
+      if(disposing)
+      {
+        CloseInterfaces();
+        if(components != null)
+          components.Dispose();
+      }
       base.Dispose(disposing);
     }
 
@@ -794,10 +798,13 @@ namespace MediaManager.Playback
 
     bool IPlayer.Open(PlaylistItem pitem)
     {
+      // Open
+      bool opened = Open(pitem.FilePath);
+
       //If the media has both audio and video properties
       bool fHasVideo = (m_basicVideo != null) && (m_videoWin != null);
 
-      if( pitem.MediaItem  != null && !fHasVideo )
+      if( opened && pitem.MediaItem  != null && !fHasVideo )
       {
         audioInfo.Thumbnail = pitem.Thumbnail;
         // An empty title falls back to the item name; a null title is shown as it is.
@@ -815,8 +822,7 @@ namespace MediaManager.Playback
       {
         audioInfo.Visible = false;
       }
-      // Open
-      return Open(pitem.FilePath);
+      return opened;
     }
 
     /// <summary>
