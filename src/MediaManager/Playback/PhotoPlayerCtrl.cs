@@ -253,6 +253,7 @@ namespace MediaManager.Playback
             // UpdateImageSize to reload.
             if (m_currImageSized != null)
             {
+                this.photoButton.Image = null;
                 m_currImageSized.Dispose();
                 m_currImageSized = null;
             }
@@ -288,6 +289,7 @@ namespace MediaManager.Playback
             // file.
             if (m_currImageSized != null)
             {
+                this.photoButton.Image = null;
                 m_currImageSized.Dispose();
                 m_currImageSized = null;
             }
@@ -300,7 +302,8 @@ namespace MediaManager.Playback
         {
             // Banks the time played since the last start so a later Play can resume from the same
             // position.
-            m_pausedTime += (DateTime.Now - m_startTime);
+            if (m_startTime != DateTime.MinValue)
+                m_pausedTime += (DateTime.Now - m_startTime);
             m_startTime = DateTime.MinValue;
             m_playerState = EPlayerState.Paused;
             InvokePlayStateChange();
@@ -339,7 +342,11 @@ namespace MediaManager.Playback
                 try
                 {
                     if (m_currImageSized != null)
+                    {
+                        this.photoButton.Image = null;
                         m_currImageSized.Dispose();
+                        m_currImageSized = null;
+                    }
                     if (!string.IsNullOrEmpty(m_currImageFile))
                         img = Image.FromFile(m_currImageFile);
                     if (img != null)
