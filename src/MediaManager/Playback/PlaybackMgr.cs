@@ -123,6 +123,7 @@ namespace MediaManager.Playback
 			}
 		}
 
+		[field: NonSerialized]
 		private event EventHandler playStateChange;
 		public event EventHandler PlayStateChangeEvent 
 		{
@@ -136,6 +137,7 @@ namespace MediaManager.Playback
 			}
 		}
 
+		[field: NonSerialized]
 		private event EventHandler progressChange;
 		public event EventHandler ProgressChangeEvent 
 		{
@@ -679,7 +681,7 @@ namespace MediaManager.Playback
 					m_currentPlaylistIndex--;
 					Play();
 				} 
-				while(PlayerState == EPlayerState.Finished && m_currentPlaylistIndex >= 0);
+				while(PlayerState == EPlayerState.Finished && m_currentPlaylistIndex > 0);
 				if(wasPaused) {
 					Pause();
 				}
@@ -768,7 +770,8 @@ namespace MediaManager.Playback
 					if(m_playerState != EPlayerState.Finished)
 					{
 						Play();
-						while(m_playerState == EPlayerState.Finished && m_currentPlaylistIndex < m_playlist.Count)
+						int attempts = 1;
+						while(m_playerState == EPlayerState.Finished && m_currentPlaylistIndex < m_playlist.Count && attempts++ < m_playlist.Count)
 						{
 							ReadyNextItem();
 							Play();
