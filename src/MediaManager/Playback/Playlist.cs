@@ -119,7 +119,16 @@ namespace MediaManager.Playback
 				{
 					throw new IndexOutOfRangeException( "Playlist - index out of range.");
 				}
+				PlaylistItem old = this.List[idx] as PlaylistItem;
+				if ( old != null && old.ID != null)
+				{
+					this.uniqueIDToIndex.Remove( old.ID);
+				}
 				this.List[idx] = value;
+				if ( value != null && value.ID != null)
+				{
+					this.uniqueIDToIndex[value.ID] = idx;
+				}
 			}
 		}
 
@@ -145,7 +154,7 @@ namespace MediaManager.Playback
 				{
 					throw new IndexOutOfRangeException( "Playlist - index out of range.");
 				}
-				this.List[ idx ] = value;
+				this[ idx ] = value;
 			}
 		}
 
@@ -186,19 +195,18 @@ namespace MediaManager.Playback
 			{
 				return newIndex;
 			}
-			// An index at or past the end appends instead of inserting, but the requested idx is
-			// still what gets returned.
+			// An index at or past the end appends instead of inserting, and the appended position
+			// is what gets returned.
 			if ( idx <= this.List.Count-1)
 			{
 				this.List.Insert(idx, it);
 			}
 			else
 			{
-				this.List.Add(it);
+				idx = this.List.Add(it);
 			}
 			// Items from idx onward moved up by one, so their stored positions are rewritten. When
-			// idx is past the end the item was appended, so the loop starts beyond it and its ID
-			// is never mapped.
+			// the item was appended, idx is its new position, so its ID is mapped too.
 			UpdateIDToIndex( idx);
 
 			return idx;
