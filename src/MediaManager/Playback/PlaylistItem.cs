@@ -60,7 +60,7 @@ namespace MediaManager.Playback
           else if (m_name != null)
           {
             LookupMediaItem();
-            for (int i = 0; i < m_mediaItem.MediaFiles.Count && m_filePath == null; i++)
+            for (int i = 0; m_mediaItem != null && i < m_mediaItem.MediaFiles.Count && m_filePath == null; i++)
             {
               m_filePath = m_mediaItem.MediaFiles[i].SrcFilePath;
               if (m_filePath == null)
