@@ -382,10 +382,10 @@ namespace MediaManager.Playback {
 
         public void FastReverse () {
             if (QTControl.Movie != null) {
-                // Reverse is started first; the doubled rate is stored but applied only if the
-                // movie is already playing.
+                // Reverse starts the movie backwards, and its own rate is then doubled; the stored
+                // rate is left for the next Play.
                 QTControl.Movie.Reverse ();
-                Rate = QTControl.Movie.PreferredRate * 2.0f;
+                QTControl.Movie.Rate = -QTControl.Movie.PreferredRate * 2.0f;
                 m_playerState = EPlayerState.ScanReverse;
                 InvokePlayStateChange ();
             }
