@@ -161,9 +161,10 @@ namespace MediaManager.Playback {
         public float Position {
             get {
                 if (axPlayer.Ctlcontrols != null) {
-                    // A position of zero after a nonzero reading is taken to mean playback ran off
-                    // the end, so the last duration read is reported instead.
-                    if (((axPlayer.Ctlcontrols.currentPosition == 0) && (m_position > 0))) {
+                    // A position of zero after a nonzero reading, unless the player was stopped, is
+                    // taken to mean playback ran off the end, so the last duration read is reported instead.
+                    if (((axPlayer.Ctlcontrols.currentPosition == 0) && (m_position > 0) &&
+                         (m_playerState != EPlayerState.Stopped))) {
                         m_position = m_duration;
                     }
                     else {
@@ -186,9 +187,8 @@ namespace MediaManager.Playback {
             }
             set {
                 if (axPlayer.Ctlcontrols != null) {
-                    // Clamped to 0..m_duration, so before Duration has been read m_duration is
-                    // zero and every seek goes to 0.
-                    m_position = Math.Max (0, Math.Min (m_duration, value));
+                    // Clamped to 0..Duration, which is read from the current media.
+                    m_position = Math.Max (0, Math.Min (Duration, value));
                     axPlayer.Ctlcontrols.currentPosition = m_position;
                 }
             }
@@ -245,7 +245,8 @@ namespace MediaManager.Playback {
                 }
                 // Same end-of-media check as Position, so this can report Finished without raising
                 // the change event.
-                if (m_duration != 0 && m_position >= m_duration) {
+                if (m_playerState != EPlayerState.Stopped &&
+                    m_duration != 0 && m_position >= m_duration) {
                     m_playerState = EPlayerState.Finished;
                 }
                 return m_playerState;
@@ -289,8 +290,7 @@ namespace MediaManager.Playback {
                 return false;
             }
             axPlayer.currentMedia = media;
-            // Setting Position here clamps against the previous m_duration, so it always goes to
-            // 0.
+            // Setting Position here rewinds the new media to 0.
             Position = 0;
             return true;
         }
