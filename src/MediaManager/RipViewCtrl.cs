@@ -885,12 +885,11 @@ namespace MediaManager
 				// We've probably recently ejected the disc, we need do get rid of transcode jobs
 				int cnt = 0;
 				// Walks backwards so removing jobs does not skip entries. The prefix test
-				// lowercases only the job path, so CurrentFolderPath must already be lower case to
-				// match.
+				// ignores case.
 				for ( int i = ( m_transcodeMgr.Items.Count - 1 ); i >= 0; i-- )
 				{
 					ITranscode tjob = m_transcodeMgr.GetItem( i );
-					if ( tjob.SourceFilePath.ToLower().StartsWith( CurrentFolderPath ) )
+					if ( tjob.SourceFilePath.StartsWith( CurrentFolderPath, StringComparison.OrdinalIgnoreCase ) )
 					{
 						tjob.RequestHalt();
 						m_transcodeMgr.Remove( tjob );
@@ -1436,6 +1435,7 @@ namespace MediaManager
 		{
 			UpdateInfoPanel( null );
 
+			if ( m_albumArt != null ) { m_albumArt.Dispose(); }
 			m_albumArt = null;
 
 			if ( m_cddbDisc == null )
@@ -2089,6 +2089,7 @@ namespace MediaManager
 							string tempFilePath = Path.GetTempFileName();
 							webclient.DownloadFile( str, tempFilePath );
 							thumbImage.Image = null;
+							if ( m_albumArt != null ) { m_albumArt.Dispose(); m_albumArt = null; }
 							m_albumArt = Image.FromFile( tempFilePath );
 
 							destFilePath = Path.Combine( m_destFolder, "AlbumArtSmall.jpg" );
@@ -2128,6 +2129,7 @@ namespace MediaManager
 						if ( MediaFile.IsPhotoFile( filenames[n] ) )
 						{
 							thumbImage.Image = null;
+							if ( m_albumArt != null ) { m_albumArt.Dispose(); m_albumArt = null; }
 							m_albumArt = Image.FromFile( filenames[n] );
 							destFilePath = Path.Combine( m_destFolder, "AlbumArtSmall.jpg" );
 							ValidateFilePathLength( ref m_destFolder, ref destFilePath );
@@ -2219,7 +2221,7 @@ namespace MediaManager
 					// bar after the rebuild.
 					if ( item.SubItems[m_sizeColumn].Control is SNProgressBar )
 					{
-						pb[i] = (SNProgressBar)item.SubItems[m_sizeColumn].Control;
+						pb[oldpbitems.Count] = (SNProgressBar)item.SubItems[m_sizeColumn].Control;
 						oldpbitems.Add( (MediaItem)item.Tag );
 					}
 				}
@@ -2271,7 +2273,7 @@ namespace MediaManager
 						if ( j == m_sizeColumn )
 						{
 							int oldpb_i = oldpbitems.IndexOf( mi );
-							if ( ( oldpb_i > 0 ) && ( pb[oldpb_i] != null ) && ( pb[oldpb_i].Value >= 0 ) && ( pb[oldpb_i].Value < 100 ) )
+							if ( ( oldpb_i >= 0 ) && ( pb[oldpb_i] != null ) && ( pb[oldpb_i].Value >= 0 ) && ( pb[oldpb_i].Value < 100 ) )
 							{
 								subitem.Control = pb[oldpb_i];
 							}
