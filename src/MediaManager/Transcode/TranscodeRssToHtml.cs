@@ -266,6 +266,7 @@ namespace MediaManager.Transcode
       catch (Exception ex)
       {
         Trace.WriteLine(ex.Message);
+        throw;
       }
     }
 
