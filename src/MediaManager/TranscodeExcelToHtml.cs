@@ -203,9 +203,8 @@ namespace MediaManager
 			object oWorkbook = null;
 			object oMissing = System.Reflection.Missing.Value;
 			// The culture comes from the InstallLanguage value read with the version; when that
-			// value was never read, m_langID stays 0, which CultureInfo takes as the invariant
-			// culture.
-			CultureInfo ci = new CultureInfo(m_langID);
+			// value was never read, m_langID stays 0 and the invariant culture is used instead.
+			CultureInfo ci = (m_langID == 0) ? CultureInfo.InvariantCulture : new CultureInfo(m_langID);
 			try {
 				Type excel = Type.GetTypeFromProgID("Excel.Application");
 				oXlApp = Activator.CreateInstance(excel);
@@ -361,11 +360,13 @@ namespace MediaManager
 			} finally {
 				if (oWorkbook != null)
 				{
-					// Here Close is not wrapped, so an exception from it leaves the finally block
-					// early and skips releasing Workbooks and quitting the application.
-					oWorkbook.GetType().InvokeMember("Close",
-					                                 BindingFlags.InvokeMethod, null, oWorkbook,
-					                                 new object[] { false, oMissing, oMissing });
+					// Close errors are swallowed so a failed close cannot stop Quit and the
+					// releases below from running.
+					try {
+						oWorkbook.GetType().InvokeMember("Close",
+						                                 BindingFlags.InvokeMethod, null, oWorkbook,
+						                                 new object[] { false, oMissing, oMissing });
+					} catch {}
 					BytesProcessed++;
 					ReportProgress();
 					Marshal.FinalReleaseComObject(oWorkbook);
