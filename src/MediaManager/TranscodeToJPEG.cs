@@ -286,9 +286,12 @@ namespace MediaManager
 
             if (SourceStream != null && DestinationStream != null)
             {
+                Image img = null;
+                Image target = null;
+                Image t = null;
                 try
                 {
-                    Image img = Image.FromStream(SourceStream);
+                    img = Image.FromStream(SourceStream);
 
                     ImageCodecInfo ici = GetEncoderInfo("image/jpeg");
                     EncoderParameters ps = new EncoderParameters(3);
@@ -296,7 +299,7 @@ namespace MediaManager
                     Size sizeSrc = new Size(img.Width, img.Height);
                     Size sizeDst = DstSize(sizeSrc);
 
-                    Image target = MediaManager.Utils.ImageTools.ScaleToSize(img
+                    target = MediaManager.Utils.ImageTools.ScaleToSize(img
                         , sizeDst.Width
                         , sizeDst.Height
                         , true
@@ -312,7 +315,7 @@ namespace MediaManager
 
                     // The embedded thumbnail is made from the full source image with 160x120 as
                     // the size arguments.
-                    Image t = MediaManager.Utils.ImageTools.CreateThumbnail(img, 160, 120, 0);
+                    t = MediaManager.Utils.ImageTools.CreateThumbnail(img, 160, 120, 0);
 
                     {
                         ExifMetadata.SetThumbnail(ref target, ref t);
@@ -330,6 +333,12 @@ namespace MediaManager
 
                     m_log.Error("Photo Encoding failure " + SourceFilePath, ex);
                     ErrorMessage = string.Format(MediaManager.GUI.ResourceMgr.Main.Localized("ErrorEncodingPhoto_0"), Path.GetFileName(DestinationFilePath));
+                }
+                finally
+                {
+                    if (t != null) t.Dispose();
+                    if (target != null) target.Dispose();
+                    if (img != null) img.Dispose();
                 }
             }
         }
