@@ -342,6 +342,8 @@ namespace MediaManager
 
 					// write out as such.
 					dst.Save(DestinationStream, f);
+					dst.Dispose();
+					src.Dispose();
 					BytesProcessed = this.TotalSizeInBytes;
 				}
 				catch (Exception e)
@@ -416,10 +418,16 @@ namespace MediaManager
 				&& buf[1] == 'D'
 				&& buf[2] == '3')
 			{
-				// The ID3v2 tag size in bytes 6-9 is read as a plain big-endian int, so the
-				// returned offset is taken as is when skipping to audio; buffers shorter than 10
-				// bytes leave trailing zeros and the 'I','D','3' test then fails, giving 0.
-				ret = buf[6] << 24 | buf[7] << 16 | buf[8] << 8 | buf[9];
+				// The ID3v2 tag size in bytes 6-9 is a syncsafe int (7 bits per byte); the
+				// 10-byte header, and a footer if flagged, are added to give the audio offset;
+				// buffers shorter than 10 bytes leave trailing zeros and the 'I','D','3' test
+				// then fails, giving 0.
+				ret = (buf[6] & 0x7f) << 21 | (buf[7] & 0x7f) << 14 | (buf[8] & 0x7f) << 7 | (buf[9] & 0x7f);
+				ret += 10;
+				if ((buf[5] & 0x10) != 0)
+				{
+					ret += 10;
+				}
 			}
 
 			return ret;
@@ -681,6 +689,14 @@ namespace MediaManager
 					System.Buffer.BlockCopy(dstBuffer, (int) (streamPos - bufferStart), buf, ofs, count);
 				}
 				DecodeMp3();
+				if (count == 0)
+				{
+					count = (int) Math.Min(requestedCount, bufferEnd - streamPos);
+					if (count > 0)
+					{
+						System.Buffer.BlockCopy(dstBuffer, (int) (streamPos - bufferStart), buf, ofs, count);
+					}
+				}
 			}
 			else if (count > 0)
 			{	// just play what we have this time.
