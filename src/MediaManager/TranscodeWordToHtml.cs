@@ -268,9 +268,9 @@ namespace MediaManager
         /// <returns>True on success, False on failure.</returns>
         public override bool SetTemplate(string uniqueID)
         {
-            // Only the exact string "0" is accepted, compared case-sensitively. Any other string,
+            // Only the exact string "HTML" is accepted, compared case-sensitively. Any other string,
             // or null, returns false.
-            if ("0" != uniqueID)
+            if ("HTML" != uniqueID)
                 return false;
 
             return true;                    // all we need to know is which template to use
