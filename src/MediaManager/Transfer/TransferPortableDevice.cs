@@ -320,7 +320,7 @@ namespace MediaManager.Transfer
         }
 
         // The device source is located by its path. An unknown path gives an ID that makes
-        // OpenDeviceContentStream fail, and the job then sets no ErrorMessage.
+        // OpenDeviceContentStream fail, and the job then sets ErrorMessage.
         string objectID = currDev.WPDevice.FindObjectByPath(SourceFilePath);
         try
         {
@@ -381,6 +381,15 @@ namespace MediaManager.Transfer
               m_dstStream.Flush();
               m_dstStream.Close();
               m_dstStream = null;
+            }
+          }
+          else if (Processing)
+          {
+            ErrorMessage = string.Format(CultureInfo.CurrentCulture, ResourceMgr.Main.Localized("SourceFileDoesntExistOrIsEmpty_0"), m_srcFilePath);
+            if (m_log.IsErrorEnabled)
+            {
+              m_log.Error(string.Format(CultureInfo.CurrentCulture, "{0}-{1} {2}",
+                ErrorMessage, ID, Name));
             }
           }
         }
