@@ -974,9 +974,9 @@ namespace MediaManager
                             }
                             else if (pis[j] != null)
                             {
-                                // A null property value throws here and escapes the method,
-                                // leaving BeginUpdate unpaired.
-                                subItem.Text = pis[j].GetValue(mi, null).ToString();
+                                // A null property value shows as empty text.
+                                object value = pis[j].GetValue(mi, null);
+                                subItem.Text = value != null ? value.ToString() : "";
                             }
                         }
                         try
