@@ -214,6 +214,7 @@ namespace MediaManager
 			{
 				return;
 			}
+			bool updating = false;
 			try
 			{
                 // Thumbnails need both the view-wide switch and one of the thumbnail layouts.
@@ -221,6 +222,7 @@ namespace MediaManager
                 bool thumbsUsed = false;
                 listView.SuspendLayout();
 				listView.BeginUpdate();
+				updating = true;
 
                 UpdateColumns();
 
@@ -418,6 +420,7 @@ namespace MediaManager
                 }
 				listView.EndUpdate();
 				listView.ResumeLayout();
+				updating = false;
 				listView.Invalidate();
 
                 // When nothing is focused or selected after the rebuild, the first row gets focus
@@ -430,6 +433,12 @@ namespace MediaManager
 			catch(Exception e)
 			{
 				m_log.Error( e.Message );
+				if (updating)
+				{
+					listView.EndUpdate();
+					listView.ResumeLayout();
+					listView.Invalidate();
+				}
 			}
         }
 
