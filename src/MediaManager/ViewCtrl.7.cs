@@ -687,7 +687,7 @@ namespace MediaManager
 				// Only the first dragged path is checked. A folder (no extension) or a known media
 				// type is accepted unless it already lies under the current folder, which would
 				// copy it onto itself.
-				if (string.IsNullOrEmpty(ext) || (Array.IndexOf(FileExtensions, ext) >= 0))
+				if (string.IsNullOrEmpty(ext) || FileExtensions == null || (Array.IndexOf(FileExtensions, ext) >= 0))
 				{
 					// can't copy over itself
 					if (string.IsNullOrEmpty(modCurrentFolderPath) || !destFolderPath.StartsWith(modCurrentFolderPath, StringComparison.OrdinalIgnoreCase))
