@@ -20,7 +20,7 @@ namespace MediaManager.WpdApi
   /// </summary>
   [MethodImpl(MethodImplOptions.PreserveSig)]
   [return: MarshalAs(UnmanagedType.Error)]
-  int GetObjectID(out string szObjectID);
+  int GetObjectID([MarshalAs(UnmanagedType.LPWStr)] out string szObjectID);
 
   /// <summary>
   /// Also returns the raw HRESULT; a failed cancel raises no exception.
