@@ -266,7 +266,9 @@ namespace MediaManager.WpdApi {
 					PortableDeviceEventArgs args = new PortableDeviceEventArgs(objectID);
 
 					// Remove the current object/path pair, in case the object has been renamed, etc...
-					this.RemoveObjectIDFromDictionary(objectID);
+					lock (this) {
+						this.RemoveObjectIDFromDictionary(objectID);
+					}
 
 					// Update all items in this path...
 					string parentObjectID = this.GetParentObject(objectID);
@@ -291,13 +293,16 @@ namespace MediaManager.WpdApi {
 				pEventParameters.GetStringValue(ref PortableDevicePKeys.WPD_OBJECT_ID, out objectID);
 				PortableDeviceEventArgs args = new PortableDeviceEventArgs(objectID);
 
-				// Get path string sans the object id...
-				string pathStr = this.FindPathForObject(objectID);
+				string pathStr;
+				lock (this) {
+					// Get path string sans the object id...
+					pathStr = this.FindPathForObject(objectID);
 
-				// Remove all objects in this path...
-				this.ClearPathToObjectDictionary(pathStr);
-				// Remove the current object/path pair, in case the object has been renamed, etc...
-				this.RemoveObjectIDFromDictionary(objectID);
+					// Remove all objects in this path...
+					this.ClearPathToObjectDictionary(pathStr);
+					// Remove the current object/path pair, in case the object has been renamed, etc...
+					this.RemoveObjectIDFromDictionary(objectID);
+				}
 
 				// Unlike the update and add branches, the cache is cleaned even when nobody is
 				// subscribed.
@@ -360,7 +365,6 @@ namespace MediaManager.WpdApi {
 				m_log.Info("WMDM wrapper could not be initialized.", e);
 				PortableDevice.m_wmdmWrapper = null;
 				PortableDevice.m_wmlicManager = null;
-				PortableDevice.m_portableDeviceDataStreamHelper = null;
 			}
 		}
 
@@ -949,15 +953,29 @@ namespace MediaManager.WpdApi {
 						depthLevel++;
 					}
 					// Without a known path, children would be combined onto an empty string; the
-					// device name is used as the path root instead.
+					// path is rebuilt from the object's parents instead.
 					if (String.IsNullOrEmpty(pathToParent)) {
-						pathToParent = this.m_deviceName;
+						pathToParent = this.BuildPathForObject(parentObjectID);
 					}
 					IPortableDeviceContent content;
 					this.m_device.Content(out content);
 					this.Enumerate(parentObjectID, depthLevel, pathToParent, ref content, ref enumCallback);
 				}
 			}
+		}
+		private string BuildPathForObject(string objectID) {
+			string path = this.FindPathForObject(objectID);
+			if (!String.IsNullOrEmpty(path)) {
+				return (path);
+			}
+			if (objectID.Equals("DEVICE")) {
+				return (this.m_deviceName);
+			}
+			string parentID = this.GetParentObject(objectID);
+			if (String.IsNullOrEmpty(parentID)) {
+				return (this.m_deviceName);
+			}
+			return (Path.Combine(this.BuildPathForObject(parentID), this.GetFriendlyNameForObject(objectID)));
 		}
 		/// <summary>
 		/// Returns the object associated with the given path string.
