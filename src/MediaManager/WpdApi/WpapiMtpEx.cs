@@ -360,7 +360,9 @@ namespace MediaManager.WpdApi
         IntPtr pPropVariant = Marshal.AllocHGlobal(Marshal.SizeOf(this));
         Marshal.StructureToPtr(this, pPropVariant, false);
 
-        return (PortableDeviceApiLib.tag_inner_PROPVARIANT)Marshal.PtrToStructure(pPropVariant, typeof(PortableDeviceApiLib.tag_inner_PROPVARIANT));
+        PortableDeviceApiLib.tag_inner_PROPVARIANT result = (PortableDeviceApiLib.tag_inner_PROPVARIANT)Marshal.PtrToStructure(pPropVariant, typeof(PortableDeviceApiLib.tag_inner_PROPVARIANT));
+        Marshal.FreeHGlobal(pPropVariant);
+        return result;
       }
 
       set
@@ -368,6 +370,7 @@ namespace MediaManager.WpdApi
         IntPtr pPropVariant = Marshal.AllocHGlobal(Marshal.SizeOf(value));
         Marshal.StructureToPtr(value, pPropVariant, false);
         this = (PropVariant)Marshal.PtrToStructure(pPropVariant, typeof(PropVariant));
+        Marshal.FreeHGlobal(pPropVariant);
       }
     }
   }
