@@ -260,6 +260,7 @@ namespace MediaManager
           {
             if (m_log.IsInfoEnabled) m_log.Info(String.Format("Dispose job: {0}-{1} '{2}'", job.ID, job.Name, job.Status.ToString()));
             job.Dispose();
+            Items.RemoveAt(j);
           }
         }
         // A job can reach Completed while the abort loop runs, so a second pass removes those.
@@ -661,6 +662,7 @@ namespace MediaManager
     public static void Load(string fileName, ref JobMgr jobMgr, ISynchronizeInvoke guiContext)
     {
       if (m_log.IsInfoEnabled) m_log.Info(String.Format("Loading JobMgr {0}- start", fileName));
+      System.Type mgrType = (jobMgr != null) ? jobMgr.GetType() : typeof(JobMgr);
       jobMgr = null;
       FileStream fs = null;
       try
@@ -679,7 +681,7 @@ namespace MediaManager
           fs.Close();
         if (jobMgr == null)
         {
-          jobMgr = new JobMgr();
+          jobMgr = (JobMgr)Activator.CreateInstance(mgrType, true);
           if (File.Exists(fileName))
           {
             File.Delete(fileName);
