@@ -17,9 +17,15 @@ namespace NPOIReport
         public static void Print(string excelFileName)
         {
             MyWorkBook wb = new MyWorkBook(false);
-            wb.Open(excelFileName);
-            wb.Print();
-            wb.Quit();
+            try
+            {
+                wb.Open(excelFileName);
+                wb.Print();
+            }
+            finally
+            {
+                wb.Quit();
+            }
             wb = null;
             // References are dropped and a collection forced so the COM wrappers are released and
             // the Excel process can exit.
@@ -34,9 +40,15 @@ namespace NPOIReport
         public static void Print(string excelFileName, string printerName)
         {
             MyWorkBook wb = new MyWorkBook(false);
-            wb.Open(excelFileName);
-            wb.Print(printerName);
-            wb.Quit();
+            try
+            {
+                wb.Open(excelFileName);
+                wb.Print(printerName);
+            }
+            finally
+            {
+                wb.Quit();
+            }
             wb = null;
             GC.Collect();
         }
@@ -148,7 +160,8 @@ namespace NPOIReport
         public void Quit()
         {
             //不保存文件
-            ((Excel._Workbook)myWorkBook).Close(false, Missing.Value, Missing.Value);
+            if (myWorkBook != null)
+                ((Excel._Workbook)myWorkBook).Close(false, Missing.Value, Missing.Value);
             ((Excel._Application)myExcel).Quit();
 
             // The workbook is closed without saving, so changes are lost unless SaveAs ran first.
