@@ -476,6 +476,7 @@ namespace RSS
 								// smaller ones keep their size.
 								if (img.Height > 88 || img.Width > 116)
 								{
+									scaledImage.Dispose();
 									scaledImage = MediaManager.Utils.ImageTools.ScaleToSize(img, 116, 88, true, System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic);
 								}
 								// Drawing onto a white-cleared copy gives transparent areas of the
@@ -485,7 +486,16 @@ namespace RSS
 								temp.Clear(System.Drawing.Color.White);
 								temp.DrawImage(scaledImage, 0, 0);
 								temp.Dispose();
+								if (!object.ReferenceEquals(scaledImage, img))
+								{
+									scaledImage.Dispose();
+								}
+								img.Dispose();
 								m_rssChannel.Image.Image = MediaManager.Utils.ImageTools.CreateThumbnail(tmpImage, tmpImage.Width, tmpImage.Height, 3);
+								if (!object.ReferenceEquals(m_rssChannel.Image.Image, tmpImage))
+								{
+									tmpImage.Dispose();
+								}
 							}
 							catch (Exception ex)
 							{
@@ -667,13 +677,22 @@ namespace RSS
 			private void LookupRedirect()
 			{
 				// The loop repeats only while UrlTools.UrlFix changes the url; an unchanged url or
-				// a malformed URI ends it with both results null.
+				// a malformed URI ends it with both results null. An expiry set by a forced update asks
+				// for one fresh lookup; an expiry never set keeps the stored result.
+				if (m_expireDate != DateTime.MinValue)
+				{
+					m_redirectUrl = null;
+					m_expireDate = DateTime.MinValue;
+				}
 				while (m_redirectUrl == null)
 				{
 					try
 					{
-						HttpWebRequest webReq = WebRequest.Create(m_url) as HttpWebRequest;
-						webReq.UserAgent = System.Windows.Forms.Application.ProductName;
+						WebRequest webReq = WebRequest.Create(m_url);
+						if (webReq is HttpWebRequest)
+						{
+							((HttpWebRequest)webReq).UserAgent = System.Windows.Forms.Application.ProductName;
+						}
 						// 15 seconds per attempt, so several fixed-up retries add up.
 						webReq.Timeout = 15000;
 						WebResponse webResponse = webReq.GetResponse();
@@ -758,8 +777,8 @@ namespace RSS
 				get
 				{
 					// The expiry is only ever set through ExpireDate, so an item whose expiry was
-					// never set has an expiry earlier than now and is looked up on every read.
-					if ( (m_expireDate < DateTime.UtcNow) || (m_filepath == null) )
+					// never set has an expiry earlier than now, and LookupRedirect keeps its result.
+					if ( (m_expireDate <= DateTime.UtcNow) || (m_filepath == null) )
 					{
 						LookupRedirect();
 					}
@@ -793,7 +812,7 @@ namespace RSS
 			{
 				get
 				{
-					if ( (m_expireDate < DateTime.UtcNow) || (m_redirectUrl == null) )
+					if ( (m_expireDate <= DateTime.UtcNow) || (m_redirectUrl == null) )
 					{
 						LookupRedirect();
 					}
