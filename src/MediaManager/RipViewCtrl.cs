@@ -2288,7 +2288,7 @@ namespace MediaManager
 						}
 						else if ( p[j] != null )
 						{
-							subitem.Text = p[j].GetValue( mi, null ).ToString();
+							subitem.Text = Convert.ToString( p[j].GetValue( mi, null ) );
 						}
 
 						item.SubItems.Add( subitem );

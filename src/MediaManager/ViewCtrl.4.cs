@@ -355,9 +355,8 @@ namespace MediaManager
                                 }
                                 else if (infos[j] != null)
                                 {
-                                    // A property that returns null throws here; the outer catch
-                                    // then logs it and the rest of the list is not built.
-                                    sub.Text = infos[j].GetValue(mi, null).ToString();
+                                    // A property that returns null gives an empty cell.
+                                    sub.Text = Convert.ToString(infos[j].GetValue(mi, null));
                                 }
                                 item.SubItems.Add(sub);
                             }
@@ -555,9 +554,9 @@ namespace MediaManager
                         {
                             Type typ = mi.GetType();
                             // Setup strings for MediaItem derived specifics
-                            infoValueLabel1.Text = typ.GetProperty((string)infoValueLabel1.Tag).GetValue(mi, null).ToString();
-                            infoValueLabel2.Text = typ.GetProperty((string)infoValueLabel2.Tag).GetValue(mi, null).ToString();
-                            infoValueLabel3.Text = typ.GetProperty((string)infoValueLabel3.Tag).GetValue(mi, null).ToString();
+                            infoValueLabel1.Text = Convert.ToString(typ.GetProperty((string)infoValueLabel1.Tag).GetValue(mi, null));
+                            infoValueLabel2.Text = Convert.ToString(typ.GetProperty((string)infoValueLabel2.Tag).GetValue(mi, null));
+                            infoValueLabel3.Text = Convert.ToString(typ.GetProperty((string)infoValueLabel3.Tag).GetValue(mi, null));
                         }
                         catch
                         {
