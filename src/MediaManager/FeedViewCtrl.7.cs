@@ -339,9 +339,9 @@ namespace MediaManager
                 try
                 {
                     Uri uri = new Uri(m_lastFeedLink);
-                    // Only plain http links are opened in the shell; https and other schemes are
+                    // Only web links (http, https) are opened in the shell; other schemes are
                     // ignored without a message.
-                    if (uri.Scheme == Uri.UriSchemeHttp)
+                    if (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps)
                     {
                         ShellHelper.ShellExecute(IntPtr.Zero, ShellHelper.ShellVerb.Open, m_lastFeedLink, "", "");
                     }
@@ -617,7 +617,7 @@ namespace MediaManager
                 // Sorted even when parsing failed, so the collection keeps its order.
                 outlineCollection.Sort();
             }
-            else if (uri.Scheme == Uri.UriSchemeHttp)
+            else if (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps)
             {
                 // With no network, it returns at once and no duplicate warning is shown.
                 if (!AppState.State.NetworkDetected)

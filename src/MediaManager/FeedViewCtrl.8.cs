@@ -244,9 +244,9 @@ namespace MediaManager
                 try
                 {
                     Uri uri = new Uri(channel.Image.Link);
-                    // Only http links are opened in the shell. https and every other scheme are
+                    // Only web links (http, https) are opened in the shell. Every other scheme is
                     // skipped without a message.
-                    if (uri.Scheme == Uri.UriSchemeHttp)
+                    if (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps)
                     {
                         ShellHelper.ShellExecute(IntPtr.Zero, ShellHelper.ShellVerb.Open, channel.Image.Link, string.Empty, string.Empty);
                     }
