@@ -121,9 +121,8 @@ namespace MediaManager
 		/// <param name="uniqueID">The unique ID.</param>
 		/// <returns></returns>
 		public override bool SetTemplate(string uniqueID) {
-			// This overload accepts the string "0" rather than the ID "HTML" returned by
-			// GetTemplateID.
-			if (!(uniqueID == "0")) return false;
+			// This overload accepts the ID "HTML" returned by GetTemplateID.
+			if (!(uniqueID == "HTML")) return false;
 			return true;
 		}
 

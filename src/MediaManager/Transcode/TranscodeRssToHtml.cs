@@ -171,7 +171,7 @@ namespace MediaManager.Transcode
     /// <returns>False if name Template ID is invalid, true otherwise.</returns>
     public override bool SetTemplate(string uniqueID)
     {
-      if (uniqueID != "0")
+      if (uniqueID != "HTML")
       {
         return false;
       }

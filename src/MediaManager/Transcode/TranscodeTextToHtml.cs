@@ -133,8 +133,8 @@ namespace MediaManager.Transcode {
             return true;
         }
         public override bool SetTemplate (string uniqueID) {
-            // Accepts only the string "0", not the template ID "HTML" returned by GetTemplateID.
-            if (uniqueID != "0") return false;
+            // Accepts only the template ID "HTML" returned by GetTemplateID.
+            if (uniqueID != "HTML") return false;
             return true;
         }
 
