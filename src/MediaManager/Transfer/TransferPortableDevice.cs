@@ -298,7 +298,10 @@ namespace MediaManager.Transfer
           string path = currDev.WPDevice.CloseDeviceContentStream(ref m_wpdStream);
           if (!String.IsNullOrEmpty(path))
           {
-            currDev.WPDevice.AddPathToDictionary(DestinationFilePath, path);
+            lock (currDev.WPDevice)
+            {
+              currDev.WPDevice.AddPathToDictionary(DestinationFilePath, path);
+            }
           }
           m_wpdStream = null;
         }
