@@ -260,7 +260,7 @@ namespace MediaManager
               if (srcFilePath.StartsWith("http", StringComparison.InvariantCultureIgnoreCase)
                 || srcFilePath.StartsWith("file:", StringComparison.InvariantCultureIgnoreCase))
               {
-                mediaItem = MediaItem.Library.ImportBookmark(srcFilePath, null, DateTime.UtcNow, Path.Combine(this.SourcePath, AppState.State.TextFolder));
+                mediaItem = MediaItem.Library.ImportBookmark(srcFilePath, null, DateTime.UtcNow, Path.Combine(this.SourcePath, AppState.State.TextFolder ?? string.Empty));
               }
             }
 
@@ -359,7 +359,7 @@ namespace MediaManager
                   else if (mediaItem is MediaItemBookmark)
                     SelectTreeNodeFromPath(Path.Combine(this.SourcePath, AppState.State.BookmarkFolder));
                   else if (mediaItem is MediaItemText)
-                    SelectTreeNodeFromPath(Path.Combine(this.SourcePath, AppState.State.TextFolder));
+                    SelectTreeNodeFromPath(Path.Combine(this.SourcePath, AppState.State.TextFolder ?? string.Empty));
                   else
                     SelectTreeNodeFromPath(dstFolderPath);
                   updateTargetGUI = false;
@@ -389,7 +389,7 @@ namespace MediaManager
 							if (srcFilePath.StartsWith("http", StringComparison.InvariantCultureIgnoreCase)
 								|| srcFilePath.StartsWith("file:", StringComparison.InvariantCultureIgnoreCase))
 							{
-								mediaItem = MediaItem.Library.ImportBookmark(srcFilePath, null, DateTime.UtcNow, Path.Combine(this.SourcePath, AppState.State.TextFolder));
+								mediaItem = MediaItem.Library.ImportBookmark(srcFilePath, null, DateTime.UtcNow, Path.Combine(this.SourcePath, AppState.State.TextFolder ?? string.Empty));
 							}
 						}
 
