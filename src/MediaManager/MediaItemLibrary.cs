@@ -769,7 +769,7 @@ namespace MediaManager
               }
               else
               {
-                uri      = new Uri(HttpUtility.UrlDecode(urlStr));
+                uri      = new Uri(urlStr);
                 urlLower = uri.ToString();
                 mfile    = new MediaFile(urlLower);
               }
