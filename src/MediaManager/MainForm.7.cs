@@ -232,7 +232,7 @@ namespace MediaManager {
         [NonSerialized]
         private BinaryWriter m_binaryWriter;
         [NonSerialized]
-        private HttpWebRequest m_request;
+        private WebRequest m_request;
         [NonSerialized]
         private System.IO.Stream m_responseStream = null;
 
@@ -417,8 +417,10 @@ namespace MediaManager {
                 // others read the partial file while it is written.
                 m_binaryWriter = new BinaryWriter(File.Open(m_tempFilePath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.Read));
                 m_downloadDone.Reset();
-                m_request = WebRequest.Create(m_url) as HttpWebRequest;
-                m_request.UserAgent = System.Windows.Forms.Application.ProductName;
+                m_request = WebRequest.Create(m_url);
+                if (m_request is HttpWebRequest) {
+                    ((HttpWebRequest)m_request).UserAgent = System.Windows.Forms.Application.ProductName;
+                }
                 // Timeout is in milliseconds and applies to GetResponse.
                 m_request.Timeout = 60000; // 60 sec
 
