@@ -1044,24 +1044,6 @@ namespace MediaManager
             return filepaths;
         }
 
-        private static void CollectFiles(string folderPath, List<string> files)
-        {
-            string[] dirs;
-            try
-            {
-                files.AddRange(Directory.GetFiles(folderPath));
-                dirs = Directory.GetDirectories(folderPath);
-            }
-            catch (UnauthorizedAccessException)
-            {
-                return;
-            }
-            foreach (string dir in dirs)
-            {
-                CollectFiles(dir, files);
-            }
-        }
-
         #endregion
 
         #region TransferSelectedItems

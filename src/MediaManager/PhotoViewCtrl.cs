@@ -917,9 +917,9 @@ namespace MediaManager
 					if(mi is MediaItemFolder)
 					{
 						// Folder contents are gathered without applying maxTransferSize and are
-						// sized with m_encBitRate, not with miSize. An unreadable folder throws
-						// out of this method, and the list view is then not refreshed.
-						string[] allfiles = Directory.GetFiles(mi.SrcFilePath,"*.*",SearchOption.AllDirectories);
+						// sized with m_encBitRate, not with miSize. Unreadable folders are skipped.
+						List<string> allfiles = new List<string>();
+						CollectFiles(mi.SrcFilePath, allfiles);
 						foreach(string path in allfiles)
 						{
 							if(MediaFile.IsPhotoFile(path))

@@ -912,7 +912,8 @@ namespace MediaManager
                         // Their sizes are added without the limit check used for single files.
                         if (mi is MediaItemFolder)
                         {
-                            string[] srcFiles = Directory.GetFiles(mi.SrcFilePath, "*.*", SearchOption.AllDirectories);
+                            System.Collections.Generic.List<string> srcFiles = new System.Collections.Generic.List<string>();
+                            CollectFiles(mi.SrcFilePath, srcFiles);
                             foreach (string srcPath in srcFiles)
                             {
                                 if (!MediaFile.IsTextFile(srcPath))

@@ -1121,7 +1121,8 @@ namespace MediaManager
 
 							if (mi is MediaItemFolder)
 							{
-								string[] files = Directory.GetFiles(mi.SrcFilePath, "*.*", SearchOption.AllDirectories);
+								List<string> files = new List<string>();
+								CollectFiles(mi.SrcFilePath, files);
 
 								foreach (string file in files)
 								{

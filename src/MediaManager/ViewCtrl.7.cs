@@ -260,6 +260,27 @@ namespace MediaManager
 			catch { }
 		}
 
+		/// <summary>
+		/// Adds every file under the folder, at any depth, skipping the folders that cannot be read.
+		/// </summary>
+		protected static void CollectFiles(string folderPath, System.Collections.Generic.List<string> files)
+		{
+			string[] dirs;
+			try
+			{
+				files.AddRange(Directory.GetFiles(folderPath));
+				dirs = Directory.GetDirectories(folderPath);
+			}
+			catch (UnauthorizedAccessException)
+			{
+				return;
+			}
+			foreach (string dir in dirs)
+			{
+				CollectFiles(dir, files);
+			}
+		}
+
 		protected virtual bool FileIsValidMediaType(string filePath)
 		{
 			// When no extension filter is set, every file counts as valid media.
