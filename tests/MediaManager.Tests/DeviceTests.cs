@@ -150,6 +150,13 @@ namespace MediaManager.Tests
             string back = Path.Combine(m_pc, "back", "b.jpg");
             Transfer(onDevice, back);
             AssertSameFile(src, back);
+
+            // A device file gone after its copy is queued fails the copy instead of completing it.
+            JobBase job = (JobBase)m_form.TransferMgr.Items[m_form.TransferMgr.Add(null, onDevice, Path.Combine(m_pc, "again.jpg"))];
+            File.Delete(Path.Combine(m_dev, "PICTURE", "b.jpg"));
+            m_form.TransferMgr.StartTopJobs();
+            ViewTests.Pump(() => m_form.TransferMgr.Items.Count == 0);
+            Assert.Equal(EJobStatus.ErrorAbort, job.Status);
         }
 
         [Fact]
