@@ -89,7 +89,12 @@ namespace AppCommon.Tests
                     new SyncTableInfo { TableName = "employee" },
                     new SyncTableInfo { TableName = "stock", IsSyncFully = false }
                 };
+                // a second on, so the sync time this sync records lies after the change
+                Thread.Sleep(1100);
                 Assert.True(AppCommon.DataSync.DataSync.FromServer(tables, _link, out error), error);
+
+                // A later sync with no server row changed since succeeds too.
+                Assert.True(AppCommon.DataSync.DataSync.FromServer(tables.GetRange(1, 1), _link, out error), error);
             }
             finally
             {

@@ -58,6 +58,15 @@ namespace AppCommon.Tests
             Assert.Equal("zt2", read.cur_zt);
             Assert.Equal("", read.last_zt);
             Assert.True(GlobalInfo.IsLocalLogin());
+
+            // A later Set with only one field keeps the stored others.
+            start_info later = new start_info();
+            later.last_zt = "zt1";
+            start_info.Set(later);
+            read = start_info.Get();
+            Assert.Equal("zt1", read.last_zt);
+            Assert.Equal("zt2", read.cur_zt);
+            Assert.True(GlobalInfo.IsLocalLogin());
         }
 
         [Fact]
