@@ -186,6 +186,13 @@ namespace MediaManager.Tests
             Assert.Null(FindNode(Tree.Nodes, m_root + "feedKeep.xml"));
             Assert.Null(FindNode(Tree.Nodes, m_root + "feedDrop.xml"));
             Assert.Equal(new[] { "feedKeep.xml-ep3.mp3" }, Episodes());
+
+            // A title that cleans to no folder name (as an imported title "/" does) deletes no folder.
+            TreeNode slash = Subscribe(m_root + "feedSlash.xml");
+            ViewTests.Pump(() => Episodes().Length == 2);
+            ((OpmlOutline)slash.Tag).Text = "/";
+            Remove(m_root + "feedSlash.xml", true);
+            Assert.Contains("feedKeep.xml-ep3.mp3", Episodes());
         }
 
         private void Remove(string url, bool deleteFiles)
