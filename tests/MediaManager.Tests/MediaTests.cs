@@ -222,6 +222,22 @@ namespace MediaManager.Tests
             MediaItem again = Assert.Single(reread.Cast<MediaItem>());
             Assert.Equal(bookmark.ID, again.ID);
             Assert.Contains("HREF=\"http://example.org/news%20page\" ADD_DATE=\"1146746096\"", File.ReadAllText(saved));
+
+            // A query's '+' and escaped '&', and a title's markup characters, read back unchanged.
+            string query = Write("query.html",
+                "<!DOCTYPE Bookmark-file-1>\n<TITLE>Bookmarks</TITLE>\n<DL><p>\n" +
+                "    <DT><A HREF=\"http://example.org/find?q=a+b&amp;n=%26\" ADD_DATE=\"1146746096\" LAST_MODIFIED=\"1146746096\">Q &lt;1&gt;</A>\n" +
+                "</DL><p>\n");
+            items = new MediaItemCollection();
+            MediaItemBookmark.ParseBookmarksHTML(query, ref items);
+            bookmark = Assert.IsType<MediaItemBookmark>(Assert.Single(items.Cast<MediaItem>()));
+            Assert.Equal("http://example.org/find?q=a+b&n=%26", bookmark.URL);
+            MediaItemBookmark.SaveBookmarksHTML(saved, ref items);
+            reread = new MediaItemCollection();
+            MediaItemBookmark.ParseBookmarksHTML(saved, ref reread);
+            again = Assert.Single(reread.Cast<MediaItem>());
+            Assert.Equal("Q <1>", again.Name);
+            Assert.Equal(bookmark.ID, again.ID);
         }
 
         /// <summary>
