@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using MediaManager;
+using MediaManager.Dialogs;
 using MediaManager.GUI;
 using Xunit;
 
@@ -168,6 +169,23 @@ namespace MediaManager.Tests
             Assert.Empty(m_form.TranscodeMgr.Items);
             Assert.False(File.Exists(files[0]));
             Assert.False(File.Exists(files[1]));
+        }
+
+        [Fact]
+        public void EjectedDiscStopsItsRipsAndSaysSo()
+        {
+            MakeDisc(120, 3, 4);
+            bool answered = false;
+            AnswerDiscInfo(dlg => { answered = true; dlg.DialogResult = DialogResult.Cancel; });
+            Open(() => answered && Items().Length == 2 && m_view.ListView.Items[0].Selected && m_view.ListView.Items[1].Selected);
+            m_view.TransferSelectedItems();
+            Assert.Equal(2, m_form.TranscodeMgr.Items.Count);
+            bool told = false;
+            ViewTests.Answer<SNMessageBoxForm>(box => { told = true; box.Close(); });
+            Directory.Delete(m_disc, true);
+            m_view.UpdateState(false);
+            Assert.True(told);
+            Assert.Empty(m_form.TranscodeMgr.Items);
         }
 
         /// <summary>
