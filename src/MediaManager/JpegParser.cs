@@ -77,11 +77,11 @@ namespace MediaManager
 
             public void SkipVariableLengthData()
             {
-                int uSizeL = m_fs.ReadByte();
-                int uSizeH = m_fs.ReadByte();
-                // The length is big-endian despite the variable names; bytes 00 10 give 16, and 14
-                // bytes are skipped after the two length bytes.
-                int uSize = (uSizeL << 8) + uSizeH; // length includes 2 bytes size taken
+                int sizeHigh = m_fs.ReadByte();
+                int sizeLow = m_fs.ReadByte();
+                // The length is big-endian; bytes 00 10 give 16, and 14 bytes are skipped after the
+                // two length bytes.
+                int uSize = (sizeHigh << 8) + sizeLow; // length includes 2 bytes size taken
                 // A length below 2 skips nothing.
                 if (uSize >= 2)
                 {

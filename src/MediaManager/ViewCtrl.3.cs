@@ -670,7 +670,7 @@ namespace MediaManager
         {
             if (branchNode != null && CanTreeViewNodeHaveChildren(branchNode) && nodePaths != null)
             {
-                string[] pating = nodePaths.Split(AppConsts.ConcatPathSepChar);
+                string[] paths = nodePaths.Split(AppConsts.ConcatPathSepChar);
 
                 if (forceClear)
                 {
@@ -690,7 +690,7 @@ namespace MediaManager
                         }
                     }
                 }
-                foreach (string pathvalue in pating)
+                foreach (string pathvalue in paths)
                 {
                     if (Directory.Exists(pathvalue))
                     {

@@ -678,10 +678,10 @@ namespace MediaManager
             // Update the media item info panel, but only if the new item is really different
             // because of the performance hit.
             MediaItem newMediaItem = FirstFocusedOrSelectedMediaItem();
-            // Despite its name, this flag says whether the focused item is selected; together with
-            // the counts it decides whether listeners are told.
-            bool selcitionChanged = m_mediaItemsSelected.Contains(newMediaItem);
-            if (m_currentMediaItem != newMediaItem || m_currentMediaItemSelected != selcitionChanged ||
+            // Whether the focused item is selected; together with the counts it decides whether
+            // listeners are told.
+            bool newMediaItemSelected = m_mediaItemsSelected.Contains(newMediaItem);
+            if (m_currentMediaItem != newMediaItem || m_currentMediaItemSelected != newMediaItemSelected ||
                 selItemCountOld != selItemCount || m_selectedTotalSize != selTotalSizeOld ||
                 m_totalSize != totalSizeOld)
             {
@@ -698,7 +698,7 @@ namespace MediaManager
             infoPanel.Update();
             listView.Update();
             m_currentMediaItem = newMediaItem;
-            m_currentMediaItemSelected = selcitionChanged;
+            m_currentMediaItemSelected = newMediaItemSelected;
 
         }
 
