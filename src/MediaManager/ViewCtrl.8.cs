@@ -533,25 +533,25 @@ namespace MediaManager
             }
 
             // If the CTRL and ALT keys are pressed while dragging, check for a link.
-            if (((e.KeyState & 40) == 40) &&
+            if (((e.KeyState & (KeyStateAlt | KeyStateCtrl)) == (KeyStateAlt | KeyStateCtrl)) &&
                     ((e.AllowedEffect & DragDropEffects.Link) == DragDropEffects.Link))
             {
                 // CTRL + ALT
                 e.Effect &= DragDropEffects.Link;
             }
-            else if (((e.KeyState & 32) == 32) &&
+            else if (((e.KeyState & KeyStateAlt) == KeyStateAlt) &&
                     ((e.AllowedEffect & DragDropEffects.Link) == DragDropEffects.Link))
             {
                 // ALT / Link
                 e.Effect &= DragDropEffects.Link;
             }
-            else if (((e.KeyState & 4) == 4) &&
+            else if (((e.KeyState & KeyStateShift) == KeyStateShift) &&
                     ((e.AllowedEffect & DragDropEffects.Move) == DragDropEffects.Move))
             {
                 // SHIFT / MoveItem 
                 e.Effect &= DragDropEffects.Move;
             }
-            else if (((e.KeyState & 8) == 8) &&
+            else if (((e.KeyState & KeyStateCtrl) == KeyStateCtrl) &&
                     ((e.AllowedEffect & DragDropEffects.Copy) == DragDropEffects.Copy))
             {
                 // CTRL / Make a plain copy
