@@ -163,7 +163,6 @@ namespace MediaManager
 				dstFilePath = Path.GetFileNameWithoutExtension(dstFilePath);
 
 				// 10/09/05: Cap it to dest folder + dest file name without ext
-				// For issue TRK 13044
 				dstFilePath = Path.Combine(dstFolder, dstFilePath);
 				
 				// Leaves room for the extension so the final path never exceeds
