@@ -295,7 +295,7 @@ namespace MediaManager.Tests
             Directory.CreateDirectory(folder);
             string[] keys = { "TITLE", "SAVEDATA_TITLE" };
             string[] values = { title, "Chapter" };
-            MemoryStream keyTable = new MemoryStream(), dataTable = new MemoryStream();
+            MemoryStream keyTable = new MemoryStream();
             using (BinaryWriter sfo = new BinaryWriter(File.Create(Path.Combine(folder, "PARAM.SFO"))))
             {
                 int header = 20 + 16 * keys.Length;

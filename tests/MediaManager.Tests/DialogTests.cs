@@ -14,7 +14,7 @@ namespace MediaManager.Tests
             Ui.Run(() =>
             {
                 // Enter presses the default button: button2 of Yes/No/Cancel is "No".
-                Ui.WhenShown<SNMessageBoxForm>(f => ((IButtonControl)f.AcceptButton).PerformClick());
+                Ui.WhenShown<SNMessageBoxForm>(f => f.AcceptButton.PerformClick());
                 SNMessageBoxResult viaDefault = SNMessageBox.Show(null, "Delete these files?", "Media Manager",
                     SNMessageBoxButtons.YesNoCancel, SNMessageBoxIcon.Question, SNMessageBoxDefaultButton.button2);
                 Assert.Equal(SNMessageBoxResult.No, viaDefault);
@@ -32,7 +32,7 @@ namespace MediaManager.Tests
                 Assert.True(doNotShow);
 
                 // Closing without a button (Escape maps to Cancel) keeps the Cancel result.
-                Ui.WhenShown<SNMessageBoxForm>(f => ((IButtonControl)f.CancelButton).PerformClick());
+                Ui.WhenShown<SNMessageBoxForm>(f => f.CancelButton.PerformClick());
                 Assert.Equal(SNMessageBoxResult.Cancel, SNMessageBox.Show(null, "Retry the copy?", "Media Manager", SNMessageBoxButtons.RetryCancel));
             });
         }
@@ -61,11 +61,11 @@ namespace MediaManager.Tests
                     Ui.WhenShown<RequestStringDlg>(f =>
                     {
                         f.textInputBox.Text = "A NAME FAR TOO LONG FOR A LABEL";
-                        ((IButtonControl)f.AcceptButton).PerformClick();
+                        f.AcceptButton.PerformClick();
                         Application.DoEvents();
                         stillOpenAfterRefusal = f.Visible;
                         f.textInputBox.Text = "MY PLAYER";
-                        ((IButtonControl)f.AcceptButton).PerformClick();
+                        f.AcceptButton.PerformClick();
                     });
                     DialogResult result = dlg.ShowDialog();
                     Assert.True(stillOpenAfterRefusal);

@@ -151,7 +151,7 @@ namespace MediaManager.Tests
                 "<title>Test Feed</title><atom:link rel=\"self\" href=\"" + m_url + "\"/></channel></rss>");
             ViewTests.ClickTab(m_form, "musicTabButton");
             ViewTests.Pump(() => !m_view.Visible);
-            ViewTests.Answer<SNMessageBoxForm>(box => ((IButtonControl)box.AcceptButton).PerformClick()); // subscribe? yes
+            ViewTests.Answer<SNMessageBoxForm>(box => box.AcceptButton.PerformClick()); // subscribe? yes
 
             // the second start, as another process would make it: it hands over and ends
             int code = -1;

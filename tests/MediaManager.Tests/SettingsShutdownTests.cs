@@ -160,7 +160,7 @@ namespace MediaManager.Tests
                 form.TransferMgr.Add(null, Path.Combine(dir, "a.bin"), Path.Combine(dir, "out", "a.bin"));
 
                 // the default answer keeps the program open with its queue
-                Ui.WhenShown<SNMessageBoxForm>(box => ((IButtonControl)box.AcceptButton).PerformClick());
+                Ui.WhenShown<SNMessageBoxForm>(box => box.AcceptButton.PerformClick());
                 form.Close();
                 Application.DoEvents();
                 Assert.False(form.IsDisposed);
