@@ -115,37 +115,10 @@ namespace MediaManager
          MediaItem b = (MediaItem)y; 
 
 			// Each item's bit rate is picked from its own media type, so the comparison gives the
-			// same answer whichever item comes first.
-			int encodingBitRate = 0;
-			if (a.MediaType == EMediaType.EMediaType_Music)
-			{
-				encodingBitRate = MainForm.DeviceShadowCtrl.MusicEncodingBitRate;
-			}
-			else if (a.MediaType == EMediaType.EMediaType_Photo)
-			{
-				encodingBitRate = MainForm.DeviceShadowCtrl.PhotoEncodingBitRate;
-			}
-			else if (a.MediaType == EMediaType.EMediaType_Video)
-			{
-				encodingBitRate = MainForm.DeviceShadowCtrl.VideoEncodingBitRate;
-			}
-			int encodingBitRateB = 0;
-			if (b.MediaType == EMediaType.EMediaType_Music)
-			{
-				encodingBitRateB = MainForm.DeviceShadowCtrl.MusicEncodingBitRate;
-			}
-			else if (b.MediaType == EMediaType.EMediaType_Photo)
-			{
-				encodingBitRateB = MainForm.DeviceShadowCtrl.PhotoEncodingBitRate;
-			}
-			else if (b.MediaType == EMediaType.EMediaType_Video)
-			{
-				encodingBitRateB = MainForm.DeviceShadowCtrl.VideoEncodingBitRate;
-			}
-			// Both estimates come from the device settings read live from MainForm, so the order
-			// can change when those rates change.
-			long sizeA = a.EstimateEncodedSize(encodingBitRate);
-			long sizeB = b.EstimateEncodedSize(encodingBitRateB);
+			// same answer whichever item comes first. Both estimates come from the device settings
+			// read live from MainForm, so the order can change when those rates change.
+			long sizeA = a.EstimateEncodedSize(EncodingBitRate(a));
+			long sizeB = b.EstimateEncodedSize(EncodingBitRate(b));
 		 int val = sizeA.CompareTo(sizeB);
 		 if (val == 0)
 		 {
@@ -162,6 +135,24 @@ namespace MediaManager
 		 }
 		 return val;
       } 
+
+      /// <summary>The device's encoding bit rate for the item's media type; 0 for other types.</summary>
+      private static int EncodingBitRate(MediaItem item)
+      {
+			if (item.MediaType == EMediaType.EMediaType_Music)
+			{
+				return MainForm.DeviceShadowCtrl.MusicEncodingBitRate;
+			}
+			else if (item.MediaType == EMediaType.EMediaType_Photo)
+			{
+				return MainForm.DeviceShadowCtrl.PhotoEncodingBitRate;
+			}
+			else if (item.MediaType == EMediaType.EMediaType_Video)
+			{
+				return MainForm.DeviceShadowCtrl.VideoEncodingBitRate;
+			}
+			return 0;
+      }
    }
 
    /// <summary>
