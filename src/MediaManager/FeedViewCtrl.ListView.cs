@@ -573,7 +573,7 @@ namespace MediaManager
             {
                 return false;
             }
-            if (success && mi.MediaFiles.Default.Complete)
+            if (success)
             {
                 MediaItemCollection miCol = new MediaItemCollection();
                 miCol.Add(mi);
