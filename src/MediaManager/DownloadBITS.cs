@@ -31,9 +31,9 @@ namespace MediaManager
 
         #region Members
 
-        private int m_totalLength = -1;
-        private int m_bytesProcessed;
-        private int m_startingBytes;
+        private long m_totalLength = -1;
+        private long m_bytesProcessed;
+        private long m_startingBytes;
         private int m_retryCount;
         private string m_localFilePath = "";
         private string m_url = "";
@@ -61,18 +61,18 @@ namespace MediaManager
             set { m_retryCount = value; }
         }
 
-        public  int TotalSizeInBytes
+        public  long TotalSizeInBytes
         {
             get { return m_totalLength; }
             set { m_totalLength = value; }
         }
 
-        public int BytesProcessed
+        public long BytesProcessed
         {
             get { return m_bytesProcessed; }
         }
 
-        public int StartingBytes
+        public long StartingBytes
         {
             get { return m_startingBytes; }
         }
@@ -170,9 +170,6 @@ namespace MediaManager
                         break;
 
                     case BG_JOB_STATE.BG_JOB_STATE_ERROR:
-                    case BG_JOB_STATE.BG_JOB_STATE_TRANSIENT_ERROR:
-                        // Transient errors are not retried here. The job is cancelled and treated
-                        // as a hard failure, the same as a fatal error.
                         HandleErrorCancelJob(ref sErrMessage);
                         ret = EJobStatus.ErrorAbort;
                         break;
@@ -189,6 +186,9 @@ namespace MediaManager
                         ret = EJobStatus.ErrorAbort;
                         break;
 
+                    // BITS retries a transient error itself after the minimum retry delay, and
+                    // turns it into an error once the no-progress timeout has passed.
+                    case BG_JOB_STATE.BG_JOB_STATE_TRANSIENT_ERROR:
                     default:
                         ret = EJobStatus.Inprogress;
                         break;
@@ -333,8 +333,8 @@ namespace MediaManager
                 {
                     m_copyManager = (IBackgroundCopyManager)new BackgroundCopyManager();
                 }
-                // Enumerating all users' jobs lets a job left from another session be found.
-                uint sEnumFlags = 1; // all users
+                // Only the current user's jobs: enumerating all users' jobs needs administrator rights.
+                uint sEnumFlags = 0; // current user
                 m_copyManager.EnumJobs(sEnumFlags, out sCopyJobs);
                 sCopyJobs.GetCount(out sJobCount);
                 // Each Next call overwrites m_copyJob, so it serves as the enumeration cursor. If
@@ -364,8 +364,8 @@ namespace MediaManager
                             m_copyJob.GetId(out m_jobID);
                             _BG_JOB_PROGRESS sProgress;
                             m_copyJob.GetProgress(out sProgress);
-                            m_totalLength = (int)sProgress.BytesTotal;
-                            m_bytesProcessed = (int)sProgress.BytesTransferred;
+                            m_totalLength = (long)sProgress.BytesTotal;
+                            m_bytesProcessed = (long)sProgress.BytesTransferred;
                             m_startingBytes = m_bytesProcessed;
                             m_copyJob.SetPriority(BG_JOB_PRIORITY.BG_JOB_PRIORITY_NORMAL);
                         }
@@ -421,8 +421,8 @@ namespace MediaManager
                     {
                         // get download progress
                         m_copyJob.GetProgress(out sProgress);
-                        m_totalLength = (int)sProgress.BytesTotal;
-                        m_bytesProcessed = (int)sProgress.BytesTransferred;
+                        m_totalLength = (long)sProgress.BytesTotal;
+                        m_bytesProcessed = (long)sProgress.BytesTransferred;
                         // This guard keeps the percentage at or below 100. For example, 250 of
                         // 1000 bytes gives 25.
                         if (m_bytesProcessed <= m_totalLength)
@@ -524,7 +524,7 @@ namespace MediaManager
                     try
                     {
                         sCopyManager = (IBackgroundCopyManager)new BackgroundCopyManager();
-                        uint sEnumFlags = 1; // all users
+                        uint sEnumFlags = 0; // current user
                         sCopyManager.EnumJobs(sEnumFlags, out sCopyJobs);
                         sCopyJobs.GetCount(out sJobCount);
                         for (int i = 0; i < sJobCount && notFound != false; i++)
@@ -536,8 +536,6 @@ namespace MediaManager
                             if (sJobName == sDisplayName)
                             {
                                 notFound = false;
-                                // Jobs from other users turn up in this enumeration, so ownership
-                                // is taken before Cancel.
                                 sCopyJob.TakeOwnership();
                                 sCopyJob.Cancel();
                             }

@@ -83,9 +83,9 @@ namespace MediaManager
     /// </summary>
     public interface IDownload : IJob
     {
-        int TotalSizeInBytes { get; set; }
-        int BytesProcessed { get; }
-        int StartingBytes { get; }
+        long TotalSizeInBytes { get; set; }
+        long BytesProcessed { get; }
+        long StartingBytes { get; }
         string LocalFilePath { get; }
         string DownloadURL { get; }
 

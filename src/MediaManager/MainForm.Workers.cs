@@ -220,9 +220,9 @@ namespace MediaManager {
 
         private int m_bufferSize = 100*1024; // 100 KB
         private byte[] m_buffer;
-        private int m_bytesProcessed;
-        private int m_startingBytes;
-        private int m_totalLength = -1;
+        private long m_bytesProcessed;
+        private long m_startingBytes;
+        private long m_totalLength = -1;
         private int m_retryCount = 0;
         private string m_localFilePath = "";
         private string m_tempFilePath = "";
@@ -267,7 +267,7 @@ namespace MediaManager {
         }
 
  
-        public int TotalSizeInBytes {
+        public long TotalSizeInBytes {
             get {
                 return m_totalLength;
             }
@@ -276,13 +276,13 @@ namespace MediaManager {
             }
         }
 
-        public int BytesProcessed {
+        public long BytesProcessed {
             get {
                 return m_bytesProcessed;
             }
         }
 
-        public int StartingBytes {
+        public long StartingBytes {
             get {
                 return m_startingBytes;
             }
@@ -410,7 +410,7 @@ namespace MediaManager {
                     // A non-empty temp file resumes from one byte before its end, so that last
                     // byte is fetched and written again. Example: a 1000-byte temp file resumes at
                     // offset 999.
-                    m_bytesProcessed = (int) tempFile.Length - 1;
+                    m_bytesProcessed = tempFile.Length - 1;
                     m_startingBytes = m_bytesProcessed;
                 }
                 // OpenOrCreate keeps existing temp content for the resume, and FileShare.Read lets
@@ -426,8 +426,8 @@ namespace MediaManager {
 
                 HttpWebRequest request = m_request as HttpWebRequest;
                 if (request != null && m_bytesProcessed > 0) {
-                    // The range is open up to int.MaxValue, so any total above int.MaxValue cannot
-                    // be expressed and overflows the int counters.
+                    // The range ends at int.MaxValue, so a download cut past that offset cannot be
+                    // resumed.
                     request.AddRange(m_bytesProcessed, int.MaxValue);
                 }
                 // Attach cookies for servers requiring them.
@@ -449,7 +449,7 @@ namespace MediaManager {
                     // Content-Length of a ranged response counts only the remaining bytes, so the
                     // bytes already held are added back. Example: 999 kept plus a 4001-byte
                     // remainder gives a total of 5000.
-                    m_totalLength = Convert.ToInt32(l) + m_bytesProcessed;
+                    m_totalLength = Convert.ToInt64(l) + m_bytesProcessed;
                 }else {
                     m_totalLength = -1;
                 }
@@ -459,7 +459,7 @@ namespace MediaManager {
                 while (bytes > 0 && (Status == EJobStatus.Inprogress || Status == EJobStatus.Paused)) {
                     // Every chunk is written at the absolute offset, so the resumed byte
                     // overwrites the one already on disk instead of being appended after it.
-                    m_binaryWriter.Seek(m_bytesProcessed, System.IO.SeekOrigin.Begin);
+                    m_binaryWriter.BaseStream.Seek(m_bytesProcessed, System.IO.SeekOrigin.Begin);
                     m_binaryWriter.Write(m_buffer, 0, bytes);
                     m_bytesProcessed += bytes;
                     // While the length is unknown the total stays -1, so the percentage is never

@@ -89,6 +89,14 @@ namespace MediaManager.Tests
                         ctx.Response.StatusCode = 206;
                         ctx.Response.AddHeader("Content-Range", "bytes " + from + "-" + (m_mp3.Length - 1) + "/" + m_mp3.Length);
                     }
+                    else if (name == "big.mp3")
+                    {
+                        // A file of 3,000,000,000 bytes whose connection drops after the first ones.
+                        ctx.Response.ContentLength64 = 3000000000L;
+                        ctx.Response.OutputStream.Write(m_mp3, 0, m_mp3.Length);
+                        ctx.Response.Abort();
+                        continue;
+                    }
                     else if (name.EndsWith(".mp3"))
                         body = m_mp3;
                     else if (name.StartsWith("feed") || name.StartsWith("rated"))
@@ -422,6 +430,21 @@ namespace MediaManager.Tests
             Assert.Equal(new[] { "bytes=4999-" + int.MaxValue }, m_ranges.ToArray());
             Assert.Equal(m_mp3, File.ReadAllBytes(target));
             Assert.False(File.Exists(temp));
+        }
+
+        [Fact]
+        public void DownloadOfAFileOverTwoGigabytesCutShortIsNotTakenAsComplete()
+        {
+            DownloadMgr downloads = m_view.DownloadMgr;
+            string target = Path.Combine(m_feedsRoot, "big.mp3");
+            IDownload download = (IDownload)downloads.Items[downloads.Add("big", m_root + "big.mp3", target)];
+
+            downloads.StartTopJobs();
+            ViewTests.Pump(() => download.Status == EJobStatus.Completed || !File.Exists(target));
+
+            Assert.NotEqual(EJobStatus.Completed, download.Status);
+            Assert.Equal(3000000000L, download.TotalSizeInBytes);
+            Assert.False(File.Exists(target));
         }
 
         private void Invoke(string handler)
