@@ -79,6 +79,10 @@ namespace MediaManager
 				{
 					if (idx<0 || idx>=List.Count)
 						throw new IndexOutOfRangeException("JobCollection - index out of range.");
+					// The replaced job's ID leaves the map, unless it already points elsewhere (a swap).
+					string oldID = ((IJob)List[idx]).ID;
+					if (FindByID(oldID) == idx)
+						uniqueIDToIndex.Remove(oldID);
 					List[idx] = value;
 					uniqueIDToIndex[value.ID] = idx;
 				}
@@ -152,7 +156,7 @@ namespace MediaManager
 				else
 					List.Add(job);
 				
-				UpdateIDToIndex(idx);
+				UpdateIDToIndex(Math.Min(idx, List.Count-1));
 			}
 			 
 			return idx; 
@@ -199,7 +203,18 @@ namespace MediaManager
 				uniqueIDToIndex.Remove(id);
 				
 				//we want to dispose the object before it is removed.
-				this[idx].Dispose();
+				try
+				{
+					this[idx].Dispose();
+				}
+				catch
+				{
+					// The removal stops here: the job stays listed, so its ID stays mapped and
+					// the lock is released.
+					uniqueIDToIndex[id] = idx;
+					Monitor.Exit(SyncRoot);
+					throw;
+				}
 			}
 
 		}

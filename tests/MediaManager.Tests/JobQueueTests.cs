@@ -154,6 +154,20 @@ namespace MediaManager.Tests
             }
         }
 
+        [Fact]
+        public void JobsAreFoundByIDAfterAnInsertPastTheEndAndAReplacement()
+        {
+            m_mgr.Pause();
+            m_mgr.Insert(5, "late", Source("i.bin", 10), Path.Combine(m_dir, "out", "i.bin"));
+            Assert.Equal(0, m_mgr.Items.FindByID("late"));
+            m_mgr.Add("late", Source("i.bin", 10), Path.Combine(m_dir, "out", "i.bin"));
+            Assert.Single(m_mgr.Items);
+
+            m_mgr.Add("next", Source("j.bin", 10), Path.Combine(m_dir, "out", "j.bin"));
+            m_mgr.Items[0] = m_mgr.Items[1];
+            Assert.Equal(-1, m_mgr.Items.FindByID("late"));
+        }
+
         /// <summary>The queue control on a shown form, listing the transfer manager's jobs.</summary>
         private JobQueueCtrl ShowQueue(Form form)
         {
