@@ -591,12 +591,11 @@ namespace MediaManager
 						m_addMediaItemWorker.WaitForCompletion();
 					}
 				}
-				// Handlers are detached so a halted worker can no longer update this control.
-				m_addMediaItemWorker.ProgressHandler -= new JobProgressHandler(AddItemWorker_Progress);
-				m_addMediaItemWorker.CompleteHandler -= new JobCompleteHandler(AddItemWorker_Completed);
-
 				if(m_addMediaItemWorker != null)
 				{
+					// Handlers are detached so a halted worker can no longer update this control.
+					m_addMediaItemWorker.ProgressHandler -= new JobProgressHandler(AddItemWorker_Progress);
+					m_addMediaItemWorker.CompleteHandler -= new JobCompleteHandler(AddItemWorker_Completed);
 					m_addMediaItemWorker.Dispose();
 					m_addMediaItemWorker = null;
 				}
@@ -670,11 +669,10 @@ namespace MediaManager
 						m_treeViewBranchExpandWorker.WaitForCompletion();
 					}
 				}
-				m_treeViewBranchExpandWorker.ProgressHandler -= new JobProgressHandler(TreeViewBranchExpandWorker_Progress);
-				m_treeViewBranchExpandWorker.CompleteHandler -= new JobCompleteHandler(TreeViewBranchExpandWorker_Completed);
-
 				if(m_treeViewBranchExpandWorker != null)
 				{
+					m_treeViewBranchExpandWorker.ProgressHandler -= new JobProgressHandler(TreeViewBranchExpandWorker_Progress);
+					m_treeViewBranchExpandWorker.CompleteHandler -= new JobCompleteHandler(TreeViewBranchExpandWorker_Completed);
 					m_treeViewBranchExpandWorker.Dispose();
 					m_treeViewBranchExpandWorker = null;
 				}
@@ -772,11 +770,10 @@ namespace MediaManager
 						m_searchWorker.WaitForCompletion();
 					}
 				}
-				m_searchWorker.ProgressHandler -= new JobProgressHandler(SearchWorker_Progress);
-				m_searchWorker.CompleteHandler -= new JobCompleteHandler(SearchWorker_Completed);
-
 				if(m_searchWorker != null)
 				{
+					m_searchWorker.ProgressHandler -= new JobProgressHandler(SearchWorker_Progress);
+					m_searchWorker.CompleteHandler -= new JobCompleteHandler(SearchWorker_Completed);
 					m_searchWorker.Dispose();
 					m_searchWorker = null;
 				}
@@ -876,11 +873,10 @@ namespace MediaManager
 						m_shuffleWorker.WaitForCompletion();
 					}
 				}
-				m_shuffleWorker.ProgressHandler -= new JobProgressHandler(ShuffleWorker_Progress);
-				m_shuffleWorker.CompleteHandler -= new JobCompleteHandler(ShuffleWorker_Completed);
-
 				if(m_shuffleWorker != null)
 				{
+					m_shuffleWorker.ProgressHandler -= new JobProgressHandler(ShuffleWorker_Progress);
+					m_shuffleWorker.CompleteHandler -= new JobCompleteHandler(ShuffleWorker_Completed);
 					m_shuffleWorker.Dispose();
 					m_shuffleWorker = null;
 				}

@@ -115,6 +115,20 @@ namespace MediaManager.Tests
         }
 
         [Fact]
+        public void SearchHaltedWhileItsEndWaitsForTheWindowStopsWithoutAnError()
+        {
+            MusicViewCtrl view = ShowView<MusicViewCtrl>("musicTabButton");
+            typeof(ViewCtrl).GetMethod("SearchForMediaItems", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { "moon", typeof(MediaItemMusic) });
+            FieldInfo worker = typeof(ViewCtrl).GetField("m_searchWorker", BindingFlags.Instance | BindingFlags.NonPublic);
+            // The search is done and its end handler waits for the window's messages.
+            ((IJob)worker.GetValue(view)).WaitForCompletion();
+            Thread.Sleep(200);
+
+            typeof(ViewCtrl).GetMethod("HaltSearchWorker", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { true });
+            Assert.Null(worker.GetValue(view));
+        }
+
+        [Fact]
         public void MusicViewListsTheTagsDurationAndCoverTheEngineReads()
         {
             Mp3("moon.mp3", "Blue Moon", "Anna Lark", true);
