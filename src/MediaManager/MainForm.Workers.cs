@@ -340,9 +340,6 @@ namespace MediaManager {
                 m_log.Warn("null url, cannot download");
                 return;
             }
-            // The url is decoded before it is used as the default id, for the name lookup, and for
-            // the request.
-            url = HttpUtility.UrlDecode(url);
             if( uniqueID == null || uniqueID.Length < 1 ) {
                 uniqueID = url;
             }

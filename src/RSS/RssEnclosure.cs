@@ -60,9 +60,6 @@ namespace RSS
       }
       set
       {
-        // The value is URL-decoded before comparing and storing, so "a%20b" is stored as "a b".
-        // Setting an encoded value twice decodes twice: "%2520" becomes "%20", then " ".
-        value = HttpUtility.UrlDecode(value);
         bool hasChanged_ = !Object.Equals(m_url, value);
         m_url = value;
 

@@ -100,7 +100,7 @@ namespace MediaManager.Tests
             Assert.Equal("Ann", first.Creator);
             Assert.Equal(new DateTime(2003, 6, 10, 8, 0, 0, DateTimeKind.Utc), first.PubDateTime);
             Assert.True(first.EnclosureSpecified);
-            Assert.Equal("http://feeds.test.invalid/a b.mp3", first[0].Url);
+            Assert.Equal("http://feeds.test.invalid/a%20b.mp3", first[0].Url);
             Assert.Equal(12345, first[0].Length);
             Assert.Equal("audio/mpeg", first[0].Type);
             Assert.Equal(new TimeSpan(1, 2, 3), first.Duration);
@@ -146,7 +146,7 @@ namespace MediaManager.Tests
             Assert.Equal(new DateTime(2003, 6, 11, 9, 30, 0, DateTimeKind.Utc), cached.PubDateTime);
             Assert.Equal(m_server.Root + "logo.png", cached.Image.Url);
             RssItem first = cached.Items[0];
-            Assert.Equal("http://feeds.test.invalid/a b.mp3", first[0].Url);
+            Assert.Equal("http://feeds.test.invalid/a%20b.mp3", first[0].Url);
             Assert.Equal(12345, first[0].Length);
             Assert.Equal("Ann", first.Creator);
             Assert.Equal(new DateTime(2003, 6, 10, 8, 0, 0, DateTimeKind.Utc), first.PubDateTime);
