@@ -151,9 +151,9 @@ namespace NPOIReport
                 {
                     columsName = schema.DataColumns.Split(',');
                 }
-                // A sheet is given data rows only when its layout names data columns, and
-                // DataColumns is split on commas.
-                if (columsName != null && columsName.Length > 0)
+                // A sheet is given data rows only when its layout names data columns and the data
+                // holds a table of its name, and DataColumns is split on commas.
+                if (columsName != null && columsName.Length > 0 && data != null && data.Tables.Contains(schema.SheetName))
                 {
                     int rowSkip = 0;
                     // Each DataRow goes on the next sheet row down, counting from the data area's
@@ -234,7 +234,7 @@ namespace NPOIReport
                 {
                     columsName = schema.DataColumns.Split(',');
                 }
-                if (columsName != null && columsName.Length > 0)
+                if (columsName != null && columsName.Length > 0 && data != null && data.Tables.Contains(schema.SheetName))
                 {
                     int rowSkip = 0;
                     foreach (DataRow dr in data.Tables[schema.SheetName].Rows)

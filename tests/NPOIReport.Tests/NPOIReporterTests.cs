@@ -95,6 +95,19 @@ namespace NPOIReport.Tests
         }
 
         [Fact]
+        public void GeneratorReport_WithoutData_FillsTheValuesAndNoRows()
+        {
+            Hashtable values = new Hashtable();
+            values.Add("operator", "Li");
+
+            Assert.True(new NPOIReporter(_template, _report).GeneratorReport("Report", values, null));
+
+            ISheet sheet = ReadReport();
+            Assert.Equal("Li", Text(sheet, "C4"));
+            Assert.Null(sheet.GetRow(5));
+        }
+
+        [Fact]
         public void GeneratorReport_WithFillStyles_ColoursTheNamedCells()
         {
             Hashtable values = new Hashtable();
