@@ -147,6 +147,12 @@ namespace MediaManager
         // The database isn't compatible anymore as it couldn't be read, reset and return MediaItemLibrary
         m_log.Warn(ex.Message, ex);
 
+        // A file that could not be opened at all is replaced by a new, empty one.
+        if ( !m_database.IsOpened() )
+        {
+          File.Delete(m_databaseFilePath);
+          m_database.Open(m_databaseFilePath, MediaItemLibraryDB.pagePoolSize);
+        }
         m_cache = new MediaItemLibrary(m_database, searchIndexPath);     
         m_database.Root = m_cache;
       }

@@ -294,13 +294,13 @@ namespace MediaManager
 			ImageCodecInfo jpegCodec = TranscodeToJPEG.GetEncoderInfo("image/jpeg");
 			EncoderParameters encoderParams = new EncoderParameters(1);
 			// Redraws at the same size so that img no longer depends on srcImage. That way
-			// srcImage can be disposed after img is saved.
+			// srcImage, which keeps fileName locked, can be disposed before img is saved over it.
 			Image img = ImageTools.ScaleToSize(srcImage, srcImage.Width, srcImage.Height, true, InterpolationMode.HighQualityBicubic);
 			encoderParams.Param[0] = new EncoderParameter(Encoder.Quality, 100L);
 			ExifMetadata.Copy(ref srcImage, ref img);
+			srcImage.Dispose();
 			img.Save(fileName, jpegCodec, encoderParams);
 			img.Dispose();
-			srcImage.Dispose();
 		}
 
 		/// <summary>
