@@ -346,9 +346,12 @@ namespace MediaManager
 				// stuff that may have been moved to the new folder
 				try
 				{
-					// This deletes the whole destination folder, including anything that was there
-					// before the move began.
-					DeleteDirectoryAndContents(resultsDstFolder);
+					// Only the copies this move made are deleted; what the folder held before stays.
+					foreach (string copiedFile in m_moveFolderContentsWorker.CopiedFiles)
+					{
+						File.SetAttributes(copiedFile, FileAttributes.Normal);
+						File.Delete(copiedFile);
+					}
 				}
 				catch (Exception e)
 				{

@@ -124,6 +124,7 @@ namespace MediaManager {
         string m_strDestinationDir = null;
 
         bool m_notEnoughSpace = false;
+        System.Collections.Generic.List<string> m_copiedFiles = new System.Collections.Generic.List<string>();
 
         public MoveFolderContentsWorker(string id, ISynchronizeInvoke delegateInvokeContext, string strSourceDir, string strDestinationDir)
             : base(id, delegateInvokeContext) {
@@ -135,6 +136,15 @@ namespace MediaManager {
         public bool NotEnoughSpace {
             get {
                 return m_notEnoughSpace;
+            }
+        }
+
+        /// <summary>
+        /// The files this move has copied into the destination folder.
+        /// </summary>
+        public System.Collections.Generic.List<string> CopiedFiles {
+            get {
+                return m_copiedFiles;
             }
         }
 
@@ -187,6 +197,7 @@ namespace MediaManager {
                     }
 
                     fileInfo.CopyTo(strDestinationFilePath, true);
+                    m_copiedFiles.Add(strDestinationFilePath);
                 }
 
                 // The estimate is reduced on every pass from the free space measured once at the
