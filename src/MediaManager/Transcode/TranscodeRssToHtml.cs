@@ -253,7 +253,7 @@ namespace MediaManager.Transcode
 
         // write out the HTML file
         Uri u = new Uri(SourceFilePath);
-        String fileName = String.Format("{0}\\{1}.htm", DestinationFilePath, u.DnsSafeHost.Replace('.', '_'));
+        String fileName = String.Format("{0}\\{1}_{2}.htm", DestinationFilePath, u.DnsSafeHost.Replace('.', '_'), Path.GetFileNameWithoutExtension(u.LocalPath));
         StreamWriter outputFile =
             new StreamWriter(fileName, false);
 
