@@ -852,13 +852,15 @@ namespace MediaManager
 
 			// The completion handler is removed before halting, so the callback never runs on a
 			// control that is shutting down. DoEvents lets pending UI messages run before the
-			// blocking wait, and the field is cleared so shutdown can run again safely.
+			// blocking wait (a callback already posted may release the worker meanwhile), and the
+			// field is cleared so shutdown can run again safely.
 			if(m_syncWorker != null)
 			{
 				m_syncWorker.CompleteHandler -= new JobCompleteHandler(this.SyncWorker_Completed);
 				m_syncWorker.RequestHalt();
 				Application.DoEvents();
-				m_syncWorker.WaitForCompletion();
+				if(m_syncWorker != null)
+					m_syncWorker.WaitForCompletion();
 				m_syncWorker = null;
 			}
 
@@ -868,7 +870,8 @@ namespace MediaManager
 				m_backupWorker.CompleteHandler -= new JobCompleteHandler(this.BackupWorker_Completed);
 				m_backupWorker.RequestHalt();
 				Application.DoEvents();
-				m_backupWorker.WaitForCompletion();
+				if(m_backupWorker != null)
+					m_backupWorker.WaitForCompletion();
 				m_backupWorker = null;
 			}
 		}

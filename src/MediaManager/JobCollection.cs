@@ -109,6 +109,8 @@ namespace MediaManager
 					if (idx<0)
 						throw new IndexOutOfRangeException("JobCollection - index out of range.");
 					List[idx] = value;
+					uniqueIDToIndex.Remove(id);
+					uniqueIDToIndex[value.ID] = idx;
 				}
 			}
 		}
