@@ -433,7 +433,7 @@ namespace MediaManager.Tests
         }
 
         [Fact]
-        public void DownloadOfAFileOverTwoGigabytesCutShortIsNotTakenAsComplete()
+        public void DownloadOfAFileOverTwoGigabytesKeepsItsSizeAndACutOneIsNotComplete()
         {
             DownloadMgr downloads = m_view.DownloadMgr;
             string target = Path.Combine(m_feedsRoot, "big.mp3");
