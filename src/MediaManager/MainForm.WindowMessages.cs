@@ -513,8 +513,9 @@ namespace MediaManager
                        {
                            // PtrToStringAuto reads up to the first null, so the sender must pass a
                            // null-terminated string.
-                           m_rssFileNamePath = Marshal.PtrToStringAuto(cds.lpData);
-                           feedViewCtrl.UseUniversalSubscriptionMechanismOnRssFile(m_rssFileNamePath);
+                           // Handled here alone: the start's file field is left to the delayed startup
+                           // work, which would otherwise subscribe this file a second time.
+                           feedViewCtrl.UseUniversalSubscriptionMechanismOnRssFile(Marshal.PtrToStringAuto(cds.lpData));
                        }
                    }
                    catch (Exception ex)
