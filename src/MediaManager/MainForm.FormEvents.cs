@@ -330,7 +330,6 @@ namespace MediaManager
 		{
 			EJobStatus resultsCode			= m_moveFolderContentsWorker.Status;
 			string resultsSrcFolder			= AppState.State.OldBackupFolder;
-			string resultsDstFolder			= AppState.State.BackupFolder;
 
 			// Any status other than Completed, or a space shortfall even with Completed, counts as
 			// failure. Everything already copied to the new folder is then deleted and the setting

@@ -8,7 +8,6 @@ namespace MediaManager {
     using System.Globalization;
 
     using System.Windows.Forms;
-    using System.Web;
     using System.Net;
 
     using Microsoft.Win32;

@@ -4,7 +4,6 @@ using System;
 using System.Xml;
 using System.Xml.Serialization;
 using System.ComponentModel;
-using System.Web;
 using System.Runtime.CompilerServices;
 
 #endregion using
